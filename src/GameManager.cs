@@ -145,7 +145,7 @@ public class GameManager : MonoBehaviour
         ConfirmPanel.instance.show("与服务器失去连接，是否重连？", 2,
         () =>
         {
-            if (Global.gameState > GAME_STATE.CONNERCT_SERVER && PlayerPrefs.HasKey("account") && PlayerPrefs.HasKey("password"))
+            if (Global.gameState > GameState.Connected && PlayerPrefs.HasKey("account") && PlayerPrefs.HasKey("password"))
             {
                 Global.hidePanels();
                 connectServer(() =>

@@ -415,12 +415,12 @@ namespace BookGame
                 }
                 SoundManager.instance.playerSe(SoundManager.SoundEffect.AnswerRight);
                 combo++;
-                // Combos 3 through 9 map to consecutive effect enum values starting at ComboX3,
-                // for example combo 5 gives ComboX3 + 2. Outside that range the plain right-answer
+                // Combos 3 through 9 map to consecutive effect enum values starting at Combo3,
+                // for example combo 5 gives Combo3 + 2. Outside that range the plain right-answer
                 // effect plays.
                 if (combo >= 3 && combo <= 9)
                 {
-                    EffectManager.instance.playEffect(EffectManager.EffectType.ComboX3 + (combo - 3));
+                    EffectManager.instance.playEffect(EffectManager.EffectType.Combo3 + (combo - 3));
                 }
                 else
                 {

@@ -440,7 +440,7 @@ public class InterscholasticRoomPanel : MonoBehaviour
         {
             // The download notice stays up for at most 8 seconds unless hidden earlier by the
             // completion callback.
-            ConfirmPanel.instance.show("正在下载书目。。。", type: 0, showTime: 8f);
+            ConfirmPanel.instance.show("正在下载书目。。。", btnCount: 0, delay: 8f);
             BookManager.instance.downloadBooks(books, () =>
             {
                 ConfirmPanel.instance.hide(false);
@@ -846,7 +846,7 @@ public class InterscholasticRoomPanel : MonoBehaviour
     {
         SchoolUI ui = left ? schoolUI[0] : schoolUI[1];
         int index = left ? 0 : 1;
-        ChildMgr.AnimationType at = success ? ChildMgr.AnimationType.Happyness : ChildMgr.AnimationType.Sadness;
+        ChildMgr.AnimationType at = success ? ChildMgr.AnimationType.Right : ChildMgr.AnimationType.Wrong;
         ChildMgr.instance.play(index, at);
     }
 

@@ -302,7 +302,7 @@ namespace BookGame
                 }
             }
 
-            ConfirmPanel.instance.show("对方玩家未加入房间！", ConfirmPanel.ButtonType.Sure);
+            ConfirmPanel.instance.show("对方玩家未加入房间！", ConfirmTemplate.OK);
             showPanel(false);
             MainPanel.instance.showPanel(true);
         }
@@ -375,15 +375,15 @@ namespace BookGame
                 }
                   
 
-                if ((RoomMemberType)mem.memberType == RoomMemberType.RoomMemBerOwner)
+                if ((RoomMemberType)mem.memberType == RoomMemberType.roomOwner)
                 {
                     
                     Global.roomData.roomOwner = mem.userID;
                     
                 }
-                else if ((RoomMemberType)mem.memberType == RoomMemberType.RoomMemberMatcher)
+                else if ((RoomMemberType)mem.memberType == RoomMemberType.participant)
                     Global.roomData.participant = mem.userID;
-                else if ((RoomMemberType)mem.memberType == RoomMemberType.RoomMemberObserver)
+                else if ((RoomMemberType)mem.memberType == RoomMemberType.watcher)
                 {
                     Global.roomData.watcher.Add(mem.userID);
                 }
@@ -598,9 +598,9 @@ namespace BookGame
                     {
                         combo++;
                         // Streaks of 3 to 9 map onto seven consecutive effect types, e.g. a combo
-                        // of 5 plays CombatTwo + 2.
+                        // of 5 plays Combo3 + 2.
                         if (combo >= 3 && combo <= 9) //显示连击效果
-                            EffectManager.instance.playEffect((EffectManager.EffectType)(EffectManager.EffectType.CombatTwo + (combo - 3)));
+                            EffectManager.instance.playEffect((EffectManager.EffectType)(EffectManager.EffectType.Combo3 + (combo - 3)));
 
                         SoundManager.instance.playerSe(SoundManager.SoundEffect.AnswerRight);
                         EffectManager.instance.playEffect(EffectManager.EffectType.PvpRight, playerUI[0].nodeEffect.localPosition, false);
@@ -696,7 +696,7 @@ namespace BookGame
 
             if (ids.Count > 0)
             {
-                ConfirmPanel.instance.show("正在下载书目。。。", ConfirmPanel.ButtonType.None, 8);
+                ConfirmPanel.instance.show("正在下载书目。。。", ConfirmTemplate.Text, 8);
                 BookManager.instance.downloadBooks(ids, delegate () {
                     ConfirmPanel.instance.hide();
                     nextQuestion();
@@ -998,7 +998,7 @@ namespace BookGame
         void recMatchError(int id, byte[] data)
         {
             CancelInvoke("reqInterscholasticHeart");
-            ConfirmPanel.instance.show("对方玩家已掉线！", ConfirmPanel.ButtonType.Sure);
+            ConfirmPanel.instance.show("对方玩家已掉线！", ConfirmTemplate.OK);
         }
 
         void reqInterscholasticHeart()

@@ -1,0 +1,31 @@
+using System.Security.Cryptography;
+using System.Text;
+using UnityEngine;
+
+namespace BookGame
+{
+    /// <summary>
+    /// HTTP 相关的公用方法
+    /// </summary>
+    public class HttpManager : MonoBehaviour
+    {
+        public static HttpManager instatce;
+
+        void Awake()
+        {
+            instatce = this;
+        }
+
+        /// <summary>
+        /// 字符串的 MD5，32 位小写十六进制
+        /// </summary>
+        public string makeMD5(string str)
+        {
+            byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(str));
+            StringBuilder sb = new StringBuilder();
+            foreach (byte b in hash)
+                sb.Append(b.ToString("x2"));
+            return sb.ToString();
+        }
+    }
+}
