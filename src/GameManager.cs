@@ -388,6 +388,7 @@ public class GameManager : MonoBehaviour
         {
             yield break;
         }
+        yield return StartCoroutine(AssetManager.instance.loadAssets(new List<KeyValuePair<string, int>> { new KeyValuePair<string, int>("child", versionCharacter) }));
         chenckLogin();
     }
 

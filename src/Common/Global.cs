@@ -29,9 +29,9 @@ namespace BookGame
 
         // 服务器地址：启动时由设置给出，缺省指向本机
         public static string tcpServer = "127.0.0.1:9000";
-        public static string fileUrl = "http://127.0.0.1:9001/files/";
+        public static string fileUrl = "http://127.0.0.1:9001/";
         public static string bookUrl = "http://127.0.0.1:9001/";
-        public static string xluaUrl = "http://127.0.0.1:9001/files/";
+        public static string xluaUrl = "http://127.0.0.1:9001/";
         public static string assetDomain = "http://127.0.0.1:9001/AssetBundles/";
         public static string faceUrl = "http://127.0.0.1:9001/face";
 

@@ -1,5 +1,6 @@
-// Stand-in for xLua: the attributes the game puts on its classes and the hook type of its hot-fix fields.
+// Stand-in for xLua: the attributes the game puts on its classes and DelegateBridge, the hook a hot fix sets.
 using System;
+using KeraLua;
 
 namespace XLua
 {
@@ -15,11 +16,6 @@ namespace XLua
 	{
 		Stateless = 0,
 		Stateful = 1,
-		ValueTypeBoxing = 2,
-		IgnoreProperty = 4,
-		IgnoreNotPublic = 8,
-		Inline = 16,
-		IntKey = 32,
 	}
 
 	[AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
@@ -32,11 +28,33 @@ namespace XLua
 	}
 
 	/// <summary>
-	/// A Lua function set as a class's hook for one method.
+	/// A Lua function that xlua.hotfix set as a class's hook for one method; the game's code calls it
+	/// in place of the method's own body.
 	/// </summary>
 	public class DelegateBridge
 	{
-		public virtual void __Gen_Delegate_Imp2(object p0, object p1) { }
-		public virtual void __Gen_Delegate_Imp3(object p0) { }
+		readonly ObjectTranslator translator;
+		readonly int reference;
+
+		internal DelegateBridge(ObjectTranslator translator, int reference)
+		{
+			this.translator = translator;
+			this.reference = reference;
+		}
+
+		internal void Call(params object[] args)
+		{
+			translator.CallFunction(reference, args);
+		}
+
+		public void __Gen_Delegate_Imp2(object p0, object p1)
+		{
+			Call(p0, p1);
+		}
+
+		public void __Gen_Delegate_Imp3(object p0)
+		{
+			Call(p0);
+		}
 	}
 }

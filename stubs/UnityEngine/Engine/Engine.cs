@@ -49,11 +49,21 @@ namespace UnityEngine
 				mainThread.Enqueue(action);
 		}
 
-		/// <summary>A blank placeholder prefab: an empty object of that name, outside the scene.</summary>
-		internal static GameObject Prefab(string name)
+		/// <summary>What the start puts in a prefab of that name (the scene's prefabs are not written).</summary>
+		public static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
+
+		/// <summary>
+		/// A prefab: an object of that name outside the scene, blank unless the start says what it
+		/// holds. Its components wake only in the copies Instantiate makes.
+		/// </summary>
+		public static GameObject Prefab(string name)
 		{
 			GameObject go = new GameObject(name);
 			roots.Remove(go);
+			go.isPrefab = true;
+			Action<GameObject> build;
+			if (prefabs.TryGetValue(name, out build))
+				build(go);
 			return go;
 		}
 

@@ -120,6 +120,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		bool active = true;
+		internal bool isPrefab;
 		public int layer;
 		public string tag = "Untagged";
 
@@ -159,7 +160,7 @@ namespace UnityEngine
 
 		public bool activeInHierarchy
 		{
-			get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+			get { return active && !isPrefab && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
 
 		/// <summary>Sets the flag without sending messages (used while cloning).</summary>

@@ -1,0 +1,56 @@
+// Stand-in for the game server and the content server: the console program. Typed commands push to the clients.
+using System;
+using System.IO;
+
+namespace GameServer
+{
+	public static class Program
+	{
+		public static void Main(string[] args)
+		{
+			int tcpPort = 9000, httpPort = 9001;
+			string folder = Path.Combine(AppContext.BaseDirectory, "data");
+			for (int i = 0; i + 1 < args.Length; i += 2)
+			{
+				if (args[i] == "--tcp")
+					tcpPort = int.Parse(args[i + 1]);
+				else if (args[i] == "--http")
+					httpPort = int.Parse(args[i + 1]);
+				else if (args[i] == "--data")
+					folder = args[i + 1];
+			}
+			Server server = new Server(folder);
+			server.Start(tcpPort, httpPort);
+			Console.WriteLine("game server on 127.0.0.1:" + server.tcpPort + ", files on http://127.0.0.1:" + server.httpPort + "/");
+			Console.WriteLine("commands: notice TEXT, task, close, stop, start, quit");
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				string[] parts = line.Trim().Split(' ', 2);
+				switch (parts[0])
+				{
+					case "notice":
+						server.PushNotice(parts.Length > 1 ? parts[1] : string.Empty);
+						break;
+					case "task":
+						server.PushTask();
+						break;
+					case "close":
+						foreach (Session s in server.Sessions())
+							s.Close();
+						break;
+					case "stop":
+						server.StopTcp();
+						break;
+					case "start":
+						server.StartTcp();
+						break;
+					case "quit":
+						server.Stop();
+						return;
+				}
+			}
+			System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+		}
+	}
+}
