@@ -56,7 +56,7 @@ namespace Player
                 foreach (UISlider x in go.GetComponents<UISlider>())
                     parts.Add("slider " + x.value.ToString("0.00"));
                 foreach (Animator a in go.GetComponents<Animator>())
-                    parts.Add("character " + (a.GetCurrentAnimatorStateInfo(0).IsName("Idle") ? "idle" : "playing " + a.lastTrigger));
+                    parts.Add("character " + a.current);
                 if (Clickable(go))
                     parts.Add("[click]");
                 if (parts.Count > 0)
@@ -64,6 +64,7 @@ namespace Player
             }
             if (!string.IsNullOrEmpty(GUI.lastLabel))
                 sb.AppendLine("(on screen) " + GUI.lastLabel);
+            sb.AppendLine("--");
             return sb.ToString();
         }
 

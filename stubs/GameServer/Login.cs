@@ -55,7 +55,11 @@ namespace GameServer
 
 		void RegisterLogin()
 		{
-			On(1000, (s, r) => s.Send(new Frame(11000).I8(0)));
+			On(1000, (s, r) =>
+			{
+				log("heartbeat from " + (s.user == null ? "?" : s.user.account));
+				s.Send(new Frame(11000).I8(0));
+			});
 
 			On(2400, (s, r) =>
 			{

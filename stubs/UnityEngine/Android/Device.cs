@@ -87,7 +87,7 @@ namespace UnityEngine
 
 		object Invoke(string method, object[] callArgs)
 		{
-			if (className == "currentActivity")
+			if (className == "currentActivity" || className == "android.content.Context")
 				return Device.Activity(method, callArgs);
 			Device.Log(className + "." + method + "(" + string.Join(", ", callArgs) + ")");
 			return null;

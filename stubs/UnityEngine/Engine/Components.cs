@@ -41,8 +41,14 @@ namespace UnityEngine
 	/// <summary>Keeps the state it was told to play; no animation runs.</summary>
 	public class Animator : Behaviour
 	{
-		internal string state = "Idle";
+		internal string state = "standby";
 		public string lastTrigger;
+
+		/// <summary>The state it was last told to play.</summary>
+		public string current
+		{
+			get { return state; }
+		}
 
 		public void Play(string stateName)
 		{
