@@ -68,9 +68,22 @@ namespace Player
             return sb.ToString();
         }
 
-        /// <summary>A shown object by its path, or by the end of its path when only one fits.</summary>
+        /// <summary>
+        /// A shown object by its path, or by the end of its path when only one fits; PATH#N takes
+        /// the Nth of those that fit (objects cloned from one prefab share a name).
+        /// </summary>
         static GameObject Find(string path)
         {
+            int hash = path.LastIndexOf('#');
+            int nth;
+            if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth))
+            {
+                string end = path.Substring(0, hash);
+                List<Transform> fits = Shown().Where(t => t.Path() == end || t.Path().EndsWith("/" + end)).ToList();
+                if (nth < 1 || nth > fits.Count)
+                    throw new ArgumentException(fits.Count + " shown objects fit " + end);
+                return fits[nth - 1].gameObject;
+            }
             List<Transform> shown = Shown().ToList();
             Transform exact = shown.FirstOrDefault(t => t.Path() == path);
             if (exact != null)

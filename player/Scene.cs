@@ -73,7 +73,15 @@ namespace Player
             Screen<UIMgr>("UI Root", null);
             Screen<EffectManager>("UI Root/EffectManager", null);
             Screen<LoginPanel>("UI Root/LoginPanel", false);
-            Screen<MainPanel>("UI Root/MainPanel", false);
+            Screen<MainPanel>("UI Root/MainPanel", false, panel =>
+            {
+                foreach (GameObject button in new[] { panel.btnNotice, panel.btnReadTask })
+                {
+                    GameObject point = button.transform.Find("RedPoint").gameObject;
+                    point.AddComponent<UISprite>().spriteName = "红点";
+                    point.SetActive(false);
+                }
+            });
             Screen<BooksPanel>("UI Root/BooksPanel", false);
             Screen<ChapterPanel>("UI Root/ChapterPanel", false, panel =>
             {

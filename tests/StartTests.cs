@@ -33,7 +33,7 @@ namespace BookGame.Tests
                 Assert.Contains("与服务器失去连接，是否重连？", game.Until("与服务器失去连接"));
                 game.server.StartTcp();
                 game.Do("click ConfirmButton");
-                string screen = game.Login("s1001", "abc123");
+                string screen = game.Login("stu10001", "abc123");
                 Assert.Contains("labelName: label \"张小明\"", game.Until("labelName"));
             }
         }
@@ -68,10 +68,10 @@ namespace BookGame.Tests
             using (Game game = new Game())
             {
                 game.Start("02:00:00:00:00:99", 10);
-                game.Login("s1001", "abc123");
+                game.Login("stu10001", "abc123");
                 game.Until("labelName");
                 game.Do("wait 31");
-                Assert.Contains("heartbeat from s1001", game.Log());
+                Assert.Contains("heartbeat from stu10001", game.Log());
 
                 foreach (var s in game.server.Sessions())
                     s.Close();

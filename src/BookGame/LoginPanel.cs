@@ -1058,7 +1058,7 @@ namespace BookGame
             postStream.Write(buffur, 0, buffur.Length);
             postStream.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);
             postStream.Close();
-            request.Abort();
+            request.GetResponse().Close();
             #endregion
         }
         //公用上传方法  
@@ -1111,7 +1111,7 @@ namespace BookGame
             stream.Write(endBytes, 0, endBytes.Length);
             stream.Close();
 
-            httpReq.Abort();
+            httpReq.GetResponse().Close();
         }
 
         public bool IsFaceMode()

@@ -116,6 +116,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (mb.started && Live(mb))
 					Call(mb, "LateUpdate", null);
+			GUI.lastLabel = null;
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 				if (mb.started && Live(mb))
 					Call(mb, "OnGUI", null);

@@ -1,0 +1,201 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace BookGame.Tests
+{
+    /// <summary>Each way LoginPanel logs a pupil in, and out, from the login screen.</summary>
+    public class LoginTests
+    {
+        const string Private = "02:00:00:00:00:99";
+
+        [Fact]
+        public void AccountAndPasswordReachTheMainScreenAndTheTeacherTheMatchCreation()
+        {
+            using (Game game = new Game())
+            {
+                game.Start();
+                game.Login("stu10001", "abc123");
+                string main = game.Until("labelName");
+                Assert.Contains("labelName: label \"张小明\"", main);
+                Assert.Contains("labelClass: label \"三年级2班\"", main);
+                game.Quit();
+                game.Start();
+                game.Login("tch20001", "teach1");
+                Assert.Contains("SchoolPKCreatePanel/Window", game.Until("SchoolPKCreatePanel/Window"));
+            }
+        }
+
+        [Fact]
+        public void FieldChecksAndRefusalsShowTheirMessages()
+        {
+            using (Game game = new Game())
+            {
+                game.Start();
+                game.Until("btnLogin");
+                string Try(string account, string password)
+                {
+                    string shown = game.Do("type inputStudentID " + account, "type inputPassword " + password, "click btnLogin", "wait 1");
+                    game.Do("click ConfirmButton");
+                    return shown;
+                }
+                Assert.Contains("请输入账号", Try("", "abc123"));
+                Assert.Contains("请输入密码", Try("stu10001", ""));
+                Assert.Contains("账号只能输入由数字和字母组成", Try("stu-10001", "abc123"));
+                Assert.Contains("账号或密码错误", Try("stu10001", "wrong1"));
+                Assert.Contains("账号或密码错误", Try("nobody01", "abc123"));
+                game.server.data.minVersion = "9.0.0";
+                Assert.Contains("当前版本太低，请更新版本", Try("stu10001", "abc123"));
+                game.server.data.minVersion = "1.0.0";
+                DateTime now = DateTime.Now;
+                game.server.data.schools[0].noPlayFrom = (ushort)(now.AddHours(-1).Hour * 100);
+                game.server.data.schools[0].noPlayTo = (ushort)(now.AddHours(1).Hour * 100 + 59);
+                Assert.Contains("之间是系统休息时间！", Try("stu10001", "abc123"));
+                game.server.data.schools[0].noPlayFrom = game.server.data.schools[0].noPlayTo = 0;
+                game.server.data.users[0].restUntil = now.AddMinutes(5);
+                Assert.Contains("您需要再休息:4分", Try("stu10001", "abc123"));
+                game.server.data.users[0].restUntil = DateTime.MinValue;
+                Assert.Contains("无效的二维码", game.Do("click btnQrcode", "scan NOT-A-CODE", "wait 1"));
+                game.Do("click ConfirmButton");
+                Assert.Contains("指纹匹配失败", game.Do("click btnFinger", "finger FP-0000", "wait 1"));
+            }
+        }
+
+        [Fact]
+        public void InitialsListThePupilsAndChoosingOneLogsIn()
+        {
+            using (Game game = new Game())
+            {
+                game.Start();
+                game.Until("btnLogin");
+                string list = game.Do("type inputStudentID zxm", "type inputPassword abc123", "click btnLogin", "wait 1");
+                Assert.Contains("label \"三年级2班 张小明 st******\"", list);
+                Assert.Contains("label \"三年级3班 赵小梅 st******\"", list);
+                game.Do("click prefabName(Clone)#2");
+                Assert.Contains("labelName: label \"赵小梅\"", game.Until("labelName"));
+            }
+        }
+
+        [Fact]
+        public void AScannedQrCodeLogsIn()
+        {
+            using (Game game = new Game())
+            {
+                game.Start();
+                game.Until("btnLogin");
+                game.Do("click btnQrcode", "scan QR-1001-7f3a");
+                Assert.Contains("labelName: label \"张小明\"", game.Until("labelName"));
+            }
+        }
+
+        [Fact]
+        public void AFingerOnTheReaderLogsInAndAFailedReadSaysWhy()
+        {
+            using (Game game = new Game())
+            {
+                game.Start();
+                game.Until("btnLogin");
+                Assert.Contains("指纹采集失败：手指移开", game.Do("click btnFinger", "finger -1|手指移开", "wait 1"));
+                game.Do("click ConfirmButton", "click btnFinger", "finger FP-1002");
+                Assert.Contains("labelName: label \"赵小梅\"", game.Until("labelName"));
+            }
+        }
+
+        [Fact]
+        public void AFaceLogsInItsPupilOrListsTheOnesItMatches()
+        {
+            using (Game game = new Game())
+            {
+                game.Start();
+                game.Until("btnLogin");
+                string list = game.Do("click btnFace", "scan 双胞胎", "wait 1");
+                Assert.Contains("label \"三年级2班 李大壮\"", list);
+                Assert.Contains("label \"三年级2班 李小壮\"", list);
+                Assert.Contains("人脸识别成功，请输入密码", game.Do("click prefabName(Clone)#2"));
+                Assert.Contains("input \"stu10005\"", game.Do("click ConfirmButton"));
+                game.Do("click btnFace", "scan 赵小梅");
+                Assert.Contains("labelName: label \"赵小梅\"", game.Until("labelName"));
+            }
+        }
+
+        [Fact]
+        public void ATouristCountsDownAndIsLoggedOutWithTheParentCode()
+        {
+            using (Game game = new Game())
+            {
+                game.server.data.config["touristTime"] = "4";
+                game.Start("02:00:00:00:00:02");
+                game.Until("btnExperience");
+                game.Do("click btnExperience");
+                string main = game.Until("countDownTime/Time");
+                Assert.Contains("温馨提示", main);
+                string tips = game.Until("欢乐的时间总是短暂的！");
+                Assert.Contains("TipsWindow/Register/Texture: texture", tips);
+                Assert.Contains("btnLogin", tips);
+            }
+        }
+
+        [Fact]
+        public void APrivateDeviceLogsInByItselfWithTheSavedAccount()
+        {
+            using (Game game = new Game())
+            {
+                game.Start(Private);
+                game.Login("stu10001", "abc123");
+                game.Until("labelName");
+                game.Quit();
+                game.Start(Private);
+                Assert.Contains("labelName: label \"张小明\"", game.Until("labelName"));
+            }
+        }
+
+        [Fact]
+        public void TheLoginConfigBagAndRedPointsLandAfterLogin()
+        {
+            using (Game game = new Game())
+            {
+                game.Start();
+                game.Login("stu10001", "abc123");
+                string main = game.Until("labelName");
+                Assert.Contains("btnNotice/RedPoint", main);
+                Assert.DoesNotContain("btnReadTask/RedPoint", main);
+                string bag = game.Do("click btnBag", "wait 1");
+                Assert.Contains("sprite \"cloth13\"", bag);
+            }
+        }
+
+        [Fact]
+        public void LoggingOutReturnsToTheLoginScreenAndDropsTheAccountOnASchoolDevice()
+        {
+            using (Game game = new Game())
+            {
+                game.Start();
+                game.Login("stu10001", "abc123");
+                game.Until("labelName");
+                game.Do("click btnSetting", "click btnLogout");
+                game.Do("click ConfirmButton");
+                string login = game.Until("btnLogin");
+                Assert.Contains("inputStudentID: input \"\"", login);
+                Assert.Contains("inputPassword: input \"\"", login);
+            }
+        }
+
+        [Fact]
+        public void MaintenanceCodesInThePasswordField()
+        {
+            using (Game game = new Game())
+            {
+                game.Start(Private);
+                game.Until("btnLogin");
+                Assert.Contains("成功注册机器码: " + Private, game.Do("type inputStudentID 3", "type inputPassword hbtest2016", "click btnLogin", "wait 1"));
+                Assert.Contains(game.server.data.devices, d => d.mac == Private && d.school == 3);
+                game.Do("click ConfirmButton");
+                Assert.Contains("测试版本测试版本", game.Do("type inputPassword sxlmdebug", "click btnLogin", "wait 1"));
+                Assert.DoesNotContain("测试版本测试版本", game.Do("type inputPassword sxlmrelease", "click btnLogin", "wait 1"));
+                game.Do("type inputPassword sxlmkilllauncher", "click btnLogin", "wait 1");
+                Assert.Contains("device: KillLauncher()", game.Log());
+                Assert.Contains("PvpMainPanel/Window", game.Do("type inputPassword sxlmpvp", "click btnLogin", "wait 1"));
+            }
+        }
+    }
+}
