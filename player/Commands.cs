@@ -29,7 +29,9 @@ namespace Player
         {
             UIEventListener l = go.GetComponents<UIEventListener>().FirstOrDefault();
             UIButton b = go.GetComponents<UIButton>().FirstOrDefault();
-            return (l != null && l.onClick != null) || (b != null && b.onClick.Count > 0) || go.GetComponents<UIToggle>().Any();
+            return (l != null && l.onClick != null) || (b != null && b.onClick.Count > 0) || go.GetComponents<UIToggle>().Any()
+                || go.GetComponents<MonoBehaviour>().Any(m => m.GetType().Assembly == typeof(BookGame.Global).Assembly
+                    && m.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null);
         }
 
         /// <summary>Each shown object with a label, input, sprite, texture, toggle, slider or click handler.</summary>
@@ -110,6 +112,7 @@ namespace Player
                     case "click":
                         {
                             GameObject go = Find(arg);
+                            Input.Touch();
                             go.SendMessage("OnClick");
                             return "clicked " + go.transform.Path() + "\n";
                         }
@@ -127,6 +130,14 @@ namespace Player
                             catch (ArgumentException)
                             {
                                 go = Find(path);
+                            }
+                            Input.Touch();
+                            UISlider slider = go.GetComponents<UISlider>().FirstOrDefault();
+                            if (slider != null)
+                            {
+                                slider.value = float.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+                                EventDelegate.Execute(slider.onChange);
+                                return "set " + go.transform.Path() + "\n";
                             }
                             UIInput input = go.GetComponents<UIInput>().FirstOrDefault();
                             if (input == null)

@@ -35,6 +35,9 @@ namespace Player
             { "hintOk", "hintWindow" }, { "labelDesc", "windowDesc" }, { "labelDescName", "windowDesc" },
             { "labelDescAuthor", "windowDesc" }, { "textureDescCover", "windowDesc" }, { "btnRead", "windowDesc" },
             { "btnDescClose", "windowDesc" }, { "gridName", "duplicateWindow" }, { "duplicateMask", "duplicateWindow" },
+            { "btnResultBack", "windowResult" }, { "go100", "windowResult" }, { "goCrown", "windowResult" },
+            { "spriteStar", "windowResult" }, { "spriteBorder1", "windowResult" }, { "spriteBorder2", "windowResult" },
+            { "spriteScore1", "windowResult" }, { "spriteScore2", "windowResult" }, { "labelBook", "windowResult" },
         };
 
         public static void Build()
@@ -54,8 +57,6 @@ namespace Player
             {
                 BookshelfCell shelf = go.AddComponent<BookshelfCell>();
                 Fill(shelf, go.transform);
-                foreach (BookCell cell in shelf.bookCells)
-                    cell.transform.Find("Cover/Bg");
             };
 
             GameObject download = new GameObject("Download");
@@ -100,7 +101,7 @@ namespace Player
             Screen<ReadTaskPanel>("UI Root/ReadTaskPanel", false);
             Screen<ReadBankPanel>("UI Root/ReadBankPanel", false);
             Screen<NoticePanel>("UI Root/NoticePanel", false);
-            Screen<AccountPanel>("UI Root/AccountPanel", false);
+            Screen<AccountPanel>("UI Root/AccountPanel", null);
             Screen<AnnouncePanel>("UI Root/AnnouncePanel", false);
             Screen<Keyboard>("UI Root/Keyboard", false);
             Screen<PvpMainPanel>("UI Root/PvpMainPanel", false);
@@ -238,6 +239,8 @@ namespace Player
             Component c = go.GetComponents<Component>().FirstOrDefault(x => type.IsInstanceOfType(x)) ?? go.AddComponent(type);
             if (c is MonoBehaviour mb && type.Assembly == typeof(Global).Assembly)
                 Fill(mb, go.transform);
+            if (c is BookCell)
+                go.transform.Find("Cover/Bg");
             return c;
         }
     }

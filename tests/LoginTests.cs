@@ -53,7 +53,7 @@ namespace BookGame.Tests
                 Assert.Contains("之间是系统休息时间！", Try("stu10001", "abc123"));
                 game.server.data.schools[0].noPlayFrom = game.server.data.schools[0].noPlayTo = 0;
                 game.server.data.users[0].restUntil = now.AddMinutes(5);
-                Assert.Contains("您需要再休息:4分", Try("stu10001", "abc123"));
+                Assert.Contains("您需要再休息:5分", Try("stu10001", "abc123"));
                 game.server.data.users[0].restUntil = DateTime.MinValue;
                 Assert.Contains("无效的二维码", game.Do("click btnQrcode", "scan NOT-A-CODE", "wait 1"));
                 game.Do("click ConfirmButton");

@@ -61,13 +61,14 @@ namespace BookGame
                 Global.curPanel = gameObject;
                 BgManager.instance.show(BgManager.BgTex.Book);
                 SoundManager.instance.playBgm(name);
-                refresh();
             }
             else
             {
                 windowDesc.SetActive(false);
             }
             window.SetActive(bShow);
+            if (bShow)
+                refresh();
         }
 
         public void open()

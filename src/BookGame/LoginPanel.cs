@@ -567,6 +567,8 @@ namespace BookGame
 				if (info.key == "timeLimitInDay")
 				{
 					Global.gameData.antiAddiction = int.Parse(info.value);
+					if (Global.gameData.antiAddiction > 0)
+						AntiAddiction.instance.begin(Global.gameData.antiAddiction);
 				}
 				else if (info.key == "grade123GuanTime")
 				{

@@ -77,6 +77,7 @@ namespace GameServer
 		public List<string> notices = new List<string>();
 		public List<string[]> copywriting = new List<string[]>();
 		public string touristQr = string.Empty;
+		public List<Exam> exams = new List<Exam>();
 
 		public static Data Load(string folder)
 		{

@@ -215,7 +215,7 @@ namespace GameServer
 			if (result != 1)
 			{
 				log("login refused: " + result);
-				ushort restSecond = user == null || user.restUntil <= DateTime.Now ? (ushort)0 : (ushort)(user.restUntil - DateTime.Now).TotalSeconds;
+				ushort restSecond = user == null || user.restUntil <= DateTime.Now ? (ushort)0 : (ushort)Math.Ceiling((user.restUntil - DateTime.Now).TotalSeconds);
 				s.Send(f.U32(0).Str(string.Empty).Str(string.Empty).U32(0).Str(string.Empty).U8(0).U32(0).U8(0).U32(0).U8(0)
 					.U32(0).U32(0).U8(0).U32(0).U32(0).U32(0).U32(0).U8(0).U8(0).Str(string.Empty)
 					.U16(school == null ? (ushort)0 : school.noPlayFrom).U16(school == null ? (ushort)0 : school.noPlayTo)

@@ -95,6 +95,8 @@ namespace GameServer
 			data = Data.Load(folder);
 			RegisterLogin();
 			RegisterUser();
+			RegisterPvp();
+			RegisterBooks();
 		}
 
 		void On(uint id, Handler handler)

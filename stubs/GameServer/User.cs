@@ -80,7 +80,7 @@ namespace GameServer
 			{
 				User user = data.User(r.U32());
 				uint cloth = r.U32();
-				bool ok = user.bag.Any(b => b[0] == cloth);
+				bool ok = user.bag.Any(b => b[0] == cloth && b[1] > 0);
 				if (ok)
 					user.cloth = cloth;
 				s.Send(new Frame(22111).I8(ok ? (sbyte)1 : (sbyte)0).U32(user.cloth));
@@ -90,7 +90,7 @@ namespace GameServer
 			{
 				User user = data.User(r.U32());
 				uint pet = r.U32();
-				bool ok = user.bag.Any(b => b[0] == pet);
+				bool ok = user.bag.Any(b => b[0] == pet && b[1] > 0);
 				if (ok)
 					user.pet = pet;
 				s.Send(new Frame(22112).I8(ok ? (sbyte)1 : (sbyte)0).U32(user.pet));

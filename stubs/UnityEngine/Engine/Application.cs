@@ -120,7 +120,14 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 		static long frame = -1;
 		public static bool multiTouchEnabled = true;
-		public static int touchCount;
+		static int touched;
+
+		/// <summary>The start touches the screen (a click); it counts as a touch during the next frame.</summary>
+		public static void Touch()
+		{
+			touched = 1;
+			frame = Engine.frameCount + 1;
+		}
 
 		/// <summary>The start presses a key; it counts as pressed during the next frame.</summary>
 		public static void Press(KeyCode key)
@@ -132,7 +139,10 @@ namespace UnityEngine
 		static void Expire()
 		{
 			if (Engine.frameCount > frame)
+			{
 				down.Clear();
+				touched = 0;
+			}
 		}
 
 		public static bool GetKeyDown(KeyCode key)
@@ -152,6 +162,15 @@ namespace UnityEngine
 			{
 				Expire();
 				return down.Count > 0;
+			}
+		}
+
+		public static int touchCount
+		{
+			get
+			{
+				Expire();
+				return touched;
 			}
 		}
 
