@@ -23,6 +23,9 @@ namespace Player
             { "prefabCombo", 7 }, { "bookCellList", 3 },
         };
 
+        /// <summary>What an array's parts are called, where the code reads their names ("L0", "R2").</summary>
+        static readonly Dictionary<string, string> names = new Dictionary<string, string> { { "leftCell", "L" }, { "rightCell", "R" } };
+
         /// <summary>Parts that sit inside another part of the same screen.</summary>
         static readonly Dictionary<string, string> inside = new Dictionary<string, string>
         {
@@ -35,7 +38,7 @@ namespace Player
             { "hintOk", "hintWindow" }, { "labelDesc", "windowDesc" }, { "labelDescName", "windowDesc" },
             { "labelDescAuthor", "windowDesc" }, { "textureDescCover", "windowDesc" }, { "btnRead", "windowDesc" },
             { "btnDescClose", "windowDesc" }, { "gridName", "duplicateWindow" }, { "duplicateMask", "duplicateWindow" },
-            { "btnResultBack", "windowResult" }, { "go100", "windowResult" }, { "goCrown", "windowResult" },
+            { "labelCountdown", "windowCountdown" }, { "btnResultBack", "windowResult" }, { "go100", "windowResult" }, { "goCrown", "windowResult" },
             { "spriteStar", "windowResult" }, { "spriteBorder1", "windowResult" }, { "spriteBorder2", "windowResult" },
             { "spriteScore1", "windowResult" }, { "spriteScore2", "windowResult" }, { "labelBook", "windowResult" },
         };
@@ -197,7 +200,7 @@ namespace Player
                     IList list = type.IsArray ? (IList)Array.CreateInstance(element, n) : (IList)Activator.CreateInstance(type);
                     for (int i = 0; i < n; i++)
                     {
-                        object part = Part(f.Name + i, element, IsPrefab(f.Name) ? null : window);
+                        object part = Part((names.ContainsKey(f.Name) ? names[f.Name] : f.Name) + i, element, IsPrefab(f.Name) ? null : window);
                         if (type.IsArray)
                             list[i] = part;
                         else

@@ -6,7 +6,7 @@ using UnityEngine;
 namespace BookGame
 {
     /// <summary>
-    /// 书架：书库列表来自书籍服务器的 books.xml，按推荐分组（校长推荐、老师推荐、其他）摆上书架，
+    /// 书架：书库列表来自书籍服务器的 books.xml，按推荐分组（recommend 2 校长推荐、1 老师推荐、其他）摆上书架，
     /// 点书显示简介，从简介进入章节
     /// </summary>
     public class BooksPanel : MonoBehaviour
@@ -119,13 +119,13 @@ namespace BookGame
             List<List<BookMsg.BookInfo>> shelves = new List<List<BookMsg.BookInfo>>();
             List<int> tags = new List<int>();
             int perShelf = prefabShelf.GetComponent<BookshelfCell>().bookCells.Length;
-            foreach (int recommend in new int[] { 1, 2, 0 })
+            foreach (int recommend in new int[] { 2, 1, 0 })
             {
                 List<BookMsg.BookInfo> group = library.FindAll(b => (b.recommend > 2 ? 0 : b.recommend) == recommend);
                 for (int i = 0; i < group.Count; i += perShelf)
                 {
                     shelves.Add(group.GetRange(i, Mathf.Min(perShelf, group.Count - i)));
-                    tags.Add(i == 0 ? recommend : 0);
+                    tags.Add(i > 0 ? 0 : recommend == 2 ? 1 : recommend == 1 ? 2 : 0);
                 }
             }
             List<Transform> cells = Global.dynAddChild(gridShelf, shelves.Count, prefabShelf);

@@ -44,7 +44,11 @@ namespace BookGame
             t.Find("Number").GetComponent<UILabel>().text = number.ToString();
             t.Find("Name").GetComponent<UILabel>().text = data.chapterName;
             for (int s = 1; s <= 3; s++)
+            {
+                t.Find("Star" + s).GetComponent<UISprite>().spriteName = "星";
                 t.Find("Star" + s).gameObject.SetActive(data.star >= s);
+            }
+            t.Find("Lock").GetComponent<UISprite>().spriteName = "锁";
             t.Find("Lock").gameObject.SetActive(data.isLock);
         }
 

@@ -39,7 +39,7 @@ namespace GameServer
 			return xml.SelectNodes("database/table/bookguanid").Cast<XmlNode>().Select(n => int.Parse(n.InnerText)).DefaultIfEmpty(0).Max();
 		}
 
-		ChapterRecord Record(uint user, uint book, uint chapter)
+		public ChapterRecord Record(uint user, uint book, uint chapter)
 		{
 			ChapterRecord r;
 			if (!chapters.TryGetValue((user, book, chapter), out r))

@@ -337,10 +337,7 @@ namespace UnityEngine
 					{
 						if (f.Name == "gameObjectRef" || f.Name == "coroutines" || f.Name == "awoken" || f.Name == "started" || f.Name == "destroyed" || f.IsInitOnly)
 							continue;
-						object v = f.GetValue(src);
-						if (v is Object ov && !ReferenceEquals(ov, null) && map.TryGetValue(ov, out Object inside))
-							v = inside;
-						f.SetValue(dst, v);
+						f.SetValue(dst, Remap(f.GetValue(src), map));
 					}
 				}
 			}
@@ -354,6 +351,28 @@ namespace UnityEngine
 			else if (original.activeSelf)
 				copy.SetActiveSilently(true);
 			return copy;
+		}
+
+		/// <summary>A reference into the copied hierarchy points at the copy; arrays and lists are copied too.</summary>
+		static object Remap(object v, Dictionary<Object, Object> map)
+		{
+			if (v is Object ov && !ReferenceEquals(ov, null) && map.TryGetValue(ov, out Object inside))
+				return inside;
+			if (v is Array array && typeof(Object).IsAssignableFrom(array.GetType().GetElementType()))
+			{
+				Array copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
+				for (int i = 0; i < array.Length; i++)
+					copy.SetValue(Remap(array.GetValue(i), map), i);
+				return copy;
+			}
+			if (v is IList list && v.GetType().IsGenericType && typeof(Object).IsAssignableFrom(v.GetType().GetGenericArguments()[0]))
+			{
+				IList copy = (IList)Activator.CreateInstance(v.GetType());
+				foreach (object item in list)
+					copy.Add(Remap(item, map));
+				return copy;
+			}
+			return v;
 		}
 
 		static GameObject CopyTree(GameObject original, Transform parent, Dictionary<Object, Object> map)
