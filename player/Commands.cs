@@ -112,6 +112,8 @@ namespace Player
                     case "click":
                         {
                             GameObject go = Find(arg);
+                            if (go.GetComponents<Collider>().Any(c => !c.enabled))
+                                return go.transform.Path() + " can't be clicked now (its collider is off)\n";
                             Input.Touch();
                             go.SendMessage("OnClick");
                             return "clicked " + go.transform.Path() + "\n";

@@ -15,7 +15,7 @@ namespace BookGame.Tests
             game.Until("labelName");
             game.Do("click btnReadExam");
             game.Until("bookCells0/Name: label \"森林读书会\"");
-            game.Do("click bookCells0#2", "wait 1", "click btnRead");
+            game.Do("wait 2", "click bookCells0#2", "wait 1", "click btnRead");
             game.Until("ChapterPanel/Window/labelBookName");
             return game;
         }
@@ -24,7 +24,6 @@ namespace BookGame.Tests
         static string Play(Game game, System.Func<int, bool> right)
         {
             string file = game.FilePath("book/1/question.xml");
-            game.Until("AnswerPanel/Window/labelQuestion: label \"第");
             for (int i = 0; i < 10; i++)
             {
                 string screen = game.Until("labelQuestionRemain: label \"" + (i + 1) + "/10题\"");
@@ -48,7 +47,7 @@ namespace BookGame.Tests
                 Assert.Contains("labelTag: label \"校长推荐\"", shelf);
                 Assert.Contains("labelTag: label \"老师推荐\"", shelf);
                 Assert.True(File.Exists(Path.Combine(game.playerData, "persistent", "book", "2", "question.xml")));
-                string desc = game.Do("click bookCells0#1", "wait 1");
+                string desc = game.Do("wait 2", "click bookCells0#1", "wait 1");
                 Assert.Contains("labelDescName: label \"会说话的风筝\"", desc);
                 Assert.Contains("labelDescAuthor: label \"周青\"", desc);
             }
@@ -105,6 +104,37 @@ namespace BookGame.Tests
                 Play(game, i => i < 7);
                 Assert.Contains("本关被冻结", game.Until("labelLoseSmall"));
                 Assert.Contains("Chapter0/CD", game.Do("click ResultPanel/Window/btnContinue", "wait 1"));
+            }
+        }
+    
+        [Fact]
+        public void ChaptersPageByTenAndABookClosedToTheSchoolSaysSo()
+        {
+            using (Game game = new Game())
+            {
+                game.Start("02:00:00:00:00:03");
+                game.Until("btnLogin");
+                game.Quit();
+                game.Start("02:00:00:00:00:03");
+                game.Login("stu10004", "abc123");
+                game.Until("labelName");
+                game.Do("click btnReadExam");
+                game.Until("bookCells0/Name: label \"会说话的风筝\"");
+                Assert.Contains("本书暂不开放评测，如有需求请联系工作人员", game.Do("wait 2", "click bookCells0#1", "wait 1", "click btnRead", "wait 1"));
+                game.server.data.schools.Find(s => s.id == 3).specialFlag = 0;
+            }
+            using (Game game = new Game())
+            {
+                game.Start("02:00:00:00:00:99");
+                game.Login("stu10001", "abc123");
+                game.Until("labelName");
+                game.Do("click btnReadExam");
+                game.Until("bookCells0/Name: label \"会说话的风筝\"");
+                game.Do("wait 2", "click bookCells0#1", "wait 1", "click btnRead");
+                string first = game.Until("Right/Chapter4/Name: label \"第十章\"");
+                Assert.DoesNotContain("btnLastPage", first);
+                Assert.Contains("Left/Chapter0/Name: label \"第十一章\"", game.Do("click btnNextPage", "wait 1"));
+                Assert.Contains("labelChapterStar: label \"0/36\"", game.Do());
             }
         }
     }
