@@ -27,6 +27,8 @@ namespace Player
 
         static bool Clickable(GameObject go)
         {
+            if (go.GetComponents<Collider>().Any(c => !c.enabled))
+                return false;
             UIEventListener l = go.GetComponents<UIEventListener>().FirstOrDefault();
             UIButton b = go.GetComponents<UIButton>().FirstOrDefault();
             return (l != null && l.onClick != null) || (b != null && b.onClick.Count > 0) || go.GetComponents<UIToggle>().Any()

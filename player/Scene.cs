@@ -26,9 +26,10 @@ namespace Player
         /// <summary>What an array's parts are called, where the code reads their names ("L0", "R2").</summary>
         static readonly Dictionary<string, string> names = new Dictionary<string, string> { { "leftCell", "L" }, { "rightCell", "R" } };
 
-        /// <summary>Parts that sit inside another part of the same screen.</summary>
+        /// <summary>Parts that sit inside another part of the same screen ("." beside its window).</summary>
         static readonly Dictionary<string, string> inside = new Dictionary<string, string>
         {
+            { "windowResult", "." },
             { "btnSound", "windowSetting" }, { "btnModifyPwd", "windowSetting" }, { "btnFingerSet", "windowSetting" },
             { "btnQRCode", "windowSetting" }, { "btnLogout", "windowSetting" }, { "btnFace", "windowSetting" },
             { "windowSound", "windowSetting" }, { "windowModifyPwd", "windowSetting" }, { "windowFingerSet", "windowSetting" },
@@ -40,7 +41,7 @@ namespace Player
             { "btnDescClose", "windowDesc" }, { "gridName", "duplicateWindow" }, { "duplicateMask", "duplicateWindow" },
             { "labelCountdown", "windowCountdown" }, { "btnResultBack", "windowResult" }, { "go100", "windowResult" }, { "goCrown", "windowResult" },
             { "spriteStar", "windowResult" }, { "spriteBorder1", "windowResult" }, { "spriteBorder2", "windowResult" },
-            { "spriteScore1", "windowResult" }, { "spriteScore2", "windowResult" }, { "labelBook", "windowResult" },
+            { "spriteScore1", "windowResult" }, { "spriteHead", "windowResult" }, { "spriteScore2", "windowResult" }, { "labelBook", "windowResult" },
         };
 
         public static void Build()
@@ -215,6 +216,8 @@ namespace Player
                 Transform parent = window;
                 if (inside.TryGetValue(f.Name, out parentName) && made.ContainsKey(parentName))
                     parent = made[parentName].transform;
+                else if (parentName == "." && window.name == "Window")
+                    parent = window.parent;
                 object value = Part(f.Name, type, IsPrefab(f.Name) ? null : parent);
                 GameObject go = value is Component comp ? comp.gameObject : (GameObject)value;
                 made[f.Name] = go;

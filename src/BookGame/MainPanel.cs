@@ -411,6 +411,7 @@ namespace BookGame
 		public void login()
 		{
 			BooksPanel.instance.reqBook();      
+			ExamPanel.instance.startQueryExam();
 			checkFinger();
 			checkFace();
 			showPanel(true);

@@ -109,6 +109,7 @@ namespace BookGame
             GameManager.instance.disconnectServer();
             BlackPanel.instance.clear();
             AntiAddiction.instance.clear();
+            ExamPanel.instance.stopQueryExam();
             hidePanels();
             userData = new UserData();
             roomData.clear();

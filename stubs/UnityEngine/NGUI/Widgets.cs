@@ -123,8 +123,19 @@ public class UIInput : MonoBehaviour
 
 public class UIButton : MonoBehaviour
 {
-	public bool isEnabled = true;
 	public List<EventDelegate> onClick = new List<EventDelegate>();
+
+	/// <summary>A disabled button turns its collider off, so it can't be clicked.</summary>
+	public bool isEnabled
+	{
+		get { return Collider.enabled; }
+		set { Collider.enabled = value; }
+	}
+
+	Collider Collider
+	{
+		get { return GetComponents<Collider>().FirstOrDefault() ?? gameObject.AddComponent<BoxCollider>(); }
+	}
 
 	void OnClick()
 	{
