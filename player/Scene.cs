@@ -19,7 +19,7 @@ namespace Player
         static readonly Dictionary<string, int> counts = new Dictionary<string, int>
         {
             { "leftCell", 4 }, { "rightCell", 4 }, { "line", 4 }, { "rightPoint", 4 }, { "leftSelect", 4 },
-            { "leftMatch", 4 }, { "rightMatch", 4 }, { "bookCells", 4 }, { "bagCell", 8 }, { "labelWatch", 4 },
+            { "leftMatch", 4 }, { "rightMatch", 4 }, { "bookCells", 4 }, { "bagCell", 8 }, { "labelWatch", 10 },
             { "prefabCombo", 7 }, { "bookCellList", 3 },
         };
 
@@ -76,7 +76,14 @@ namespace Player
             root.transform.Find("Anchor/Effect");
             root.transform.Find("Effect");
             Screen<UIMgr>("UI Root", null);
-            Screen<EffectManager>("UI Root/EffectManager", null);
+            Screen<EffectManager>("UI Root/EffectManager", null, effects =>
+            {
+                // An effect shows as a sprite named after it.
+                foreach (FieldInfo f in typeof(EffectManager).GetFields().Where(f => f.FieldType == typeof(GameObject)))
+                    ((GameObject)f.GetValue(effects)).AddComponent<UISprite>().spriteName = f.Name;
+                foreach (GameObject combo in effects.prefabCombo)
+                    combo.AddComponent<UISprite>().spriteName = combo.name;
+            });
             Screen<LoginPanel>("UI Root/LoginPanel", false);
             Screen<MainPanel>("UI Root/MainPanel", false, panel =>
             {
@@ -111,7 +118,7 @@ namespace Player
             Screen<PvpMainPanel>("UI Root/PvpMainPanel", false);
             Screen<PvpFacePanel>("UI Root/PvpFacePanel", false);
             Screen<PvpRoomPanel>("UI Root/PvpRoomPanel", false);
-            Screen<Pvp11Panel>("UI Root/Pvp11Panel", false);
+            Screen<Pvp11Panel>("UI Root/Pvp11Panel", false, panel => Part("LineMatch", typeof(LineMatch), panel.transform.Find("Window/Question")));
             Screen<PvpResultPanel>("UI Root/PvpResultPanel", false);
             Screen<SchoolPKHall>("UI Root/SchoolPKHall", false);
             Screen<SchoolPKHallPanel>("UI Root/SchoolPKHallPanel", false);
@@ -120,7 +127,7 @@ namespace Player
             Screen<InterscholasticHall>("UI Root/InterscholasticHall", false);
             Screen<InterscholasticDetail>("UI Root/InterscholasticDetail", false);
             Screen<InterscholasticMatchPanel>("UI Root/InterscholasticMatchPanel", false);
-            Screen<InterscholasticRoomPanel>("UI Root/InterscholasticRoomPanel", false);
+            Screen<InterscholasticRoomPanel>("UI Root/InterscholasticRoomPanel", false, panel => Part("LineMatch", typeof(LineMatch), panel.transform.Find("Window/Question")));
             Screen<ConfirmPanelInter>("UI Root/ConfirmPanelInter", false);
             Screen<XmlOperation>("XmlOperation", null);
             Screen<MyXluaVm>("XLua", null);

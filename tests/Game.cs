@@ -17,8 +17,7 @@ namespace BookGame.Tests
         public readonly string serverData = Path.Combine(Path.GetTempPath(), "bookgame-test-" + Guid.NewGuid().ToString("N"));
         public readonly string playerData;
         public readonly server::GameServer.Server server;
-        Process player;
-        readonly BlockingCollection<string> lines = new BlockingCollection<string>();
+        readonly Pupil pupil;
         public readonly StringBuilder log = new StringBuilder();
 
         public Game()
@@ -28,6 +27,7 @@ namespace BookGame.Tests
             server = new server::GameServer.Server(serverData);
             server.log = s => { lock (log) log.AppendLine("server: " + s); };
             server.Start(0, 0);
+            pupil = new Pupil(this);
         }
 
         static void Copy(string from, string to)
@@ -47,16 +47,84 @@ namespace BookGame.Tests
         /// <summary>Starts the player; the device is a school's (its MAC registered) unless told otherwise.</summary>
         public void Start(string mac = "02:00:00:00:00:01", float speed = 4)
         {
+            pupil.Start(playerData, mac, speed);
+        }
+
+        /// <summary>A second pupil on another device, with its own data folder.</summary>
+        public Pupil Another(string mac, float speed = 4)
+        {
+            Pupil other = new Pupil(this);
+            other.Start(playerData + "-" + mac.Replace(":", ""), mac, speed);
+            return other;
+        }
+
+        public string Do(params string[] commands)
+        {
+            return pupil.Do(commands);
+        }
+
+        public string Until(string text, int seconds = 20)
+        {
+            return pupil.Until(text, seconds);
+        }
+
+        public string Login(string account, string password)
+        {
+            return pupil.Login(account, password);
+        }
+
+        public void Quit(bool kill = false)
+        {
+            pupil.Quit(kill);
+        }
+
+        public string Log()
+        {
+            lock (log)
+                return log.ToString();
+        }
+
+        public void Dispose()
+        {
+            Quit();
+            server.Stop();
+            foreach (string d in Directory.GetDirectories(Path.GetTempPath(), Path.GetFileName(serverData) + "*"))
+            {
+                try
+                {
+                    Directory.Delete(d, true);
+                }
+                catch (IOException)
+                {
+                }
+            }
+        }
+    }
+
+    /// <summary>A start of the player (the game as a pupil runs it), driven by its console commands.</summary>
+    public sealed class Pupil
+    {
+        readonly Game game;
+        Process player;
+        readonly BlockingCollection<string> lines = new BlockingCollection<string>();
+
+        internal Pupil(Game game)
+        {
+            this.game = game;
+        }
+
+        internal void Start(string data, string mac, float speed)
+        {
             ProcessStartInfo info = new ProcessStartInfo("dotnet");
-            foreach (string a in new[] { Path.Combine(AppContext.BaseDirectory, "player.dll"), "--tcp", "127.0.0.1:" + server.tcpPort,
-                "--http", "http://127.0.0.1:" + server.httpPort + "/", "--data", playerData, "--mac", mac, "--speed", speed.ToString(System.Globalization.CultureInfo.InvariantCulture) })
+            foreach (string a in new[] { Path.Combine(AppContext.BaseDirectory, "player.dll"), "--tcp", "127.0.0.1:" + game.server.tcpPort,
+                "--http", "http://127.0.0.1:" + game.server.httpPort + "/", "--data", data, "--mac", mac, "--speed", speed.ToString(System.Globalization.CultureInfo.InvariantCulture) })
                 info.ArgumentList.Add(a);
             info.RedirectStandardInput = info.RedirectStandardOutput = info.RedirectStandardError = true;
             info.StandardOutputEncoding = info.StandardErrorEncoding = Encoding.UTF8;
             info.StandardInputEncoding = new UTF8Encoding(false);
             player = Process.Start(info);
             player.OutputDataReceived += (s, e) => { if (e.Data != null) lines.Add(e.Data); };
-            player.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.AppendLine(e.Data); };
+            player.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (game.log) game.log.AppendLine(e.Data); };
             player.BeginOutputReadLine();
             player.BeginErrorReadLine();
         }
@@ -72,7 +140,7 @@ namespace BookGame.Tests
             string line;
             while (true)
             {
-                Assert.True(lines.TryTake(out line, 60000), "the player printed nothing for a minute:\n" + sb + Log());
+                Assert.True(lines.TryTake(out line, 60000), "the player printed nothing for a minute:\n" + sb + game.Log());
                 if (line == "--")
                     return sb.ToString();
                 sb.AppendLine(line);
@@ -89,14 +157,8 @@ namespace BookGame.Tests
                 if (screen.Contains(text))
                     return screen;
             }
-            Assert.Fail("the screen never showed " + text + ":\n" + screen + Log());
+            Assert.Fail("the screen never showed " + text + ":\n" + screen + game.Log());
             return screen;
-        }
-
-        public string Log()
-        {
-            lock (log)
-                return log.ToString();
         }
 
         /// <summary>Logs in with an account and password from the login screen.</summary>
@@ -107,31 +169,22 @@ namespace BookGame.Tests
             return Do("wait 1");
         }
 
-        public void Quit()
+        /// <summary>Quits; kill ends the process at once, as a dropped device would.</summary>
+        public void Quit(bool kill = false)
         {
             if (player != null && !player.HasExited)
             {
-                player.StandardInput.WriteLine("quit");
-                player.StandardInput.Flush();
-                if (!player.WaitForExit(10000))
+                if (!kill)
+                {
+                    player.StandardInput.WriteLine("quit");
+                    player.StandardInput.Flush();
+                }
+                if (kill || !player.WaitForExit(10000))
                     player.Kill();
+                player.WaitForExit();
             }
             player = null;
             while (lines.TryTake(out _))
-            {
-            }
-        }
-
-        public void Dispose()
-        {
-            Quit();
-            server.Stop();
-            try
-            {
-                Directory.Delete(serverData, true);
-                Directory.Delete(playerData, true);
-            }
-            catch (IOException)
             {
             }
         }

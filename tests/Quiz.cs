@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -5,7 +6,7 @@ using System.Xml.Linq;
 
 namespace BookGame.Tests
 {
-    /// <summary>A pupil answering the question on the screen, rightly or not, from the book's own answers.</summary>
+    /// <summary>A pupil answering the question on the screen, rightly or not, from the books' own answers.</summary>
     public static class Quiz
     {
         static Dictionary<string, string> Labels(string screen)
@@ -16,38 +17,47 @@ namespace BookGame.Tests
             return labels;
         }
 
-        static string Label(Dictionary<string, string> labels, string end)
+        /// <summary>The shown object whose path ends so (any case), or null.</summary>
+        static string Path(Dictionary<string, string> labels, string end)
         {
-            return labels.FirstOrDefault(l => l.Key.EndsWith(end)).Value;
+            return labels.Keys.FirstOrDefault(k => k.EndsWith(end, StringComparison.OrdinalIgnoreCase));
         }
 
-        /// <summary>Answers the question shown in the panel; returns the clicks made.</summary>
-        public static string[] Answer(string screen, string questionFile, bool right, string panel = "AnswerPanel")
+        static string Label(Dictionary<string, string> labels, string end)
+        {
+            string path = Path(labels, end);
+            return path == null ? null : labels[path];
+        }
+
+        /// <summary>
+        /// Answers the question shown (its text under question, the widgets beside it); returns
+        /// the clicks made. files are the question files of the books it may come from.
+        /// </summary>
+        public static string[] Answer(string screen, string[] files, bool right, string question = "AnswerPanel/Window/labelQuestion")
         {
             Dictionary<string, string> labels = Labels(screen);
-            string question = Label(labels, panel + "/Window/labelQuestion");
-            List<XElement> rows = XDocument.Load(questionFile).Root.Elements("table").Where(t => (string)t.Element("question") == question).ToList();
-            string word = Label(labels, "crossword/Answer");
+            string text = Label(labels, question);
+            List<XElement> rows = files.SelectMany(f => XDocument.Load(f).Root.Elements("table")).Where(t => (string)t.Element("question") == text).ToList();
+            string word = Path(labels, "crossword/Answer");
             if (word != null)
             {
                 string answer = (string)rows[0].Element("answer1");
                 if (!right)
                     answer = new string(answer.Reverse().ToArray()) == answer ? "错" + answer.Substring(1) : new string(answer.Reverse().ToArray());
+                List<string> cells = labels.Keys.Where(k => Regex.IsMatch(k, "crossword/Words/Word[0-9]+$", RegexOptions.IgnoreCase)).ToList();
                 List<string> clicks = new List<string>();
-                HashSet<string> used = new HashSet<string>();
                 foreach (char c in answer)
                 {
-                    string cell = labels.Where(l => l.Key.Contains("crossword/Words/Word") && l.Value == c.ToString() && !used.Contains(l.Key)).Select(l => l.Key).FirstOrDefault()
-                        ?? labels.Where(l => l.Key.Contains("crossword/Words/Word") && !used.Contains(l.Key)).Select(l => l.Key).First();
-                    used.Add(cell);
+                    string cell = cells.FirstOrDefault(k => labels[k] == c.ToString()) ?? cells.First();
+                    cells.Remove(cell);
                     clicks.Add("click " + cell);
                 }
                 return clicks.ToArray();
             }
-            if (Label(labels, "linematch/L0") != null)
+            if (Path(labels, "linematch/L0") != null)
             {
                 List<string> pairs = rows.SelectMany(r => new[] { "answer1", "answer2", "answer3", "answer4" }.Select(a => (string)r.Element(a))).Where(a => !string.IsNullOrEmpty(a)).ToList();
-                int count = labels.Keys.Count(k => Regex.IsMatch(k, "linematch/L[0-9]$"));
+                int count = labels.Keys.Count(k => Regex.IsMatch(k, "linematch/L[0-9]$", RegexOptions.IgnoreCase));
                 List<int> to = Enumerable.Range(0, count).Select(i =>
                 {
                     string target = pairs.First(p => p.StartsWith(Label(labels, "linematch/L" + i) + ">>")).Split(">>")[1];
@@ -55,13 +65,18 @@ namespace BookGame.Tests
                 }).ToList();
                 if (!right)
                     to = to.Skip(1).Take(1).Concat(to.Take(1)).Concat(to.Skip(2)).ToList();
-                return Enumerable.Range(0, count).SelectMany(i => new[] { "click linematch/L" + i, "click linematch/R" + to[i] }).ToArray();
+                return Enumerable.Range(0, count).SelectMany(i => new[] { "click " + Path(labels, "linematch/L" + i), "click " + Path(labels, "linematch/R" + to[i]) }).ToArray();
             }
             List<string> shown = Enumerable.Range(1, 4).Select(i => Label(labels, "choice/Answer" + i + "/Label")).ToList();
             XElement row = rows.First(r => (string)r.Element("answer1") == shown[0]);
             int rightAnswer = (int)row.Element("rightanswer");
             int pick = right ? rightAnswer : (rightAnswer % shown.Count(s => s != null)) + 1;
-            return new[] { "click " + panel + "/Window/choice/Answer" + pick };
+            return new[] { "click " + Path(labels, "choice/Answer" + pick + "/Label").Replace("/Label", string.Empty) };
+        }
+
+        public static string[] Answer(string screen, string file, bool right)
+        {
+            return Answer(screen, new[] { file }, right);
         }
     }
 }

@@ -353,9 +353,9 @@ namespace BookGame
             Global.roomData.clear();
             Global.roomData.roomID = m.roomID;
 
-            // A robot match plays from the one book the server picked. Other match types keep the
-            // book list set in begin.
-            if (Global.roomData.gameType == RoomData.GameType.PKRobot)
+            // A robot or PVP match plays from the one book the server picked. A school match keeps
+            // the book list set in begin.
+            if (Global.roomData.gameType == RoomData.GameType.PKRobot || Global.roomData.gameType == RoomData.GameType.PVP)
             {
                 Global.roomData.books.Clear();
                 Global.roomData.books.Add(m.bookID);
@@ -916,7 +916,7 @@ namespace BookGame
                 yield break;
             }
 
-            if (Global.roomData.gameType == RoomData.GameType.PKRobot)
+            if (Global.roomData.gameType == RoomData.GameType.PKRobot || Global.roomData.gameType == RoomData.GameType.PVP)
             {
                 // With no server result yet, the result is settled locally from the hp bars.
                 if (matchOver == null)
@@ -973,7 +973,7 @@ namespace BookGame
             // Type 3 reports the result at once, without the 2-second delay.
             if (m.type == 3) //强制中断比赛
             {
-                if (Global.roomData.gameType == RoomData.GameType.PKRobot)
+                if (Global.roomData.gameType == RoomData.GameType.PKRobot || Global.roomData.gameType == RoomData.GameType.PVP)
                 {
                     PvpResultPanel.instance.showResult(m);
                 }

@@ -43,14 +43,17 @@ namespace BookGame
             books.Clear();
         }
 
+        /// <summary>
+        /// 本人的身份（memberType）是否为房主
+        /// </summary>
         public bool isRoomOwner()
         {
-            return roomOwner == (uint)Global.userData.userID;
+            return memberType == RoomMemberType.roomOwner;
         }
 
         public bool isWatcher()
         {
-            return watcher.Contains((uint)Global.userData.userID);
+            return memberType == RoomMemberType.watcher;
         }
     }
 }

@@ -97,6 +97,7 @@ namespace GameServer
 			RegisterUser();
 			RegisterPvp();
 			RegisterBooks();
+			RegisterRooms();
 		}
 
 		void On(uint id, Handler handler)
@@ -187,6 +188,9 @@ namespace GameServer
 			lock (sessions)
 				sessions.Remove(session);
 			session.Close();
+			if (session.user != null)
+				lock (data)
+					Left(session.user);
 		}
 
 		public void Stop()

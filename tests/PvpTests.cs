@@ -1,0 +1,172 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace BookGame.Tests
+{
+    /// <summary>The PVP hall, rooms, the 1v1 duel and its result.</summary>
+    public class PvpTests
+    {
+        static string[] Books(Game game)
+        {
+            return new[] { game.FilePath("book/1/question.xml"), game.FilePath("book/2/question.xml") };
+        }
+
+        static void ToRoom(Pupil pupil, string account)
+        {
+            pupil.Login(account, "abc123");
+            pupil.Until("labelName");
+            pupil.Do("click btnPvp");
+            pupil.Until("PvpMainPanel/Window/btnMatch");
+            pupil.Do("click btnMatch", "click btnAutoMatch");
+        }
+
+        static Game RobotRoom(Action<Game> prepare = null)
+        {
+            Game game = new Game();
+            game.server.robotFrom = game.server.robotTo = 600000;
+            if (prepare != null)
+                prepare(game);
+            game.Start("02:00:00:00:00:99");
+            game.Login("stu10001", "abc123");
+            game.Until("labelName");
+            game.Do("click btnPvp");
+            game.Until("PvpMainPanel/Window/btnMatch");
+            game.Do("click btnMatch", "click btnAutoMatch");
+            game.Until("Slot1/Name: label \"机器人小智\"");
+            return game;
+        }
+
+        /// <summary>Answers each question as told until the result shows; returns the result screen.</summary>
+        static string Duel(Game game, Func<int, bool> right)
+        {
+            game.Do("wait 2", "click StartButton");
+            for (int i = 1; ; i++)
+            {
+                string screen = game.Until("Round: label \"" + i + "/", 40);
+                if (screen.Contains("PvpResultPanel/Window"))
+                    return screen;
+                screen = game.Until("Question/Question: label \"", 40);
+                game.Do(Quiz.Answer(screen, Books(game), right(i), "Pvp11Panel/Window/Question/Question"));
+                string next = game.Do("wait 3");
+                if (next.Contains("PvpResultPanel/Window"))
+                    return next;
+            }
+        }
+
+        [Fact]
+        public void TheHallShowsTheScoresAndAutoMatchReachesARoom()
+        {
+            using (Game game = RobotRoom())
+            {
+                string room = game.Do();
+                Assert.Contains("Member/Slot0/Name: label \"张小明\"", room);
+                Assert.Matches("Info/Bookname: label \"(森林读书会|会说话的风筝)\"", room);
+                Assert.Contains("StartButton: [click]", room);
+                game.Do("click PvpRoomPanel/Window/BackButton", "wait 1");
+                Assert.Contains("PvpFacePanel/Window/btnAutoMatch", game.Do());
+                Assert.Contains("labelPvpScore: label \"100\"", game.Do("click PvpFacePanel/Window/btnBack", "wait 1"));
+            }
+        }
+
+        [Fact]
+        public void TwoPupilsShareARoomThatTheyLeaveOrAreKickedFromOrTheOwnerDisbands()
+        {
+            using (Game game = new Game())
+            {
+                game.server.matchWaitMs = 10000;
+                Pupil a = game.Another("02:00:00:00:00:98");
+                Pupil b = game.Another("02:00:00:00:00:97");
+                ToRoom(a, "stu10003");
+                ToRoom(b, "stu10005");
+                Assert.Contains("正在下载书目。。。", a.Until("正在下载书目"));
+                Assert.Contains("StartButton: [click]", a.Until("Slot1/Name: label \"李小壮\""));
+                Assert.DoesNotContain("StartButton", b.Until("Slot0/Name: label \"李大壮\""));
+
+                b.Do("click PvpRoomPanel/Window/BackButton", "wait 1");
+                Assert.Contains("PvpFacePanel/Window/btnAutoMatch", b.Do());
+                Assert.DoesNotContain("Slot1/Name", a.Do("wait 1"));
+
+                a.Do("click PvpRoomPanel/Window/BackButton", "wait 1", "click btnAutoMatch");
+                b.Do("click btnAutoMatch");
+                b.Until("Slot0/Name: label \"李大壮\"");
+                var room = game.server.rooms.Values.First();
+                game.server.Kick(room.id, room.participant.id);
+                Assert.Contains("你被房主踢出了房间", b.Until("你被房主踢出了房间"));
+                b.Do("click ConfirmButton", "wait 1");
+
+                a.Do("click ConfirmButton", "click PvpRoomPanel/Window/BackButton", "wait 1", "click btnAutoMatch");
+                b.Do("click btnAutoMatch");
+                b.Until("Slot0/Name: label \"李大壮\"");
+                a.Do("click PvpRoomPanel/Window/BackButton");
+                Assert.Contains("房主离开了房间", b.Until("房主离开了房间"));
+                a.Quit();
+                b.Quit();
+            }
+        }
+
+        [Fact]
+        public void TheDuelRunsTheBooksQuestionsAndEndsInAWinLossOrDraw()
+        {
+            using (Game game = RobotRoom())
+            {
+                string win = Duel(game, i => true);
+                Assert.Contains("Result/Result: sprite \"胜利彩带\"", win);
+                Assert.Contains("Result/Winner/Name: label \"张小明\"", win);
+                Assert.Contains("prefabCombo0", game.Log() + win + string.Join("", game.server.rooms.Keys));
+            }
+            using (Game game = RobotRoom())
+            {
+                string loss = Duel(game, i => false);
+                Assert.Contains("Result/Result: sprite \"失败彩带\"", loss);
+                Assert.Contains("不要气馁，请继续加油！", loss);
+            }
+            using (Game game = RobotRoom(g => g.server.duelSeconds = 12))
+            {
+                game.Do("wait 2", "click StartButton");
+                string draw = game.Until("PvpResultPanel/Window", 40);
+                Assert.Contains("此局为平局，没有对应收益！", draw);
+            }
+        }
+
+        [Fact]
+        public void AnOpponentWhoLeavesOrNeverJoinsIsReported()
+        {
+            using (Game game = new Game())
+            {
+                game.server.matchWaitMs = 10000;
+                game.Start("02:00:00:00:00:99");
+                Pupil other = game.Another("02:00:00:00:00:98");
+                ToRoom(other, "stu10003");
+                game.Login("stu10001", "abc123");
+                game.Until("labelName");
+                game.Do("click btnPvp");
+                game.Until("PvpMainPanel/Window/btnMatch");
+                game.Do("click btnMatch", "click btnAutoMatch");
+                other.Until("Slot1/Name: label \"张小明\"");
+                other.Do("wait 2", "click StartButton");
+                game.Until("Pvp11Panel/Window/Round");
+                other.Until("Pvp11Panel/Window/Round");
+                game.Quit(true);
+                Assert.Contains("对方玩家已掉线！", other.Until("对方玩家已掉线！"));
+                other.Do("click ConfirmButton");
+            }
+            using (Game game = new Game())
+            {
+                game.server.matchWaitMs = 10000;
+                game.Start("02:00:00:00:00:99");
+                Pupil other = game.Another("02:00:00:00:00:98");
+                ToRoom(other, "stu10003");
+                game.Login("stu10001", "abc123");
+                game.Until("labelName");
+                game.Do("click btnPvp");
+                game.Until("PvpMainPanel/Window/btnMatch");
+                game.Do("click btnMatch", "click btnAutoMatch");
+                other.Until("Slot1/Name: label \"张小明\"");
+                game.Quit(true);
+                other.Do("wait 2", "click StartButton");
+                Assert.Contains("对方玩家未加入房间！", other.Until("对方玩家未加入房间！"));
+            }
+        }
+    }
+}
