@@ -37,20 +37,22 @@ namespace BookGame.Tests
             return game;
         }
 
-        /// <summary>Answers each question as told until the result shows; returns the result screen.</summary>
+        /// <summary>Answers each question as told until the result shows; returns every screen seen.</summary>
         static string Duel(Game game, Func<int, bool> right)
         {
             game.Do("wait 2", "click StartButton");
+            System.Text.StringBuilder seen = new System.Text.StringBuilder();
             for (int i = 1; ; i++)
             {
                 string screen = game.Until("Round: label \"" + i + "/", 40);
                 if (screen.Contains("PvpResultPanel/Window"))
-                    return screen;
+                    return seen.Append(screen).ToString();
                 screen = game.Until("Question/Question: label \"", 40);
-                game.Do(Quiz.Answer(screen, Books(game), right(i), "Pvp11Panel/Window/Question/Question"));
+                seen.Append(game.Do(Quiz.Answer(screen, Books(game), right(i), "Pvp11Panel/Window/Question/Question")));
                 string next = game.Do("wait 3");
+                seen.Append(next);
                 if (next.Contains("PvpResultPanel/Window"))
-                    return next;
+                    return seen.ToString();
             }
         }
 
@@ -90,6 +92,7 @@ namespace BookGame.Tests
                 a.Do("click PvpRoomPanel/Window/BackButton", "wait 1", "click btnAutoMatch");
                 b.Do("click btnAutoMatch");
                 b.Until("Slot0/Name: label \"李大壮\"");
+                b.Do("wait 3");
                 var room = game.server.rooms.Values.First();
                 game.server.Kick(room.id, room.participant.id);
                 Assert.Contains("你被房主踢出了房间", b.Until("你被房主踢出了房间"));
@@ -98,6 +101,7 @@ namespace BookGame.Tests
                 a.Do("click ConfirmButton", "click PvpRoomPanel/Window/BackButton", "wait 1", "click btnAutoMatch");
                 b.Do("click btnAutoMatch");
                 b.Until("Slot0/Name: label \"李大壮\"");
+                b.Do("wait 3");
                 a.Do("click PvpRoomPanel/Window/BackButton");
                 Assert.Contains("房主离开了房间", b.Until("房主离开了房间"));
                 a.Quit();
@@ -113,7 +117,7 @@ namespace BookGame.Tests
                 string win = Duel(game, i => true);
                 Assert.Contains("Result/Result: sprite \"胜利彩带\"", win);
                 Assert.Contains("Result/Winner/Name: label \"张小明\"", win);
-                Assert.Contains("prefabCombo0", game.Log() + win + string.Join("", game.server.rooms.Keys));
+                Assert.Contains("sprite \"prefabCombo0\"", win);
             }
             using (Game game = RobotRoom())
             {
