@@ -58,6 +58,7 @@ namespace Player
                 if (ahead > 0)
                     Thread.Sleep(ahead);
             }
+            Engine.DestroyAll();
             return 0;
         }
     }

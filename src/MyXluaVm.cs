@@ -59,7 +59,7 @@ public class MyXluaVm : MonoBehaviour
 
     IEnumerator LoadResourceCorotine(string resName, string filePath)
     {
-        var request = UnityWebRequest.GetAssetBundle("http://203.0.113.10:82/ftp/AssetBundles/" + filePath);
+        var request = UnityWebRequest.GetAssetBundle(fileUrl + filePath);
         yield return request.SendWebRequest();
         AssetBundle ab = (request.downloadHandler as DownloadHandlerAssetBundle).assetBundle;
         GameObject go = ab.LoadAsset<GameObject>(resName);

@@ -35,6 +35,7 @@ public class XmlOperation : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        CreateXml(xmlPath);
     }
 
     /// <summary>

@@ -86,5 +86,22 @@ namespace BookGame.Tests
                 Assert.Contains("btnLogin", game.Until("btnLogin"));
             }
         }
+    
+        [Fact]
+        public void TheDownloadedLuaRunsAtTheNextStartAndWhenTheGameStops()
+        {
+            using (Game game = new Game())
+            {
+                game.Start();
+                game.Until("btnLogin");
+                game.Quit();
+                Assert.True(File.Exists(Path.Combine(game.playerData, "persistent", "MyLuaFile", "myLuaFile.lua.txt")));
+                game.Start();
+                Assert.Contains("labelVersion: label \"v1.0.0 (lua)\"", game.Until("btnLogin"));
+                game.Quit();
+                Assert.Contains("[lua] [util]\tmyLuaFile loaded", game.Log());
+                Assert.Contains("[lua] [util]\tmyLuaDisable ran", game.Log());
+            }
+        }
     }
 }

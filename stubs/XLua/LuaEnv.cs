@@ -16,7 +16,21 @@ namespace XLua
 		public LuaEnv()
 		{
 			lua = new KeraLua.Lua();
+			lua.Encoding = System.Text.Encoding.UTF8;
 			translator = new ObjectTranslator(lua);
+			// print goes to the log, as xLua sends it to Unity's.
+			LuaFunction print = L =>
+			{
+				KeraLua.Lua s = KeraLua.Lua.FromIntPtr(L);
+				string[] parts = new string[s.GetTop()];
+				for (int i = 0; i < parts.Length; i++)
+					parts[i] = s.ToString(i + 1, true);
+				s.Pop(parts.Length);
+				Console.Error.WriteLine("[lua] " + string.Join("\t", parts));
+				return 0;
+			};
+			loaders.Add(print);
+			lua.Register("print", print);
 		}
 
 		/// <summary>Adds a searcher to package.searchers, after the preload one.</summary>

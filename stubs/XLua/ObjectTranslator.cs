@@ -62,9 +62,9 @@ namespace XLua
 			wrapRef = lua.Ref(LuaRegistry.Index);
 			errorRef = lua.Ref(LuaRegistry.Index);
 			lua.NewTable();
-			lua.NewTable();
 			lua.PushString("CS");
 			lua.SetField(-2, "__ns");
+			lua.NewTable();
 			PushFunction(Import);
 			lua.SetField(-2, "__index");
 			lua.PushCopy(-1);
@@ -132,7 +132,18 @@ return ERR, wrap, meta, class";
 		/// <summary>Pushes a C# function, wrapped so that what luaL_error returned is raised in Lua.</summary>
 		internal void PushFunction(LuaDLL.lua_CSFunction fn)
 		{
-			LuaFunction f = L => fn(L);
+			LuaFunction f = L =>
+			{
+				try
+				{
+					return fn(L);
+				}
+				catch (Exception e)
+				{
+					PushError(L, "c# exception:" + e.GetBaseException().Message);
+					return 2;
+				}
+			};
 			keepAlive.Add(f);
 			lua.RawGetInteger(LuaRegistry.Index, wrapRef);
 			lua.PushCFunction(f);
@@ -338,7 +349,8 @@ return ERR, wrap, meta, class";
 		int Import(IntPtr L)
 		{
 			KeraLua.Lua s = KeraLua.Lua.FromIntPtr(L);
-			s.GetField(1, "__ns");
+			s.PushString("__ns");
+			s.RawGet(1);
 			string ns = s.ToString(-1);
 			string key = s.ToString(2);
 			s.Pop(1);
@@ -495,7 +507,8 @@ return ERR, wrap, meta, class";
 		{
 			KeraLua.Lua s = KeraLua.Lua.FromIntPtr(L);
 			int count = s.GetTop() - first + 1;
-			MethodInfo m = overloads.FirstOrDefault(x => x.GetParameters().Length == count);
+			MethodInfo m = overloads.FirstOrDefault(x => x.GetParameters().Length == count
+				&& x.GetParameters().Select((p, i) => Fits(L, first + i, p.ParameterType)).All(ok => ok));
 			if (m == null)
 				return LuaDLL.Lua.luaL_error(L, "invalid arguments to " + overloads[0].DeclaringType.FullName + "." + overloads[0].Name);
 			object target = m.IsStatic ? null : FastGetCSObj(L, 1);
@@ -516,6 +529,29 @@ return ERR, wrap, meta, class";
 				return 0;
 			Push(L, r);
 			return 1;
+		}
+
+		/// <summary>Whether the Lua value can be handed to a parameter of the type.</summary>
+		bool Fits(IntPtr L, int index, Type type)
+		{
+			switch (KeraLua.Lua.FromIntPtr(L).Type(index))
+			{
+				case LuaType.Nil:
+					return !type.IsValueType;
+				case LuaType.Boolean:
+					return type == typeof(bool) || type == typeof(object);
+				case LuaType.Number:
+					return type.IsPrimitive || type.IsEnum || type == typeof(object);
+				case LuaType.String:
+					return type == typeof(string) || type == typeof(byte[]) || type == typeof(object);
+				case LuaType.Function:
+					return typeof(Delegate).IsAssignableFrom(type);
+				case LuaType.UserData:
+					object o = FastGetCSObj(L, index);
+					return o == null || type.IsInstanceOfType(o);
+				default:
+					return type == typeof(object);
+			}
 		}
 
 		/// <summary>

@@ -49,6 +49,13 @@ namespace UnityEngine
 				mainThread.Enqueue(action);
 		}
 
+		/// <summary>At quit, as Unity does, every object is destroyed (OnDisable, OnDestroy).</summary>
+		public static void DestroyAll()
+		{
+			foreach (GameObject root in roots.ToArray())
+				DestroyNow(root);
+		}
+
 		/// <summary>What the start puts in a prefab of that name (the scene's prefabs are not written).</summary>
 		public static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
 
