@@ -44,6 +44,15 @@ namespace Player
             { "spriteScore1", "windowResult" }, { "spriteHead", "windowResult" }, { "spriteScore2", "windowResult" }, { "labelBook", "windowResult" },
         };
 
+        /// <summary>Tabs: toggles of one group, one on at a time.</summary>
+        static readonly string[][] groups =
+        {
+            new[] { "UI Root/SchoolPKHall/Toggles/SchoolPK", "UI Root/SchoolPKHall/Toggles/Interscholastic" },
+            new[] { "UI Root/SchoolPKHallPanel/Window/Toggles/Notstarted", "UI Root/SchoolPKHallPanel/Window/Toggles/Playing", "UI Root/SchoolPKHallPanel/Window/Toggles/Finish" },
+            new[] { "UI Root/SchoolPKHallPanel/WindowRank/Toggles2/Grade", "UI Root/SchoolPKHallPanel/WindowRank/Toggles2/Player" },
+            new[] { "UI Root/BagPanel/Window/toggleClothes", "UI Root/BagPanel/Window/togglePet" },
+        };
+
         public static void Build()
         {
             // The object HotUpdate sits on comes first, so it starts the game before the screens start.
@@ -131,6 +140,14 @@ namespace Player
             Screen<ConfirmPanelInter>("UI Root/ConfirmPanelInter", false);
             Screen<XmlOperation>("XmlOperation", null);
             Screen<MyXluaVm>("XLua", null);
+
+            for (int g = 0; g < groups.Length; g++)
+                foreach (string path in groups[g])
+                {
+                    string[] parts = path.Split('/');
+                    GameObject top = Engine.Roots.First(r => r.name == parts[0]);
+                    top.transform.Find(string.Join("/", parts.Skip(1))).GetComponent<UIToggle>().group = g + 1;
+                }
         }
 
         /// <summary>

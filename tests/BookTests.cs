@@ -65,7 +65,7 @@ namespace BookGame.Tests
                 game.server.Record(1001, 1, 1).frozenUntil = System.DateTime.Now.AddMinutes(2);
                 game.Do("click ChapterPanel/Window/btnBack", "wait 1", "click bookCells0#2", "wait 1", "click btnRead", "wait 1");
                 Assert.Contains("CD: label \"01:5", game.Do());
-                Assert.Contains("请在1分5", game.Do("click Chapter0#1", "wait 1"));
+                game.Expect("请在1分5", "click Chapter0#1");
             }
         }
 
@@ -98,12 +98,12 @@ namespace BookGame.Tests
                 game.Do("click Chapter0#1");
                 string result = Play(game, i => true);
                 Assert.Contains("ResultPanel/Window/labelEvaluate: label \"3 星\"", game.Until("labelEvaluate"));
-                Assert.Contains("labelGold: label \"30\"", game.Do("wait 3"));
+                game.Expect("labelGold: label \"30\"", "wait 3");
                 Assert.Contains("张小明", game.Do());
                 game.Do("click ResultPanel/Window/btnReplay");
                 Play(game, i => i < 7);
                 Assert.Contains("本关被冻结", game.Until("labelLoseSmall"));
-                Assert.Contains("Chapter0/CD", game.Do("click ResultPanel/Window/btnContinue", "wait 1"));
+                game.Expect("Chapter0/CD", "click ResultPanel/Window/btnContinue");
             }
         }
     
@@ -120,7 +120,7 @@ namespace BookGame.Tests
                 game.Until("labelName");
                 game.Do("click btnReadExam");
                 game.Until("bookCells0/Name: label \"会说话的风筝\"");
-                Assert.Contains("本书暂不开放评测，如有需求请联系工作人员", game.Do("wait 2", "click bookCells0#1", "wait 1", "click btnRead", "wait 1"));
+                game.Expect("本书暂不开放评测，如有需求请联系工作人员", "wait 2", "click bookCells0#1", "wait 1", "click btnRead");
                 game.server.data.schools.Find(s => s.id == 3).specialFlag = 0;
             }
             using (Game game = new Game())
@@ -133,7 +133,7 @@ namespace BookGame.Tests
                 game.Do("wait 2", "click bookCells0#1", "wait 1", "click btnRead");
                 string first = game.Until("Right/Chapter4/Name: label \"第十章\"");
                 Assert.DoesNotContain("btnLastPage", first);
-                Assert.Contains("Left/Chapter0/Name: label \"第十一章\"", game.Do("click btnNextPage", "wait 1"));
+                game.Expect("Left/Chapter0/Name: label \"第十一章\"", "click btnNextPage");
                 Assert.Contains("labelChapterStar: label \"0/36\"", game.Do());
             }
         }

@@ -64,7 +64,7 @@ namespace BookGame.Tests
                 string low = Sit(game, 2);
                 Assert.Contains("spriteHead: sprite \"60分以下\"", low);
                 Assert.DoesNotContain("spriteStar", low);
-                Assert.Contains("MainPanel/Window/btnBag", game.Do("click btnResultBack", "wait 1"));
+                game.Expect("MainPanel/Window/btnBag", "click btnResultBack");
                 Assert.Contains("bgm: MainPanel volume 1", game.Log().Split("spriteHead").Last() + game.Log());
             }
         }

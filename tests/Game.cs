@@ -50,6 +50,12 @@ namespace BookGame.Tests
             pupil.Start(playerData, mac, speed);
         }
 
+        /// <summary>The pupil Start starts.</summary>
+        public Pupil First
+        {
+            get { return pupil; }
+        }
+
         /// <summary>A second pupil on another device, with its own data folder.</summary>
         public Pupil Another(string mac, float speed = 4)
         {
@@ -71,6 +77,11 @@ namespace BookGame.Tests
         public string Login(string account, string password)
         {
             return pupil.Login(account, password);
+        }
+
+        public string Expect(string text, params string[] commands)
+        {
+            return pupil.Expect(text, commands);
         }
 
         public void Quit(bool kill = false)
@@ -159,6 +170,13 @@ namespace BookGame.Tests
             }
             Assert.Fail("the screen never showed " + text + ":\n" + screen + game.Log());
             return screen;
+        }
+
+        /// <summary>Runs the commands, then waits until the screen shows the text.</summary>
+        public string Expect(string text, params string[] commands)
+        {
+            string shown = Do(commands);
+            return shown.Contains(text) ? shown : Until(text);
         }
 
         /// <summary>Logs in with an account and password from the login screen.</summary>

@@ -33,31 +33,30 @@ namespace BookGame.Tests
             {
                 game.Start();
                 game.Until("btnLogin");
-                string Try(string account, string password)
+                void Try(string text, string account, string password)
                 {
-                    string shown = game.Do("type inputStudentID " + account, "type inputPassword " + password, "click btnLogin", "wait 1");
+                    game.Expect(text, "wait 1", "type inputStudentID " + account, "type inputPassword " + password, "click btnLogin");
                     game.Do("click ConfirmButton");
-                    return shown;
                 }
-                Assert.Contains("请输入账号", Try("", "abc123"));
-                Assert.Contains("请输入密码", Try("stu10001", ""));
-                Assert.Contains("账号只能输入由数字和字母组成", Try("stu-10001", "abc123"));
-                Assert.Contains("账号或密码错误", Try("stu10001", "wrong1"));
-                Assert.Contains("账号或密码错误", Try("nobody01", "abc123"));
+                Try("请输入账号", "", "abc123");
+                Try("请输入密码", "stu10001", "");
+                Try("账号只能输入由数字和字母组成", "stu-10001", "abc123");
+                Try("账号或密码错误", "stu10001", "wrong1");
+                Try("账号或密码错误", "nobody01", "abc123");
                 game.server.data.minVersion = "9.0.0";
-                Assert.Contains("当前版本太低，请更新版本", Try("stu10001", "abc123"));
+                Try("当前版本太低，请更新版本", "stu10001", "abc123");
                 game.server.data.minVersion = "1.0.0";
                 DateTime now = DateTime.Now;
                 game.server.data.schools[0].noPlayFrom = (ushort)(now.AddHours(-1).Hour * 100);
                 game.server.data.schools[0].noPlayTo = (ushort)(now.AddHours(1).Hour * 100 + 59);
-                Assert.Contains("之间是系统休息时间！", Try("stu10001", "abc123"));
+                Try("之间是系统休息时间！", "stu10001", "abc123");
                 game.server.data.schools[0].noPlayFrom = game.server.data.schools[0].noPlayTo = 0;
                 game.server.data.users[0].restUntil = now.AddMinutes(5);
-                Assert.Contains("您需要再休息:5分", Try("stu10001", "abc123"));
+                Try("您需要再休息:5分", "stu10001", "abc123");
                 game.server.data.users[0].restUntil = DateTime.MinValue;
-                Assert.Contains("无效的二维码", game.Do("click btnQrcode", "scan NOT-A-CODE", "wait 1"));
+                game.Expect("无效的二维码", "click btnQrcode", "scan NOT-A-CODE");
                 game.Do("click ConfirmButton");
-                Assert.Contains("指纹匹配失败", game.Do("click btnFinger", "finger FP-0000", "wait 1"));
+                game.Expect("指纹匹配失败", "click btnFinger", "finger FP-0000");
             }
         }
 
@@ -95,7 +94,7 @@ namespace BookGame.Tests
             {
                 game.Start();
                 game.Until("btnLogin");
-                Assert.Contains("指纹采集失败：手指移开", game.Do("click btnFinger", "finger -1|手指移开", "wait 1"));
+                game.Expect("指纹采集失败：手指移开", "click btnFinger", "finger -1|手指移开");
                 game.Do("click ConfirmButton", "click btnFinger", "finger FP-1002");
                 Assert.Contains("labelName: label \"赵小梅\"", game.Until("labelName"));
             }
@@ -187,14 +186,14 @@ namespace BookGame.Tests
             {
                 game.Start(Private);
                 game.Until("btnLogin");
-                Assert.Contains("成功注册机器码: " + Private, game.Do("type inputStudentID 3", "type inputPassword hbtest2016", "click btnLogin", "wait 1"));
+                game.Expect("成功注册机器码: " + Private, "type inputStudentID 3", "type inputPassword hbtest2016", "click btnLogin");
                 Assert.Contains(game.server.data.devices, d => d.mac == Private && d.school == 3);
                 game.Do("click ConfirmButton");
-                Assert.Contains("测试版本测试版本", game.Do("type inputPassword sxlmdebug", "click btnLogin", "wait 1"));
-                Assert.DoesNotContain("测试版本测试版本", game.Do("type inputPassword sxlmrelease", "click btnLogin", "wait 1"));
+                game.Expect("测试版本测试版本", "wait 1", "type inputPassword sxlmdebug", "click btnLogin");
+                Assert.DoesNotContain("测试版本测试版本", game.Do("wait 1", "type inputPassword sxlmrelease", "click btnLogin", "wait 1"));
                 game.Do("type inputPassword sxlmkilllauncher", "click btnLogin", "wait 1");
                 Assert.Contains("device: KillLauncher()", game.Log());
-                Assert.Contains("PvpMainPanel/Window", game.Do("type inputPassword sxlmpvp", "click btnLogin", "wait 1"));
+                game.Expect("PvpMainPanel/Window", "wait 1", "type inputPassword sxlmpvp", "click btnLogin");
             }
         }
     }

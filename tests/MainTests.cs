@@ -81,7 +81,7 @@ namespace BookGame.Tests
                 game.Do("click btnModifyPwd");
                 string Change(string old, string new1, string new2)
                 {
-                    string shown = game.Do("type inputOldPwd " + old, "type inputNewPwd1 " + new1, "type inputNewPwd2 " + new2, "click btnSavePwd", "wait 1");
+                    string shown = game.Expect("ConfirmPanel/Window/Title", "type inputOldPwd " + old, "type inputNewPwd1 " + new1, "type inputNewPwd2 " + new2, "click btnSavePwd");
                     game.Do("click ConfirmButton");
                     return shown;
                 }
@@ -109,9 +109,9 @@ namespace BookGame.Tests
                 game.Start();
                 game.Login("stu10001", "abc123");
                 Assert.Contains("你还没有录过指纹", game.Until("labelName"));
-                Assert.Contains("指纹采集失败：太轻", game.Do("click ConfirmButton", "wait 1", "finger -1|太轻", "wait 1"));
+                game.Expect("指纹采集失败：太轻", "click ConfirmButton", "wait 1", "finger -1|太轻");
                 game.Do("click ConfirmButton", "click btnSetting", "click btnFingerSet", "click windowFingerSet/SaveButton", "wait 1");
-                Assert.Contains("指纹采集成功", game.Do("finger FP-NEW-1001", "wait 1"));
+                game.Expect("指纹采集成功", "finger FP-NEW-1001");
                 game.Do("click ConfirmButton", "click btnSetting", "click btnLogout", "click ConfirmButton", "wait 1");
                 game.Until("btnLogin");
                 game.Do("click btnFinger", "finger FP-NEW-1001");
@@ -126,7 +126,7 @@ namespace BookGame.Tests
             {
                 Assert.Matches("windowQRCode/textureQRCode: texture [0-9]+x[0-9]+", game.Do("click btnSetting", "click btnQRCode"));
                 game.Do("click btnSetting", "click btnFace");
-                Assert.Contains("识别图像成功", game.Do("scan 张小明的脸", "wait 1"));
+                game.Expect("识别图像成功", "scan 张小明的脸");
                 game.Do("click ConfirmButton", "click btnSetting", "click btnLogout", "click ConfirmButton", "wait 1");
                 game.Until("btnLogin");
                 game.Do("click btnFace", "scan 张小明的脸");
@@ -145,7 +145,7 @@ namespace BookGame.Tests
                 Assert.Contains("labelTitle: label \"阅读能手\"", card);
                 Assert.DoesNotContain("UsrInfoPanel/Window/labelName", game.Do("click UsrInfoPanel/Window/btnBack"));
                 game.Do("click btnRank", "wait 1");
-                Assert.Contains("UsrInfoPanel/Window/labelName: label \"李大壮\"", game.Do("click prefabRank(Clone)#1", "wait 1"));
+                game.Expect("UsrInfoPanel/Window/labelName: label \"李大壮\"", "click prefabRank(Clone)#1");
             }
         }
 
@@ -161,7 +161,7 @@ namespace BookGame.Tests
                 Assert.Contains("请选择服装", game.Do("click btnUse"));
                 game.Do("click ConfirmButton", "click bagCell0", "click btnUse", "wait 1");
                 Assert.Contains("Character/男魔法师套装(Clone)", game.Do());
-                Assert.Contains("装备衣服失败", game.Do("click bagCell1", "click btnUse", "wait 1"));
+                game.Expect("装备衣服失败", "click bagCell1", "click btnUse");
                 game.Do("click ConfirmButton", "click togglePet", "click bagCell0", "click btnUse", "wait 1");
                 Assert.Contains("哈士奇(Clone)", game.Do());
             }
@@ -179,7 +179,7 @@ namespace BookGame.Tests
             using (Game game = LoggedIn(prepare: g => { g.server.data.config["playTime"] = "3"; g.server.data.config["restTime"] = "30"; }))
             {
                 Assert.Contains("您今日使用已经超过3秒,根据健康规则,您需要下线30秒后", game.Until("健康系统"));
-                Assert.Contains("您需要再休息:", game.Do("click ConfirmButton", "wait 2"));
+                game.Expect("您需要再休息:", "click ConfirmButton");
                 game.Do("click btnSetting", "click btnLogout", "click ConfirmButton", "wait 1");
                 game.Login("stu10001", "abc123");
                 Assert.Contains("【健康规则】", game.Until("您需要再休息:"));

@@ -41,19 +41,7 @@ namespace BookGame.Tests
         static string Duel(Game game, Func<int, bool> right)
         {
             game.Do("wait 2", "click StartButton");
-            System.Text.StringBuilder seen = new System.Text.StringBuilder();
-            for (int i = 1; ; i++)
-            {
-                string screen = game.Until("Round: label \"" + i + "/", 40);
-                if (screen.Contains("PvpResultPanel/Window"))
-                    return seen.Append(screen).ToString();
-                screen = game.Until("Question/Question: label \"", 40);
-                seen.Append(game.Do(Quiz.Answer(screen, Books(game), right(i), "Pvp11Panel/Window/Question/Question")));
-                string next = game.Do("wait 3");
-                seen.Append(next);
-                if (next.Contains("PvpResultPanel/Window"))
-                    return seen.ToString();
-            }
+            return Quiz.Duel(game.First, Books(game), right, "PvpResultPanel/Window");
         }
 
         [Fact]
@@ -65,9 +53,10 @@ namespace BookGame.Tests
                 Assert.Contains("Member/Slot0/Name: label \"张小明\"", room);
                 Assert.Matches("Info/Bookname: label \"(森林读书会|会说话的风筝)\"", room);
                 Assert.Contains("StartButton: [click]", room);
-                game.Do("click PvpRoomPanel/Window/BackButton", "wait 1");
-                Assert.Contains("PvpFacePanel/Window/btnAutoMatch", game.Do());
-                Assert.Contains("labelPvpScore: label \"100\"", game.Do("click PvpFacePanel/Window/btnBack", "wait 1"));
+                game.Do("click PvpRoomPanel/Window/BackButton");
+                game.Until("PvpFacePanel/Window/btnAutoMatch");
+                game.Do("click PvpFacePanel/Window/btnBack");
+                Assert.Contains("labelPvpScore: label \"100\"", game.Until("labelPvpScore"));
             }
         }
 
@@ -81,8 +70,8 @@ namespace BookGame.Tests
                 Pupil b = game.Another("02:00:00:00:00:97");
                 ToRoom(a, "stu10003");
                 ToRoom(b, "stu10005");
-                Assert.Contains("正在下载书目。。。", a.Until("正在下载书目"));
                 Assert.Contains("StartButton: [click]", a.Until("Slot1/Name: label \"李小壮\""));
+                Assert.Matches("GET /book/[0-9]+/question.xml 200", game.Log());
                 Assert.DoesNotContain("StartButton", b.Until("Slot0/Name: label \"李大壮\""));
 
                 b.Do("click PvpRoomPanel/Window/BackButton", "wait 1");

@@ -56,8 +56,11 @@ namespace BookGame.Tests
             }
             if (Path(labels, "linematch/L0") != null)
             {
-                List<string> pairs = rows.SelectMany(r => new[] { "answer1", "answer2", "answer3", "answer4" }.Select(a => (string)r.Element(a))).Where(a => !string.IsNullOrEmpty(a)).ToList();
                 int count = labels.Keys.Count(k => Regex.IsMatch(k, "linematch/L[0-9]$", RegexOptions.IgnoreCase));
+                List<string> rights = Enumerable.Range(0, count).Select(k => Label(labels, "linematch/R" + k)).ToList();
+                // Several questions share the text; the one whose pairs are all on the screen.
+                List<string> pairs = rows.Select(r => new[] { "answer1", "answer2", "answer3", "answer4" }.Select(a => (string)r.Element(a)).Where(a => !string.IsNullOrEmpty(a)).ToList())
+                    .First(ps => ps.All(p => rights.Contains(p.Split(">>")[1])));
                 List<int> to = Enumerable.Range(0, count).Select(i =>
                 {
                     string target = pairs.First(p => p.StartsWith(Label(labels, "linematch/L" + i) + ">>")).Split(">>")[1];
@@ -77,6 +80,39 @@ namespace BookGame.Tests
         public static string[] Answer(string screen, string file, bool right)
         {
             return Answer(screen, new[] { file }, right);
+        }
+
+        /// <summary>
+        /// Plays a duel until the screen shows the end text: each round's question is answered
+        /// once (rightly as told), when its text and widgets are on the screen. Returns every
+        /// screen seen.
+        /// </summary>
+        public static string Duel(Pupil pupil, string[] files, Func<int, bool> right, string end)
+        {
+            System.Text.StringBuilder seen = new System.Text.StringBuilder();
+            int answered = 0;
+            for (int tries = 0; tries < 400; tries++)
+            {
+                string screen = pupil.Do("wait 0.5");
+                seen.Append(screen);
+                if (screen.Contains(end))
+                    return seen.ToString();
+                Match round = Regex.Match(screen, "Pvp11Panel/Window/Round: label \"([0-9]+)/");
+                if (!round.Success || int.Parse(round.Groups[1].Value) <= answered || !screen.Contains("Pvp11Panel/Window/Question/Question: label"))
+                    continue;
+                string[] clicks;
+                try
+                {
+                    clicks = Answer(screen, files, right(int.Parse(round.Groups[1].Value)), "Pvp11Panel/Window/Question/Question");
+                }
+                catch (InvalidOperationException)
+                {
+                    continue;
+                }
+                answered = int.Parse(round.Groups[1].Value);
+                seen.Append(pupil.Do(clicks));
+            }
+            throw new Xunit.Sdk.XunitException("the duel never showed " + end + ":\n" + seen);
         }
     }
 }

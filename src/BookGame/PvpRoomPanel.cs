@@ -90,8 +90,8 @@ namespace BookGame {
             NetManager.instance.sendMessage(reqInfo, SEVER_TYPE.GAME_SERVER);
         }
         /// <summary>
-        /// Rebuilds the room from scratch. clear() drops members and books from any earlier room
-        /// before the new list is applied.
+        /// Rebuilds the room from scratch. clear() drops the members of any earlier room before the
+        /// new list is applied.
         /// </summary>
         private void recRoomInfo(int id, byte[] data)
         {

@@ -295,4 +295,128 @@ namespace BookMsg {
 		Start = 1,
 		Finish = 4,
 	}
+
+	/// <summary>
+	/// 海选：取题
+	/// </summary>
+	public class ReqSchoolPKSelection : MsgHead {
+		public uint matchId;
+
+		public ReqSchoolPKSelection()
+			: base() {
+			protocol_id = 3420;
+		}
+
+		public ReqSchoolPKSelection(byte[] buf): base() {
+			ByteArray ba = new ByteArray(buf);
+			getData(ba);
+		}
+
+		public override void packData(ByteArray ba) {
+			packHeader(ba);
+
+			ba.write(matchId);
+
+			packTail(ba);
+		}
+	}
+
+	public class RecSchoolPKSelection : MsgHead {
+		public uint matchId;
+		public uint leftTime;
+		public List<QuestionInfo> listQuestion;
+
+		public RecSchoolPKSelection()
+			: base() {
+			listQuestion = new List<QuestionInfo>();
+			protocol_id = 13420;
+		}
+
+		public RecSchoolPKSelection(byte[] buf): base() {
+			listQuestion = new List<QuestionInfo>();
+			ByteArray ba = new ByteArray(buf);
+			getData(ba);
+		}
+
+		public override void getData(ByteArray ba) {
+			getHeader(ba);
+
+			ba.read(ref matchId);
+			ba.read(ref leftTime);
+			UInt16 listQuestionCount = 0;
+			ba.read(ref listQuestionCount);
+			for(UInt16 i=0;i<listQuestionCount;i++) {
+				QuestionInfo item = new QuestionInfo();
+				ba.read(ref item.bookID);
+				ba.read(ref item.questionID);
+				listQuestion.Add(item);
+			}
+		}
+	}
+
+	/// <summary>
+	/// 淘汰赛：本阶段的对阵，roomId 为本人的对决房间（0 为没有）
+	/// </summary>
+	public class ReqSchoolPKElimination : MsgHead {
+		public uint matchId;
+
+		public ReqSchoolPKElimination()
+			: base() {
+			protocol_id = 3430;
+		}
+
+		public ReqSchoolPKElimination(byte[] buf): base() {
+			ByteArray ba = new ByteArray(buf);
+			getData(ba);
+		}
+
+		public override void packData(ByteArray ba) {
+			packHeader(ba);
+
+			ba.write(matchId);
+
+			packTail(ba);
+		}
+	}
+
+	public class RecSchoolPKElimination : MsgHead {
+		public uint matchId;
+		public byte stage;
+		public uint mvp;
+		public uint roomId;
+		public List<SchoolPKEliminationInfo> listElimination;
+
+		public RecSchoolPKElimination()
+			: base() {
+			listElimination = new List<SchoolPKEliminationInfo>();
+			protocol_id = 13430;
+		}
+
+		public RecSchoolPKElimination(byte[] buf): base() {
+			listElimination = new List<SchoolPKEliminationInfo>();
+			ByteArray ba = new ByteArray(buf);
+			getData(ba);
+		}
+
+		public override void getData(ByteArray ba) {
+			getHeader(ba);
+
+			ba.read(ref matchId);
+			ba.read(ref stage);
+			ba.read(ref mvp);
+			ba.read(ref roomId);
+			UInt16 listEliminationCount = 0;
+			ba.read(ref listEliminationCount);
+			for(UInt16 i=0;i<listEliminationCount;i++) {
+				SchoolPKEliminationInfo item = new SchoolPKEliminationInfo();
+				ba.read(ref item.userId1);
+				ba.read(ref item.userId2);
+				ba.read(ref item.score1);
+				ba.read(ref item.score2);
+				ba.read(ref item.winner);
+				ba.read(ref item.roomState);
+				listElimination.Add(item);
+			}
+		}
+	}
 }

@@ -35,12 +35,14 @@ namespace BookGame
         public RoomState state;
         public Action onError;
 
+        /// <summary>
+        /// 清除成员；书目保留，校内PK的对决用 begin 时给出的书目
+        /// </summary>
         public void clear()
         {
             roomID = roomOwner = participant = 0;
             watcher.Clear();
             member.Clear();
-            books.Clear();
         }
 
         /// <summary>

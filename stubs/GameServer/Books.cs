@@ -143,7 +143,8 @@ namespace GameServer
 			On(2301, (s, r) =>
 			{
 				r.U32();
-				Exam e = data.exams.FirstOrDefault(x => x.id == r.U32());
+				uint examId = r.U32();
+				Exam e = data.exams.FirstOrDefault(x => x.id == examId);
 				uint left = e == null || e.begin > DateTime.Now ? 0 : (uint)Math.Max(0, (e.begin.AddMinutes(e.minutes) - DateTime.Now).TotalSeconds);
 				s.Send(new Frame(22301).U32(left).List(e == null ? new List<uint[]>() : e.questions, (f, q) => f.U32(q[0]).U32(q[1])));
 			});
@@ -152,7 +153,8 @@ namespace GameServer
 			On(2302, (s, r) =>
 			{
 				r.U32();
-				Exam e = data.exams.FirstOrDefault(x => x.id == r.U32());
+				uint examId = r.U32();
+				Exam e = data.exams.FirstOrDefault(x => x.id == examId);
 				int right = r.U16();
 				s.Send(new Frame(22302).I32(e == null || e.questions.Count == 0 ? 0 : right * 100 / e.questions.Count));
 			});

@@ -60,6 +60,8 @@ namespace GameServer
 		public uint lastBookID;
 		public uint lastChapterID;
 		public uint pvpScore;
+		/// <summary>School PK score: right selection answers and duels won.</summary>
+		public uint pkScore;
 		/// <summary>Chapters played: book, chapter, best stars.</summary>
 		public List<uint[]> records = new List<uint[]>();
 		/// <summary>Rest the pupil still owes before logging in again, until this time.</summary>
@@ -78,6 +80,7 @@ namespace GameServer
 		public List<string[]> copywriting = new List<string[]>();
 		public string touristQr = string.Empty;
 		public List<Exam> exams = new List<Exam>();
+		public List<SchoolMatch> schoolMatches = new List<SchoolMatch>();
 
 		public static Data Load(string folder)
 		{

@@ -22,7 +22,7 @@ namespace GameServer
 			Server server = new Server(folder);
 			server.Start(tcpPort, httpPort);
 			Console.WriteLine("game server on 127.0.0.1:" + server.tcpPort + ", files on http://127.0.0.1:" + server.httpPort + "/");
-			Console.WriteLine("commands: notice TEXT, task, close, stop, start, quit");
+			Console.WriteLine("commands: notice TEXT, task, advance MATCH, close, stop, start, quit");
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{
@@ -34,6 +34,9 @@ namespace GameServer
 						break;
 					case "task":
 						server.PushTask();
+						break;
+					case "advance":
+						server.Advance(uint.Parse(parts[1]));
 						break;
 					case "close":
 						foreach (Session s in server.Sessions())

@@ -25,6 +25,8 @@ namespace GameServer
 		public DateTime begin;
 		public bool over;
 		public Timer clock;
+		/// <summary>The school match this duel belongs to, or null for PVP.</summary>
+		public SchoolMatch match;
 	}
 
 	public partial class Server
@@ -98,7 +100,7 @@ namespace GameServer
 					return;
 				}
 				waiting = (s, user);
-				new Timer(_ =>
+				System.Threading.Tasks.Task.Delay(matchWaitMs).ContinueWith(_ =>
 				{
 					lock (data)
 					{
@@ -109,7 +111,7 @@ namespace GameServer
 						Room room = NewRoom(user, bot, true);
 						s.Send(new Frame(11010).I8(1).U32(room.id));
 					}
-				}, null, matchWaitMs, Timeout.Infinite);
+				});
 			});
 
 			On(1300, (s, r) =>
@@ -234,12 +236,12 @@ namespace GameServer
 			if (room.robot)
 			{
 				int question = room.index;
-				new Timer(_ =>
+				System.Threading.Tasks.Task.Delay(random.Next(robotFrom, robotTo)).ContinueWith(_ =>
 				{
 					lock (data)
 						if (room.index == question && !room.answered)
 							Answer(room, room.participant.id, question, random.Next(2) == 0 ? (sbyte)1 : (sbyte)-1);
-				}, null, random.Next(robotFrom, robotTo), Timeout.Infinite);
+				});
 			}
 		}
 
@@ -264,6 +266,8 @@ namespace GameServer
 			ToRoom(room, new Frame(11402).U8(1).U8(draw).U32(winner.id).U32(loser.id).U32(winnerGold).U32(loser.gold)
 				.U32(winner.pvpScore).U32(loser.pvpScore).I32(award).I32((int)(DateTime.Now - room.begin).TotalSeconds));
 			rooms.Remove(room.id);
+			if (room.match != null)
+				SchoolDuelOver(room, winner);
 		}
 
 		/// <summary>A player whose connection closed in a duel: the other is told the opponent is gone.</summary>

@@ -98,6 +98,7 @@ namespace GameServer
 			RegisterPvp();
 			RegisterBooks();
 			RegisterRooms();
+			RegisterSchoolPK();
 		}
 
 		void On(uint id, Handler handler)

@@ -197,6 +197,9 @@ namespace UnityEngine
 			if (c is MonoBehaviour mb)
 			{
 				behaviours.Add(mb);
+				// A stand-in's own parts (a slider's foreground, say) are there as soon as it is.
+				if (c.GetType().Assembly == typeof(Engine).Assembly)
+					FillFields(mb);
 				if (mb.gameObject.activeInHierarchy)
 					Wake(mb);
 			}
