@@ -51,7 +51,7 @@ namespace BookGame.Tests
                 game.server.data.schools[0].noPlayTo = (ushort)(now.AddHours(1).Hour * 100 + 59);
                 Try("之间是系统休息时间！", "stu10001", "abc123");
                 game.server.data.schools[0].noPlayFrom = game.server.data.schools[0].noPlayTo = 0;
-                game.server.data.users[0].restUntil = now.AddMinutes(5);
+                game.server.data.users[0].restUntil = now.AddSeconds(330);
                 Try("您需要再休息:5分", "stu10001", "abc123");
                 game.server.data.users[0].restUntil = DateTime.MinValue;
                 game.Expect("无效的二维码", "click btnQrcode", "scan NOT-A-CODE");

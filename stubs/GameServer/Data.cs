@@ -81,6 +81,7 @@ namespace GameServer
 		public string touristQr = string.Empty;
 		public List<Exam> exams = new List<Exam>();
 		public List<SchoolMatch> schoolMatches = new List<SchoolMatch>();
+		public List<InterMatch> interMatches = new List<InterMatch>();
 
 		public static Data Load(string folder)
 		{

@@ -99,6 +99,7 @@ namespace GameServer
 			RegisterBooks();
 			RegisterRooms();
 			RegisterSchoolPK();
+			RegisterInterscholastic();
 		}
 
 		void On(uint id, Handler handler)
@@ -184,7 +185,7 @@ namespace GameServer
 			}
 			catch (Exception e)
 			{
-				log("session: " + e.Message);
+				log("session: " + e);
 			}
 			lock (sessions)
 				sessions.Remove(session);

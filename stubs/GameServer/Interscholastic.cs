@@ -1,0 +1,70 @@
+// Stand-in for the game server: inter-school matches — the hall's list, a match's detail, each school's players and their likes.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace GameServer
+{
+	public class InterMatch
+	{
+		public ulong id;
+		public string name = string.Empty;
+		/// <summary>0 not started, 1 playing, 4 finished.</summary>
+		public byte state;
+		public byte stage;
+		public string allStage = "0,2";
+		public List<uint> books = new List<uint>();
+		public int beginMinutes = 60;
+		public byte gradeNo;
+		/// <summary>Each school: its id, then its players.</summary>
+		public List<uint[]> schools = new List<uint[]>();
+		internal DateTime begin;
+		/// <summary>Who liked whom, and on which day.</summary>
+		internal List<(uint from, uint to, DateTime day)> likes = new List<(uint, uint, DateTime)>();
+	}
+
+	public partial class Server
+	{
+		void RegisterInterscholastic()
+		{
+			foreach (InterMatch m in data.interMatches)
+				m.begin = DateTime.Now.AddMinutes(m.beginMinutes);
+
+			On(3500, (s, r) =>
+			{
+				r.U32();
+				s.Send(new Frame(13500).List(data.interMatches, (f, m) => f.U64(m.id).U8(m.state).U8(m.stage).Str(m.allStage).List(m.books, (g, b) => g.U32(b))
+					.Str(m.begin.ToString("yyyyMMddHHmmss")).U8(m.gradeNo).U16((ushort)m.schools.Sum(x => x.Length - 1))).U8(0));
+			});
+
+			On(3501, (s, r) =>
+			{
+				ulong id = r.U64();
+				InterMatch m = data.interMatches.First(x => x.id == id);
+				s.Send(new Frame(13501).U64(m.id).Str(m.name).List(m.schools, (f, x) => f.U32(x[0]).Str(data.School(x[0]).name)));
+			});
+
+			On(3502, (s, r) =>
+			{
+				ulong id = r.U64();
+				InterMatch m = data.interMatches.First(x => x.id == id);
+				uint school = r.U32();
+				List<User> players = m.schools.First(x => x[0] == school).Skip(1).Select(id => data.User(id)).ToList();
+				s.Send(new Frame(13502).U64(m.id).U32(school).List(players, (f, u) => f.U32(u.id).Str(u.name).U8(u.sex).U32(u.cloth)
+					.U8(data.Class(u.classID).classNo).U16((ushort)m.likes.Count(l => l.to == u.id)).U8(m.likes.Any(l => l.to == u.id && l.from == s.user.id) ? (byte)1 : (byte)0)));
+			});
+
+			// A like: 2 once the match is over, 0 when the pupil already liked someone in it today, else 1 and counted.
+			On(3503, (s, r) =>
+			{
+				ulong id = r.U64();
+				InterMatch m = data.interMatches.First(x => x.id == id);
+				uint player = r.U32();
+				byte result = m.state == 4 ? (byte)2 : m.likes.Any(l => l.from == s.user.id && l.day == DateTime.Today) ? (byte)0 : (byte)1;
+				if (result == 1)
+					m.likes.Add((s.user.id, player, DateTime.Today));
+				s.Send(new Frame(13503).U8(result).U32(player).U16((ushort)m.likes.Count(l => l.to == player)));
+			});
+		}
+	}
+}

@@ -1,0 +1,58 @@
+using Xunit;
+
+namespace BookGame.Tests
+{
+    /// <summary>The inter-school contest: its hall and a match's detail.</summary>
+    public class InterscholasticTests
+    {
+        const string Hall = "UI Root/InterscholasticHall/Window/";
+        const string Cell = Hall + "ScrollView/Grid/prefabHallCell(Clone)/";
+
+        static Game ToHall()
+        {
+            Game game = new Game();
+            game.Start("02:00:00:00:00:99");
+            game.Login("stu10001", "abc123");
+            game.Until("labelName");
+            game.Do("click btnSchoolPK");
+            game.Until("prefabHallCell(Clone)/Time");
+            game.Do("click SchoolPKHall/Toggles/Interscholastic");
+            game.Until(Cell + "Countdown");
+            return game;
+        }
+
+        [Fact]
+        public void TheHallListsMatchesByTabAndEntersOnlyAStartedOne()
+        {
+            using (Game game = ToHall())
+            {
+                string notStarted = game.Do();
+                Assert.Contains(Cell + "Grade: label \"三年级\"", notStarted);
+                Assert.Contains(Cell + "Count: label \"6\"", notStarted);
+                Assert.Matches("Countdown: label \"(44|45):[0-9]{2}\"", notStarted);
+                game.Expect("比赛尚未开始", "click " + Cell + "EnterButton");
+                game.Do("click ConfirmButton");
+                Assert.Contains(Cell + "EnterButton/Label: label \"进入\"", game.Expect("进入", "click " + Hall + "Toggles/Playing"));
+                game.Do("click " + Cell + "EnterButton", "wait 2");
+                Assert.Contains("GET /book/2/question.xml 200", game.Log());
+                Assert.Contains(Cell + "EnterButton/Label: label \"查看\"", game.Expect("查看", "click " + Hall + "Toggles/Finish"));
+            }
+        }
+
+        [Fact]
+        public void TheDetailShowsASchoolsFivePlayersWhoMayBeLikedOnceADay()
+        {
+            using (Game game = ToHall())
+            {
+                game.Do("click " + Hall + "Toggles/Playing", "wait 1", "click " + Cell + "Detail");
+                game.Until("Child5/Name");
+                string detail = game.Until("《会说话的风筝》");
+                Assert.Contains("Title: label \"冬季校际阅读赛  3年级\"", detail);
+                Assert.Contains("BookList: label \"比赛书目（1本）：《会说话的风筝》  \"", detail);
+                Assert.Contains("Child5/Name: label \"周大伟\"", detail);
+                Assert.Contains("Child2/ThumbsUp/Label: label \"1\"", game.Expect("Child2/ThumbsUp: sprite \"点赞\"", "click Child2/ThumbsUp"));
+                game.Expect("每日只能点赞1次", "click Child3/ThumbsUp");
+            }
+        }
+    }
+}
