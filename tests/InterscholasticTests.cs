@@ -2,7 +2,7 @@ using Xunit;
 
 namespace BookGame.Tests
 {
-    /// <summary>The inter-school contest: its hall and a match's detail.</summary>
+    /// <summary>The inter-school contest: its hall, a match's detail, its stages.</summary>
     public class InterscholasticTests
     {
         const string Hall = "UI Root/InterscholasticHall/Window/";
@@ -22,7 +22,7 @@ namespace BookGame.Tests
         }
 
         [Fact]
-        public void TheHallListsMatchesByTabAndEntersOnlyAStartedOne()
+        public void TheHallListsMatchesByTabAndRefusesOneNotStarted()
         {
             using (Game game = ToHall())
             {
@@ -32,10 +32,29 @@ namespace BookGame.Tests
                 Assert.Matches("Countdown: label \"(44|45):[0-9]{2}\"", notStarted);
                 game.Expect("比赛尚未开始", "click " + Cell + "EnterButton");
                 game.Do("click ConfirmButton");
-                Assert.Contains(Cell + "EnterButton/Label: label \"进入\"", game.Expect("进入", "click " + Hall + "Toggles/Playing"));
-                game.Do("click " + Cell + "EnterButton", "wait 2");
-                Assert.Contains("GET /book/2/question.xml 200", game.Log());
                 Assert.Contains(Cell + "EnterButton/Label: label \"查看\"", game.Expect("查看", "click " + Hall + "Toggles/Finish"));
+                Assert.Contains(Cell + "EnterButton/Label: label \"进入\"", game.Expect("进入", "click " + Hall + "Toggles/Playing"));
+            }
+        }
+
+        [Fact]
+        public void EnteringAMatchDownloadsItsBooksAndShowsItsStagesPairingsAndChampion()
+        {
+            using (Game game = ToHall())
+            {
+                game.Do("click " + Hall + "Toggles/Playing", "wait 1", "click " + Cell + "EnterButton");
+                string selection = game.Until("prefabSelectionCell(Clone)/Detail/Right/Name");
+                Assert.Contains("Stage/Round2/Bg/Label: label \"决赛\"", selection);
+                Assert.Contains("Detail/Left/Name: label \"青山实验小学\"", selection);
+                Assert.Contains("Detail/Right/Name: label \"江边小学\"", selection);
+                Assert.Contains("Detail/Watch/Label: label \"等待开赛\"", selection);
+                Assert.Contains("GET /book/2/question.xml 200", game.Log());
+                game.Do("click InterscholasticMatchPanel/Window/BackButton");
+                game.Until(Cell + "Countdown");
+                game.Do("click " + Hall + "Toggles/Finish", "wait 1", "click " + Cell + "EnterButton");
+                string champion = game.Until("WindowChampion/FiveChildPoint/Name5");
+                Assert.Contains("InterscholasticMatchPanel/Window/Title: label \"青山实验小学\"", champion);
+                Assert.Contains("FiveChildPoint/Name5: label \"周大伟\"", champion);
             }
         }
 

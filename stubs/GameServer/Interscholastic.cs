@@ -1,4 +1,4 @@
-// Stand-in for the game server: inter-school matches — the hall's list, a match's detail, each school's players and their likes.
+// Stand-in for the game server: inter-school matches — the hall's list, a match's detail, each school's players and their likes, entering and leaving a match, its stages' pairings.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,6 +64,50 @@ namespace GameServer
 				if (result == 1)
 					m.likes.Add((s.user.id, player, DateTime.Today));
 				s.Send(new Frame(13503).U8(result).U32(player).U16((ushort)m.likes.Count(l => l.to == player)));
+			});
+
+			On(3510, (s, r) =>
+			{
+				ulong id = r.U64();
+				bool list = r.U8() == 1;
+				InterMatch m = data.interMatches.First(x => x.id == id);
+				if (m.state == 0)
+				{
+					s.Send(new Frame(13510).U8(0).Str("比赛尚未开始").U64(m.id));
+					return;
+				}
+				s.Send(new Frame(13510).U8(1).Str(string.Empty).U64(m.id).U8(m.state).U8(m.stage).Str(m.allStage).List(m.books, (f, b) => f.U32(b))
+					.Str(m.begin.ToString("yyyyMMddHHmmss")).U8(m.gradeNo)
+					.List(list ? m.schools : new List<uint[]>(), (f, x) => f.U32(x[0]).Str(data.School(x[0]).name).List(x.Skip(1).Select(u => data.User(u)).ToList(),
+						(g, u) => g.U32(u.id).Str(u.name).U8(u.sex).U32(u.cloth).U32(u.pet).U8(data.Class(u.classID).classNo)))
+					.U8(m.state == 1 ? (byte)2 : (byte)3).U8(1));
+			});
+
+			On(3511, (s, r) =>
+			{
+				r.U64();
+				s.Send(new Frame(13511).U8(1).Str(string.Empty));
+			});
+
+			// A stage's pairings: the schools two by two; those of a stage already played have the first as winner.
+			On(3520, (s, r) =>
+			{
+				ulong id = r.U64();
+				byte stage = r.U8();
+				InterMatch m = data.interMatches.First(x => x.id == id);
+				List<byte> stages = m.allStage.Split(',').Select(byte.Parse).ToList();
+				bool played = m.state == 4 || stages.IndexOf(stage) < stages.IndexOf(m.stage);
+				List<(uint[] a, uint[] b)> pairs = Enumerable.Range(0, m.schools.Count / 2).Select(i => (m.schools[2 * i], m.schools[2 * i + 1])).ToList();
+				uint mine = data.Class(s.user.classID).school;
+				Action<Frame, uint[]> school = (f, x) => f.U32(x[0]).U8(played && x == pairs.First(p => p.a == x || p.b == x).a ? (byte)3 : (byte)0)
+					.List(x.Skip(1).ToList(), (g, u) => g.U32(u).U8(0).U8(100));
+				Frame reply = new Frame(13520).U64(m.id).U8(stage).List(pairs, (f, p) =>
+				{
+					f.U64(0).U8(played ? (byte)2 : (byte)0).U32(played ? p.a[0] : 0).U32(played ? p.a[1] : 0);
+					school(f, p.a);
+					school(f, p.b);
+				});
+				s.Send(reply.I8(!played ? (sbyte)0 : pairs.Any(p => p.a[0] == mine) ? (sbyte)1 : (sbyte)-1));
 			});
 		}
 	}
