@@ -50,6 +50,7 @@ namespace Player
             new[] { "UI Root/SchoolPKHall/Toggles/SchoolPK", "UI Root/SchoolPKHall/Toggles/Interscholastic" },
             new[] { "UI Root/SchoolPKHallPanel/Window/Toggles/Notstarted", "UI Root/SchoolPKHallPanel/Window/Toggles/Playing", "UI Root/SchoolPKHallPanel/Window/Toggles/Finish" },
             new[] { "UI Root/InterscholasticHall/Window/Toggles/Notstarted", "UI Root/InterscholasticHall/Window/Toggles/Playing", "UI Root/InterscholasticHall/Window/Toggles/Finish" },
+            new[] { "UI Root/InterscholasticMatchPanel/WindowRank/Toggles/School", "UI Root/InterscholasticMatchPanel/WindowRank/Toggles/Person", "UI Root/InterscholasticMatchPanel/WindowRank/Toggles/Popularity " },
             new[] { "UI Root/SchoolPKHallPanel/WindowRank/Toggles2/Grade", "UI Root/SchoolPKHallPanel/WindowRank/Toggles2/Player" },
             new[] { "UI Root/BagPanel/Window/toggleClothes", "UI Root/BagPanel/Window/togglePet" },
         };

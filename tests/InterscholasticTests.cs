@@ -59,6 +59,25 @@ namespace BookGame.Tests
         }
 
         [Fact]
+        public void AFinishedMatchRanksItsSchoolsAndPlayersAndTellsASchoolsRecord()
+        {
+            using (Game game = ToHall())
+            {
+                game.Do("click " + Hall + "Toggles/Finish", "wait 1", "click " + Cell + "EnterButton");
+                game.Until("WindowChampion/RankButton");
+                string schools = game.Expect("WindowRank/Rank/Name", "click WindowChampion/RankButton");
+                Assert.Contains("preferbInterRankCell(Clone)/School: label \"江边小学\"", schools);
+                Assert.Contains("WindowRank/Rank/School: label \"青山实验小学\"", schools);
+                string players = game.Expect("Name: label \"周大伟\"", "click WindowRank/Toggles/Person");
+                Assert.Contains("WindowRank/Rank/Name: label \"张小明\"", players);
+                game.Do("click WindowRank/BackButton");
+                string record = game.Expect("获得冠军", "click InterscholasticMatchPanel/Window/AchievementButton");
+                Assert.Contains("1、选拔赛中1胜0负总分3分，净胜分3分，位列第1名，晋级，对手分别为江边小学", record);
+                Assert.Contains("2、决赛中以3:0淘汰 江边小学,获得冠军", record);
+            }
+        }
+
+        [Fact]
         public void TheDetailShowsASchoolsFivePlayersWhoMayBeLikedOnceADay()
         {
             using (Game game = ToHall())

@@ -1,4 +1,4 @@
-// Stand-in for the game server: inter-school matches — the hall's list, a match's detail, each school's players and their likes, entering and leaving a match, its stages' pairings.
+// Stand-in for the game server: inter-school matches — the hall's list, a match's detail, each school's players and their likes, entering and leaving a match, its stages' pairings, ranks and records.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +25,29 @@ namespace GameServer
 
 	public partial class Server
 	{
+		static List<byte> Stages(InterMatch m)
+		{
+			return m.allStage.Split(',').Select(byte.Parse).ToList();
+		}
+
+		/// <summary>A stage is played once the match has gone past it, or is over.</summary>
+		static bool Played(InterMatch m, byte stage)
+		{
+			return m.state == 4 || Stages(m).IndexOf(stage) < Stages(m).IndexOf(m.stage);
+		}
+
+		/// <summary>The schools two by two.</summary>
+		static List<(uint[] a, uint[] b)> Pairs(InterMatch m)
+		{
+			return Enumerable.Range(0, m.schools.Count / 2).Select(i => (m.schools[2 * i], m.schools[2 * i + 1])).ToList();
+		}
+
+		/// <summary>The played stages a school won: the first of each pairing wins.</summary>
+		static List<byte> Wins(InterMatch m, uint school)
+		{
+			return Pairs(m).Any(p => p.a[0] == school) ? Stages(m).Where(st => Played(m, st)).ToList() : new List<byte>();
+		}
+
 		void RegisterInterscholastic()
 		{
 			foreach (InterMatch m in data.interMatches)
@@ -89,25 +112,65 @@ namespace GameServer
 				s.Send(new Frame(13511).U8(1).Str(string.Empty));
 			});
 
-			// A stage's pairings: the schools two by two; those of a stage already played have the first as winner.
+			// A stage's pairings: the schools two by two; in a stage already played the first won 3:0.
 			On(3520, (s, r) =>
 			{
 				ulong id = r.U64();
 				byte stage = r.U8();
 				InterMatch m = data.interMatches.First(x => x.id == id);
-				List<byte> stages = m.allStage.Split(',').Select(byte.Parse).ToList();
-				bool played = m.state == 4 || stages.IndexOf(stage) < stages.IndexOf(m.stage);
-				List<(uint[] a, uint[] b)> pairs = Enumerable.Range(0, m.schools.Count / 2).Select(i => (m.schools[2 * i], m.schools[2 * i + 1])).ToList();
+				bool played = Played(m, stage);
 				uint mine = data.Class(s.user.classID).school;
-				Action<Frame, uint[]> school = (f, x) => f.U32(x[0]).U8(played && x == pairs.First(p => p.a == x || p.b == x).a ? (byte)3 : (byte)0)
-					.List(x.Skip(1).ToList(), (g, u) => g.U32(u).U8(0).U8(100));
-				Frame reply = new Frame(13520).U64(m.id).U8(stage).List(pairs, (f, p) =>
+				Action<Frame, uint[], bool> school = (f, x, won) => f.U32(x[0]).U8(played && won ? (byte)3 : (byte)0).List(x.Skip(1).ToList(), (g, u) => g.U32(u).U8(0).U8(100));
+				Frame reply = new Frame(13520).U64(m.id).U8(stage).List(Pairs(m), (f, p) =>
 				{
 					f.U64(0).U8(played ? (byte)2 : (byte)0).U32(played ? p.a[0] : 0).U32(played ? p.a[1] : 0);
-					school(f, p.a);
-					school(f, p.b);
+					school(f, p.a, true);
+					school(f, p.b, false);
 				});
-				s.Send(reply.I8(!played ? (sbyte)0 : pairs.Any(p => p.a[0] == mine) ? (sbyte)1 : (sbyte)-1));
+				s.Send(reply.I8(!played ? (sbyte)0 : Pairs(m).Any(p => p.a[0] == mine) ? (sbyte)1 : (sbyte)-1));
+			});
+
+			// Ranks: 1 the schools by pairings won, 2 the players by score, 3 the players by likes; then the asker's own place.
+			On(3525, (s, r) =>
+			{
+				ulong id = r.U64();
+				byte type = r.U8();
+				InterMatch m = data.interMatches.First(x => x.id == id);
+				List<(uint school, uint user, int score)> rows = type == 1
+					? m.schools.Select(x => (x[0], x[1], Wins(m, x[0]).Count)).ToList()
+					: m.schools.SelectMany(x => x.Skip(1).Select(u => (x[0], u, type == 3 ? m.likes.Count(l => l.to == u) : 0))).ToList();
+				rows = rows.OrderByDescending(x => x.score).ToList();
+				int own = type == 1 ? rows.FindIndex(x => x.school == data.Class(s.user.classID).school) : rows.FindIndex(x => x.user == s.user.id);
+				s.Send(new Frame(13525).U64(m.id).U8(type).List(rows.Select((x, i) => (x, i)).ToList(), (f, x) => f.U16((ushort)(x.i + 1)).U32(x.x.school).U32(x.x.user).U16((ushort)x.x.score))
+					.U16((ushort)(own + 1)));
+			});
+
+			// A school's record: each played stage's pairing with its score and opponent, and its places.
+			On(3526, (s, r) =>
+			{
+				ulong id = r.U64();
+				uint school = r.U32();
+				InterMatch m = data.interMatches.First(x => x.id == id);
+				var pair = Pairs(m).FirstOrDefault(p => p.a[0] == school || p.b[0] == school);
+				bool won = pair.a != null && pair.a[0] == school;
+				List<byte> played = Stages(m).Where(st => Played(m, st)).ToList();
+				byte place = pair.a == null ? (byte)0 : won ? (byte)1 : (byte)2;
+				s.Send(new Frame(13526).U64(m.id).U8(m.state == 4 ? place : (byte)0).U8(played.Contains(0) ? place : (byte)0)
+					.List(pair.a == null ? new List<byte>() : played, (f, st) => f.U8(st).U8(won ? (byte)3 : (byte)0).U8(won ? (byte)0 : (byte)3)
+						.U32(won ? pair.b[0] : pair.a[0]).U8(won ? (byte)1 : (byte)0)));
+			});
+
+			// The selection's table: each school's pairings played, won and lost, its score, and whether it went on.
+			On(3528, (s, r) =>
+			{
+				ulong id = r.U64();
+				InterMatch m = data.interMatches.First(x => x.id == id);
+				bool played = Played(m, 0);
+				s.Send(new Frame(13528).U64(m.id).List(m.schools.OrderByDescending(x => played && Wins(m, x[0]).Count > 0).ToList(), (f, x) =>
+				{
+					byte wins = played && Pairs(m).Any(p => p.a[0] == x[0]) ? (byte)1 : (byte)0;
+					f.U32(x[0]).Str(data.School(x[0]).name).U8(played ? (byte)1 : (byte)0).U8(wins).U8(played ? (byte)(1 - wins) : (byte)0).U16((ushort)(wins * 3)).U8(wins);
+				}));
 			});
 		}
 	}
