@@ -38,7 +38,7 @@ namespace BookGame.Tests
         }
 
         [Fact]
-        public void EnteringAMatchDownloadsItsBooksAndShowsItsStagesPairingsAndChampion()
+        public void EnteringAMatchDownloadsItsBooksAndFollowsItsPairingsPassChampionAndEnd()
         {
             using (Game game = ToHall())
             {
@@ -49,22 +49,26 @@ namespace BookGame.Tests
                 Assert.Contains("Detail/Right/Name: label \"江边小学\"", selection);
                 Assert.Contains("Detail/Watch/Label: label \"等待开赛\"", selection);
                 Assert.Contains("GET /book/2/question.xml 200", game.Log());
-                game.Do("click InterscholasticMatchPanel/Window/BackButton");
+                game.server.AdvanceInter(902);
+                Assert.Contains("ConfirmPanelInter/Window/Pass/Rank: label \"1位\"", game.Until("晋级下一轮"));
+                game.Do("click ConfirmPanelInter/Window/ConfirmButton");
+                game.server.AdvanceInter(902);
+                string over = game.Until("圆满结束");
+                Assert.Contains("Over/SchoolName: label \"青山实验小学\"", over);
+                Assert.Contains("WindowChampion/FiveChildPoint/Name5: label \"周大伟\"", over);
+                game.Do("click ConfirmPanelInter/Window/ConfirmButton", "click InterscholasticMatchPanel/Window/BackButton");
                 game.Until(Cell + "Countdown");
-                game.Do("click " + Hall + "Toggles/Finish", "wait 1", "click " + Cell + "EnterButton");
-                string champion = game.Until("WindowChampion/FiveChildPoint/Name5");
-                Assert.Contains("InterscholasticMatchPanel/Window/Title: label \"青山实验小学\"", champion);
-                Assert.Contains("FiveChildPoint/Name5: label \"周大伟\"", champion);
             }
         }
 
         [Fact]
-        public void AFinishedMatchRanksItsSchoolsAndPlayersAndTellsASchoolsRecord()
+        public void AFinishedMatchShowsItsChampionRanksAndASchoolsRecord()
         {
             using (Game game = ToHall())
             {
                 game.Do("click " + Hall + "Toggles/Finish", "wait 1", "click " + Cell + "EnterButton");
-                game.Until("WindowChampion/RankButton");
+                string champion = game.Until("WindowChampion/FiveChildPoint/Name5");
+                Assert.Contains("InterscholasticMatchPanel/Window/Title: label \"青山实验小学\"", champion);
                 string schools = game.Expect("WindowRank/Rank/Name", "click WindowChampion/RankButton");
                 Assert.Contains("preferbInterRankCell(Clone)/School: label \"江边小学\"", schools);
                 Assert.Contains("WindowRank/Rank/School: label \"青山实验小学\"", schools);

@@ -48,6 +48,56 @@ namespace GameServer
 			return Pairs(m).Any(p => p.a[0] == school) ? Stages(m).Where(st => Played(m, st)).ToList() : new List<byte>();
 		}
 
+		/// <summary>A push to every pupil online whose school plays in the match.</summary>
+		void ToSchools(InterMatch m, Frame f)
+		{
+			foreach (Session x in Sessions().Where(x => x.user != null && data.Class(x.user.classID) != null && m.schools.Any(sc => sc[0] == data.Class(x.user.classID).school)))
+				x.Send(f);
+		}
+
+		void PushInterState(InterMatch m)
+		{
+			ToSchools(m, new Frame(23512).U64(m.id).U8(m.state).U8(m.stage).Str(m.begin.ToString("yyyyMMddHHmmss")).U8(m.state == 1 ? (byte)2 : (byte)3).U8(1));
+		}
+
+		/// <summary>
+		/// The match goes on: it starts with its first stage; a stage played pushes each pairing's
+		/// pass (the first school wins 3:0) and the next stage; after the last come the champion and the end.
+		/// </summary>
+		public void AdvanceInter(ulong id)
+		{
+			lock (data)
+			{
+				InterMatch m = data.interMatches.First(x => x.id == id);
+				List<byte> stages = Stages(m);
+				if (m.state == 4)
+					return;
+				if (m.state == 0)
+				{
+					m.state = 1;
+					m.stage = stages[0];
+					PushInterState(m);
+					return;
+				}
+				int next = stages.IndexOf(m.stage) + 1;
+				if (next < stages.Count)
+				{
+					foreach (var p in Pairs(m))
+						ToSchools(m, new Frame(23523).U64(m.id).U8(m.stage).U32(p.a[0]).U8(3).U16(m.stage == 0 ? (ushort)1 : (ushort)0)
+							.U32(p.b[0]).U8(0).U16(m.stage == 0 ? (ushort)2 : (ushort)0).Str(data.School(p.a[0]).name).Str(data.School(p.b[0]).name));
+					m.stage = stages[next];
+					PushInterState(m);
+					return;
+				}
+				m.state = 4;
+				PushInterState(m);
+				var f = Pairs(m)[0];
+				string champion = data.School(f.a[0]).name;
+				ToSchools(m, new Frame(23524).U64(m.id).Str(m.name).U8(m.gradeNo).U32(f.a[0]).Str(champion).U8(3).U32(f.b[0]).Str(data.School(f.b[0]).name).U8(0));
+				ToSchools(m, new Frame(23529).U64(m.id).Str(m.name).U8(m.gradeNo).Str(champion).List(new[] { m.gradeNo }, (g, grade) => g.U8(grade).Str(champion)));
+			}
+		}
+
 		void RegisterInterscholastic()
 		{
 			foreach (InterMatch m in data.interMatches)

@@ -1,6 +1,7 @@
 // Stand-in for the game server and the content server: the console program. Typed commands push to the clients.
 using System;
 using System.IO;
+using System.Linq;
 
 namespace GameServer
 {
@@ -36,7 +37,10 @@ namespace GameServer
 						server.PushTask();
 						break;
 					case "advance":
-						server.Advance(uint.Parse(parts[1]));
+						if (server.data.schoolMatches.Any(m => m.id == uint.Parse(parts[1])))
+							server.Advance(uint.Parse(parts[1]));
+						else
+							server.AdvanceInter(ulong.Parse(parts[1]));
 						break;
 					case "close":
 						foreach (Session s in server.Sessions())
