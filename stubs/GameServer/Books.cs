@@ -31,12 +31,18 @@ namespace GameServer
 	{
 		readonly Dictionary<(uint user, uint book, uint chapter), ChapterRecord> chapters = new Dictionary<(uint, uint, uint), ChapterRecord>();
 
-		/// <summary>How many chapters a book's question file holds.</summary>
-		int ChapterCount(uint bookID)
+		/// <summary>A book's question file, as the content server serves it.</summary>
+		XmlDocument QuestionFile(uint bookID)
 		{
 			XmlDocument xml = new XmlDocument();
 			xml.Load(Path.Combine(folder, "files", "book", bookID.ToString(), "question.xml"));
-			return xml.SelectNodes("database/table/bookguanid").Cast<XmlNode>().Select(n => int.Parse(n.InnerText)).DefaultIfEmpty(0).Max();
+			return xml;
+		}
+
+		/// <summary>How many chapters a book's question file holds.</summary>
+		int ChapterCount(uint bookID)
+		{
+			return QuestionFile(bookID).SelectNodes("database/table/bookguanid").Cast<XmlNode>().Select(n => int.Parse(n.InnerText)).DefaultIfEmpty(0).Max();
 		}
 
 		public ChapterRecord Record(uint user, uint book, uint chapter)

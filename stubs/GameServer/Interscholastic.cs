@@ -33,7 +33,13 @@ namespace GameServer
 		/// <summary>A stage is played once the match has gone past it, or is over.</summary>
 		static bool Played(InterMatch m, byte stage)
 		{
-			return m.state == 4 || Stages(m).IndexOf(stage) < Stages(m).IndexOf(m.stage);
+			List<byte> stages = Stages(m);
+			return m.state == 4 || stages.IndexOf(stage) < stages.IndexOf(m.stage);
+		}
+
+		static List<byte> PlayedStages(InterMatch m)
+		{
+			return Stages(m).Where(st => Played(m, st)).ToList();
 		}
 
 		/// <summary>The schools two by two.</summary>
@@ -42,10 +48,21 @@ namespace GameServer
 			return Enumerable.Range(0, m.schools.Count / 2).Select(i => (m.schools[2 * i], m.schools[2 * i + 1])).ToList();
 		}
 
-		/// <summary>The played stages a school won: the first of each pairing wins.</summary>
+		/// <summary>Whether the school is the first of its pairing, the one that wins it.</summary>
+		static bool Leads(InterMatch m, uint school)
+		{
+			return Pairs(m).Any(p => p.a[0] == school);
+		}
+
+		/// <summary>The played stages a school won.</summary>
 		static List<byte> Wins(InterMatch m, uint school)
 		{
-			return Pairs(m).Any(p => p.a[0] == school) ? Stages(m).Where(st => Played(m, st)).ToList() : new List<byte>();
+			return Leads(m, school) ? PlayedStages(m) : new List<byte>();
+		}
+
+		InterMatch Inter(ulong id)
+		{
+			return data.interMatches.First(x => x.id == id);
 		}
 
 		/// <summary>A push to every pupil online whose school plays in the match.</summary>
@@ -68,7 +85,7 @@ namespace GameServer
 		{
 			lock (data)
 			{
-				InterMatch m = data.interMatches.First(x => x.id == id);
+				InterMatch m = Inter(id);
 				List<byte> stages = Stages(m);
 				if (m.state == 4)
 					return;
@@ -112,15 +129,13 @@ namespace GameServer
 
 			On(3501, (s, r) =>
 			{
-				ulong id = r.U64();
-				InterMatch m = data.interMatches.First(x => x.id == id);
+				InterMatch m = Inter(r.U64());
 				s.Send(new Frame(13501).U64(m.id).Str(m.name).List(m.schools, (f, x) => f.U32(x[0]).Str(data.School(x[0]).name)));
 			});
 
 			On(3502, (s, r) =>
 			{
-				ulong id = r.U64();
-				InterMatch m = data.interMatches.First(x => x.id == id);
+				InterMatch m = Inter(r.U64());
 				uint school = r.U32();
 				List<User> players = m.schools.First(x => x[0] == school).Skip(1).Select(id => data.User(id)).ToList();
 				s.Send(new Frame(13502).U64(m.id).U32(school).List(players, (f, u) => f.U32(u.id).Str(u.name).U8(u.sex).U32(u.cloth)
@@ -130,8 +145,7 @@ namespace GameServer
 			// A like: 2 once the match is over, 0 when the pupil already liked someone in it today, else 1 and counted.
 			On(3503, (s, r) =>
 			{
-				ulong id = r.U64();
-				InterMatch m = data.interMatches.First(x => x.id == id);
+				InterMatch m = Inter(r.U64());
 				uint player = r.U32();
 				byte result = m.state == 4 ? (byte)2 : m.likes.Any(l => l.from == s.user.id && l.day == DateTime.Today) ? (byte)0 : (byte)1;
 				if (result == 1)
@@ -141,9 +155,8 @@ namespace GameServer
 
 			On(3510, (s, r) =>
 			{
-				ulong id = r.U64();
+				InterMatch m = Inter(r.U64());
 				bool list = r.U8() == 1;
-				InterMatch m = data.interMatches.First(x => x.id == id);
 				if (m.state == 0)
 				{
 					s.Send(new Frame(13510).U8(0).Str("比赛尚未开始").U64(m.id));
@@ -165,9 +178,8 @@ namespace GameServer
 			// A stage's pairings: the schools two by two; in a stage already played the first won 3:0.
 			On(3520, (s, r) =>
 			{
-				ulong id = r.U64();
+				InterMatch m = Inter(r.U64());
 				byte stage = r.U8();
-				InterMatch m = data.interMatches.First(x => x.id == id);
 				bool played = Played(m, stage);
 				uint mine = data.Class(s.user.classID).school;
 				Action<Frame, uint[], bool> school = (f, x, won) => f.U32(x[0]).U8(played && won ? (byte)3 : (byte)0).List(x.Skip(1).ToList(), (g, u) => g.U32(u).U8(0).U8(100));
@@ -177,15 +189,14 @@ namespace GameServer
 					school(f, p.a, true);
 					school(f, p.b, false);
 				});
-				s.Send(reply.I8(!played ? (sbyte)0 : Pairs(m).Any(p => p.a[0] == mine) ? (sbyte)1 : (sbyte)-1));
+				s.Send(reply.I8(!played ? (sbyte)0 : Leads(m, mine) ? (sbyte)1 : (sbyte)-1));
 			});
 
 			// Ranks: 1 the schools by pairings won, 2 the players by score, 3 the players by likes; then the asker's own place.
 			On(3525, (s, r) =>
 			{
-				ulong id = r.U64();
+				InterMatch m = Inter(r.U64());
 				byte type = r.U8();
-				InterMatch m = data.interMatches.First(x => x.id == id);
 				List<(uint school, uint user, int score)> rows = type == 1
 					? m.schools.Select(x => (x[0], x[1], Wins(m, x[0]).Count)).ToList()
 					: m.schools.SelectMany(x => x.Skip(1).Select(u => (x[0], u, type == 3 ? m.likes.Count(l => l.to == u) : 0))).ToList();
@@ -198,12 +209,11 @@ namespace GameServer
 			// A school's record: each played stage's pairing with its score and opponent, and its places.
 			On(3526, (s, r) =>
 			{
-				ulong id = r.U64();
+				InterMatch m = Inter(r.U64());
 				uint school = r.U32();
-				InterMatch m = data.interMatches.First(x => x.id == id);
 				var pair = Pairs(m).FirstOrDefault(p => p.a[0] == school || p.b[0] == school);
 				bool won = pair.a != null && pair.a[0] == school;
-				List<byte> played = Stages(m).Where(st => Played(m, st)).ToList();
+				List<byte> played = PlayedStages(m);
 				byte place = pair.a == null ? (byte)0 : won ? (byte)1 : (byte)2;
 				s.Send(new Frame(13526).U64(m.id).U8(m.state == 4 ? place : (byte)0).U8(played.Contains(0) ? place : (byte)0)
 					.List(pair.a == null ? new List<byte>() : played, (f, st) => f.U8(st).U8(won ? (byte)3 : (byte)0).U8(won ? (byte)0 : (byte)3)
@@ -213,12 +223,11 @@ namespace GameServer
 			// The selection's table: each school's pairings played, won and lost, its score, and whether it went on.
 			On(3528, (s, r) =>
 			{
-				ulong id = r.U64();
-				InterMatch m = data.interMatches.First(x => x.id == id);
+				InterMatch m = Inter(r.U64());
 				bool played = Played(m, 0);
-				s.Send(new Frame(13528).U64(m.id).List(m.schools.OrderByDescending(x => played && Wins(m, x[0]).Count > 0).ToList(), (f, x) =>
+				s.Send(new Frame(13528).U64(m.id).List(m.schools.OrderByDescending(x => played && Leads(m, x[0])).ToList(), (f, x) =>
 				{
-					byte wins = played && Pairs(m).Any(p => p.a[0] == x[0]) ? (byte)1 : (byte)0;
+					byte wins = played && Leads(m, x[0]) ? (byte)1 : (byte)0;
 					f.U32(x[0]).Str(data.School(x[0]).name).U8(played ? (byte)1 : (byte)0).U8(wins).U8(played ? (byte)(1 - wins) : (byte)0).U16((ushort)(wins * 3)).U8(wins);
 				}));
 			});

@@ -198,9 +198,7 @@ namespace GameServer
 
 		void Start(Room room)
 		{
-			XmlDocument xml = new XmlDocument();
-			xml.Load(Path.Combine(folder, "files", "book", room.book.ToString(), "question.xml"));
-			List<uint> ids = xml.SelectNodes("database/table/id").Cast<XmlNode>().Select(n => uint.Parse(n.InnerText)).OrderBy(_ => random.Next()).Take(duelQuestions).ToList();
+			List<uint> ids = QuestionFile(room.book).SelectNodes("database/table/id").Cast<XmlNode>().Select(n => uint.Parse(n.InnerText)).OrderBy(_ => random.Next()).Take(duelQuestions).ToList();
 			room.questions = ids.Select((q, i) => new uint[] { q, i == ids.Count - 1 ? 2u : 1u }).ToList();
 			room.hp[room.owner.id] = room.hp[room.participant.id] = 100;
 			room.started = true;

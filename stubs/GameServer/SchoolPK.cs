@@ -172,9 +172,7 @@ namespace GameServer
 
 		List<uint[]> Questions(SchoolMatch m)
 		{
-			System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
-			xml.Load(System.IO.Path.Combine(folder, "files", "book", m.books[0].ToString(), "question.xml"));
-			return xml.SelectNodes("database/table/id").Cast<System.Xml.XmlNode>().Take(m.questions).Select(n => new[] { m.books[0], uint.Parse(n.InnerText) }).ToList();
+			return QuestionFile(m.books[0]).SelectNodes("database/table/id").Cast<System.Xml.XmlNode>().Take(m.questions).Select(n => new[] { m.books[0], uint.Parse(n.InnerText) }).ToList();
 		}
 
 		void SignUp(Session s, uint matchId, bool on)
