@@ -2,23 +2,31 @@ using Xunit;
 
 namespace BookGame.Tests
 {
-    /// <summary>The inter-school contest: its hall, a match's detail, its stages.</summary>
+    /// <summary>The inter-school contest: its hall, a match's detail, its stages, the invitation to a round, its room and watching it.</summary>
     public class InterscholasticTests
     {
         const string Hall = "UI Root/InterscholasticHall/Window/";
         const string Cell = Hall + "ScrollView/Grid/prefabHallCell(Clone)/";
 
-        static Game ToHall()
+        static Game ToHall(string account = "stu10001")
         {
             Game game = new Game();
             game.Start("02:00:00:00:00:99");
-            game.Login("stu10001", "abc123");
+            game.Login(account, "abc123");
             game.Until("labelName");
             game.Do("click btnSchoolPK");
-            game.Until("prefabHallCell(Clone)/Time");
-            game.Do("click SchoolPKHall/Toggles/Interscholastic");
+            game.Until("SchoolPKHall/Toggles/Interscholastic");
+            game.Do("wait 1", "click SchoolPKHall/Toggles/Interscholastic");
             game.Until(Cell + "Countdown");
             return game;
+        }
+
+        /// <summary>Into the match in play, its round about to be called at once.</summary>
+        static string Enter(Game game)
+        {
+            game.server.interPrepareSeconds = 0;
+            game.Do("click " + Hall + "Toggles/Playing", "wait 1", "click " + Cell + "EnterButton");
+            return game.Until("prefabSelectionCell(Clone)/Detail/Right/Name");
         }
 
         [Fact]
@@ -28,7 +36,7 @@ namespace BookGame.Tests
             {
                 string notStarted = game.Do();
                 Assert.Contains(Cell + "Grade: label \"三年级\"", notStarted);
-                Assert.Contains(Cell + "Count: label \"6\"", notStarted);
+                Assert.Contains(Cell + "Count: label \"10\"", notStarted);
                 Assert.Matches("Countdown: label \"(44|45):[0-9]{2}\"", notStarted);
                 game.Expect("比赛尚未开始", "click " + Cell + "EnterButton");
                 game.Do("click ConfirmButton");
@@ -38,26 +46,86 @@ namespace BookGame.Tests
         }
 
         [Fact]
-        public void EnteringAMatchDownloadsItsBooksAndFollowsItsPairingsPassChampionAndEnd()
+        public void EnteringAMatchDownloadsItsBooksAndFollowsItsRoundsPassesChampionAndEnd()
         {
-            using (Game game = ToHall())
+            using (Game game = ToHall("stu10004"))
             {
-                game.Do("click " + Hall + "Toggles/Playing", "wait 1", "click " + Cell + "EnterButton");
-                string selection = game.Until("prefabSelectionCell(Clone)/Detail/Right/Name");
+                string selection = Enter(game);
                 Assert.Contains("Stage/Round2/Bg/Label: label \"决赛\"", selection);
-                Assert.Contains("Detail/Left/Name: label \"青山实验小学\"", selection);
-                Assert.Contains("Detail/Right/Name: label \"江边小学\"", selection);
+                Assert.Contains("Detail/Left/Name: label \"江边小学\"", selection);
+                Assert.Contains("Detail/Right/Name: label \"青山实验小学\"", selection);
                 Assert.Contains("Detail/Watch/Label: label \"等待开赛\"", selection);
                 Assert.Contains("GET /book/2/question.xml 200", game.Log());
                 game.server.AdvanceInter(902);
-                Assert.Contains("ConfirmPanelInter/Window/Pass/Rank: label \"1位\"", game.Until("晋级下一轮"));
-                game.Do("click ConfirmPanelInter/Window/ConfirmButton");
+                Assert.Contains("Detail/Watch/Label: label \"观战\"", game.Until("选拔赛第一轮进行中"));
+                game.server.AdvanceInter(902);
+                Assert.Contains("ConfirmPanelInter/Window/Pass/Rank: label \"2位\"", game.Until("未能晋级下一轮"));
+                game.Do("click ConfirmPanelInter/Window/ConfirmButton", "click Stage/Round1/StageButton");
+                string paper = game.Expect("WindowMatchResult/Score/School1", "click prefabSelectionCell(Clone)/Detail/Newspaper");
+                Assert.Contains("WindowMatchResult/Score/School1: label \"江边小学\"", paper);
+                Assert.Contains("WindowMatchResult/Score/Score2: label \"0\"", paper);
+                game.Do("click WindowMatchResult/BackButton");
+                game.server.AdvanceInter(902);
+                game.Until("决赛进行中");
                 game.server.AdvanceInter(902);
                 string over = game.Until("圆满结束");
                 Assert.Contains("Over/SchoolName: label \"青山实验小学\"", over);
                 Assert.Contains("WindowChampion/FiveChildPoint/Name5: label \"周大伟\"", over);
                 game.Do("click ConfirmPanelInter/Window/ConfirmButton", "click InterscholasticMatchPanel/Window/BackButton");
                 game.Until(Cell + "Countdown");
+            }
+        }
+
+        [Fact]
+        public void APlayerIsInvitedToARoundAnswersInItsRoomAndComesBackToTheMatch()
+        {
+            using (Game game = new Game())
+            {
+                // The invitation counts down on the game's clock: at the real pace, as the server's.
+                game.Start("02:00:00:00:00:99", 1);
+                game.Login("stu10001", "abc123");
+                game.Until("labelName");
+                game.server.interPrepareSeconds = 12;
+                game.server.interQuestions = 2;
+                game.server.AdvanceInter(902);
+                Assert.Contains("是否先前往比赛大厅看看？", game.Until("冬季校际阅读赛-三年级选拔赛将在"));
+                Assert.Contains("InvitationWindow/Countdown: label", game.Until("系统将在倒计时结束后将你传送至比赛场地"));
+                string room = game.Until("InterscholasticRoomPanel/Window/SchoolRight/Player/P5/Name", 30);
+                Assert.Contains("SchoolLeft/Player/P1/Name: label \"张小明\"", room);
+                Assert.Contains("SchoolRight/Name: label \"江边小学\"", room);
+                string seen = Quiz.Duel(game.First, new[] { game.FilePath("book/2/question.xml") }, i => true, "晋级下一轮", "InterscholasticRoomPanel");
+                Assert.Contains("InterscholasticRoomPanel/Window/SchoolLeft/Score: label \"2\"", seen);
+                Assert.Contains("ConfirmPanelInter/Window/Pass/Rank: label \"1位\"", seen);
+                game.Until("InterscholasticMatchPanel/Window/BackButton");
+            }
+        }
+
+        [Fact]
+        public void AHeartbeatLeftUnansweredInTheRoomAsksToReconnect()
+        {
+            using (Game game = ToHall())
+            {
+                Enter(game);
+                game.server.AdvanceInter(902);
+                game.Until("InterscholasticRoomPanel/Window/Question/Question");
+                Assert.DoesNotContain("与服务器失去连接", game.Do("wait 12"));
+                game.server.hearts = false;
+                game.Until("与服务器失去连接，是否重连？");
+            }
+        }
+
+        [Fact]
+        public void APairingInPlayIsWatchedFromTheMatchAndLeft()
+        {
+            using (Game game = ToHall("stu10004"))
+            {
+                Enter(game);
+                game.server.AdvanceInter(902);
+                game.Until("Detail/Watch/Label: label \"观战\"");
+                string room = game.Expect("InterscholasticRoomPanel/Window/Question/Question", "click prefabSelectionCell(Clone)/Detail/Watch");
+                Assert.Contains("SchoolLeft/Name: label \"江边小学\"", room);
+                Assert.Contains("InterscholasticRoomPanel/Window/Quit: [click]", room);
+                game.Expect("选拔赛第一轮进行中", "click InterscholasticRoomPanel/Window/Quit");
             }
         }
 

@@ -87,7 +87,7 @@ namespace BookGame.Tests
         /// once (rightly as told), when its text and widgets are on the screen. Returns every
         /// screen seen.
         /// </summary>
-        public static string Duel(Pupil pupil, string[] files, Func<int, bool> right, string end)
+        public static string Duel(Pupil pupil, string[] files, Func<int, bool> right, string end, string panel = "Pvp11Panel")
         {
             System.Text.StringBuilder seen = new System.Text.StringBuilder();
             int answered = 0;
@@ -97,13 +97,13 @@ namespace BookGame.Tests
                 seen.Append(screen);
                 if (screen.Contains(end))
                     return seen.ToString();
-                Match round = Regex.Match(screen, "Pvp11Panel/Window/Round: label \"([0-9]+)/");
-                if (!round.Success || int.Parse(round.Groups[1].Value) <= answered || !screen.Contains("Pvp11Panel/Window/Question/Question: label"))
+                Match round = Regex.Match(screen, panel + "/Window/Round: label \"([0-9]+)/");
+                if (!round.Success || int.Parse(round.Groups[1].Value) <= answered || !screen.Contains(panel + "/Window/Question/Question: label"))
                     continue;
                 string[] clicks;
                 try
                 {
-                    clicks = Answer(screen, files, right(int.Parse(round.Groups[1].Value)), "Pvp11Panel/Window/Question/Question");
+                    clicks = Answer(screen, files, right(int.Parse(round.Groups[1].Value)), panel + "/Window/Question/Question");
                 }
                 catch (InvalidOperationException)
                 {

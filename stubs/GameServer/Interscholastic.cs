@@ -1,4 +1,4 @@
-// Stand-in for the game server: inter-school matches — the hall's list, a match's detail, each school's players and their likes, entering and leaving a match, its stages' pairings, ranks and records.
+// Stand-in for the game server: inter-school matches — the hall's list, a match's detail, each school's players and their likes, entering and leaving a match, its stages' pairings, ranks and records, and the match's course from stage to stage.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +9,7 @@ namespace GameServer
 	{
 		public ulong id;
 		public string name = string.Empty;
-		/// <summary>0 not started, 1 playing, 4 finished.</summary>
+		/// <summary>0 not started, 1 between rounds, 2 a round in play, 4 finished.</summary>
 		public byte state;
 		public byte stage;
 		public string allStage = "0,2";
@@ -21,6 +21,8 @@ namespace GameServer
 		internal DateTime begin;
 		/// <summary>Who liked whom, and on which day.</summary>
 		internal List<(uint from, uint to, DateTime day)> likes = new List<(uint, uint, DateTime)>();
+		/// <summary>The rooms its pairings played.</summary>
+		internal List<InterRoom> rooms = new List<InterRoom>();
 	}
 
 	public partial class Server
@@ -48,16 +50,51 @@ namespace GameServer
 			return Enumerable.Range(0, m.schools.Count / 2).Select(i => (m.schools[2 * i], m.schools[2 * i + 1])).ToList();
 		}
 
-		/// <summary>Whether the school is the first of its pairing, the one that wins it.</summary>
-		static bool Leads(InterMatch m, uint school)
+		static InterRoom RoomOf(InterMatch m, byte stage, uint school)
 		{
-			return Pairs(m).Any(p => p.a[0] == school);
+			return m.rooms.FirstOrDefault(r => r.stage == stage && (r.a[0] == school || r.b[0] == school));
+		}
+
+		/// <summary>Whether the school won its pairing in a played stage: as its room ended, or, where no room was played, as the first of the pairing.</summary>
+		static bool Won(InterMatch m, byte stage, uint school)
+		{
+			InterRoom r = RoomOf(m, stage, school);
+			return r != null && r.over ? r.winner == school : Pairs(m).Any(p => p.a[0] == school);
+		}
+
+		/// <summary>A school's points in a played stage: its room's, or 3 for a win where no room was played.</summary>
+		static byte Points(InterMatch m, byte stage, uint school)
+		{
+			InterRoom r = RoomOf(m, stage, school);
+			return r != null ? (r.a[0] == school ? r.scoreA : r.scoreB) : Won(m, stage, school) ? (byte)3 : (byte)0;
 		}
 
 		/// <summary>The played stages a school won.</summary>
 		static List<byte> Wins(InterMatch m, uint school)
 		{
-			return Leads(m, school) ? PlayedStages(m) : new List<byte>();
+			return PlayedStages(m).Where(st => Won(m, st, school)).ToList();
+		}
+
+		/// <summary>
+		/// A pairing in a stage: its room, state (0 waiting, 1 in play, 2 over), winner, best player,
+		/// and each school's points and players with their points and lives.
+		/// </summary>
+		static Frame Pk(Frame f, InterMatch m, byte stage, (uint[] a, uint[] b) p)
+		{
+			InterRoom r = RoomOf(m, stage, p.a[0]);
+			bool played = r == null ? Played(m, stage) : r.over;
+			f.U64(r == null ? 0 : r.id).U8(played ? (byte)2 : r != null ? (byte)1 : (byte)0).U32(played ? (Won(m, stage, p.a[0]) ? p.a[0] : p.b[0]) : 0)
+				.U32(r != null ? r.mvp : played ? p.a[1] : 0);
+			foreach (uint[] x in new[] { p.a, p.b })
+				f.U32(x[0]).U8(played || r != null ? Points(m, stage, x[0]) : (byte)0)
+					.List(x.Skip(1).ToList(), (g, u) => g.U32(u).U8(r != null ? r.score[u] : (byte)0).U8(r != null ? r.hp[u] : (byte)100));
+			return f;
+		}
+
+		/// <summary>The round's state for the game: 1 waiting to begin, 2 in play, 3 over.</summary>
+		static byte RoundState(InterMatch m)
+		{
+			return m.state == 1 || m.state == 2 ? m.state : (byte)3;
 		}
 
 		InterMatch Inter(ulong id)
@@ -74,45 +111,63 @@ namespace GameServer
 
 		void PushInterState(InterMatch m)
 		{
-			ToSchools(m, new Frame(23512).U64(m.id).U8(m.state).U8(m.stage).Str(m.begin.ToString("yyyyMMddHHmmss")).U8(m.state == 1 ? (byte)2 : (byte)3).U8(1));
+			ToSchools(m, new Frame(23512).U64(m.id).U8(m.state).U8(m.stage).Str(m.begin.ToString("yyyyMMddHHmmss")).U8(RoundState(m)).U8(1));
 		}
 
 		/// <summary>
-		/// The match goes on: it starts with its first stage; a stage played pushes each pairing's
-		/// pass (the first school wins 3:0) and the next stage; after the last come the champion and the end.
+		/// The match goes on: it starts with its first stage; between rounds the stage's players are
+		/// invited and its rooms begin; a round in play ends now, its rooms decided as they stand.
 		/// </summary>
 		public void AdvanceInter(ulong id)
 		{
 			lock (data)
 			{
 				InterMatch m = Inter(id);
-				List<byte> stages = Stages(m);
-				if (m.state == 4)
-					return;
 				if (m.state == 0)
 				{
 					m.state = 1;
-					m.stage = stages[0];
+					m.stage = Stages(m)[0];
+					m.begin = DateTime.Now;
 					PushInterState(m);
-					return;
 				}
-				int next = stages.IndexOf(m.stage) + 1;
-				if (next < stages.Count)
-				{
-					foreach (var p in Pairs(m))
-						ToSchools(m, new Frame(23523).U64(m.id).U8(m.stage).U32(p.a[0]).U8(3).U16(m.stage == 0 ? (ushort)1 : (ushort)0)
-							.U32(p.b[0]).U8(0).U16(m.stage == 0 ? (ushort)2 : (ushort)0).Str(data.School(p.a[0]).name).Str(data.School(p.b[0]).name));
-					m.stage = stages[next];
-					PushInterState(m);
-					return;
-				}
-				m.state = 4;
-				PushInterState(m);
-				var f = Pairs(m)[0];
-				string champion = data.School(f.a[0]).name;
-				ToSchools(m, new Frame(23524).U64(m.id).Str(m.name).U8(m.gradeNo).U32(f.a[0]).Str(champion).U8(3).U32(f.b[0]).Str(data.School(f.b[0]).name).U8(0));
-				ToSchools(m, new Frame(23529).U64(m.id).Str(m.name).U8(m.gradeNo).Str(champion).List(new[] { m.gradeNo }, (g, grade) => g.U8(grade).Str(champion)));
+				else if (m.state == 1 && m.begin <= DateTime.Now)
+					Invite(m);
+				else if (m.state == 2)
+					foreach (InterRoom r in m.rooms.Where(r => r.stage == m.stage && !r.over).ToList())
+						EndRoom(r);
 			}
+		}
+
+		/// <summary>
+		/// Every room of the stage is over: each pairing's pass and the next stage; after the last
+		/// come the champion and the end.
+		/// </summary>
+		void StagePlayed(InterMatch m)
+		{
+			List<byte> stages = Stages(m);
+			int next = stages.IndexOf(m.stage) + 1;
+			if (next < stages.Count)
+			{
+				foreach (var p in Pairs(m))
+				{
+					uint[] pass = Won(m, m.stage, p.a[0]) ? p.a : p.b, fail = pass == p.a ? p.b : p.a;
+					ToSchools(m, new Frame(23523).U64(m.id).U8(m.stage).U32(pass[0]).U8(Points(m, m.stage, pass[0])).U16(m.stage == 0 ? (ushort)1 : (ushort)0)
+						.U32(fail[0]).U8(Points(m, m.stage, fail[0])).U16(m.stage == 0 ? (ushort)2 : (ushort)0).Str(data.School(pass[0]).name).Str(data.School(fail[0]).name));
+				}
+				m.state = 1;
+				m.stage = stages[next];
+				m.begin = DateTime.Now;
+				PushInterState(m);
+				return;
+			}
+			byte last = m.stage;
+			m.state = 4;
+			PushInterState(m);
+			var f = Pairs(m)[0];
+			uint[] first = Won(m, last, f.a[0]) ? f.a : f.b, second = first == f.a ? f.b : f.a;
+			string champion = data.School(first[0]).name;
+			ToSchools(m, new Frame(23524).U64(m.id).Str(m.name).U8(m.gradeNo).U32(first[0]).Str(champion).U8(Points(m, last, first[0])).U32(second[0]).Str(data.School(second[0]).name).U8(Points(m, last, second[0])));
+			ToSchools(m, new Frame(23529).U64(m.id).Str(m.name).U8(m.gradeNo).Str(champion).List(new[] { m.gradeNo }, (g, grade) => g.U8(grade).Str(champion)));
 		}
 
 		void RegisterInterscholastic()
@@ -162,11 +217,14 @@ namespace GameServer
 					s.Send(new Frame(13510).U8(0).Str("比赛尚未开始").U64(m.id));
 					return;
 				}
+				// A watcher back at the match has left the room.
+				foreach (InterRoom room in m.rooms.Where(x => x.watchers.Remove(s.user)))
+					ToInterRoom(room, new Frame(23536).U64(room.id).U32(s.user.id));
 				s.Send(new Frame(13510).U8(1).Str(string.Empty).U64(m.id).U8(m.state).U8(m.stage).Str(m.allStage).List(m.books, (f, b) => f.U32(b))
 					.Str(m.begin.ToString("yyyyMMddHHmmss")).U8(m.gradeNo)
 					.List(list ? m.schools : new List<uint[]>(), (f, x) => f.U32(x[0]).Str(data.School(x[0]).name).List(x.Skip(1).Select(u => data.User(u)).ToList(),
 						(g, u) => g.U32(u.id).Str(u.name).U8(u.sex).U32(u.cloth).U32(u.pet).U8(data.Class(u.classID).classNo)))
-					.U8(m.state == 1 ? (byte)2 : (byte)3).U8(1));
+					.U8(RoundState(m)).U8(1));
 			});
 
 			On(3511, (s, r) =>
@@ -175,31 +233,23 @@ namespace GameServer
 				s.Send(new Frame(13511).U8(1).Str(string.Empty));
 			});
 
-			// A stage's pairings: the schools two by two; in a stage already played the first won 3:0.
+			// A stage's pairings: the schools two by two, and whether the asker's school went on.
 			On(3520, (s, r) =>
 			{
 				InterMatch m = Inter(r.U64());
 				byte stage = r.U8();
-				bool played = Played(m, stage);
-				uint mine = data.Class(s.user.classID).school;
-				Action<Frame, uint[], bool> school = (f, x, won) => f.U32(x[0]).U8(played && won ? (byte)3 : (byte)0).List(x.Skip(1).ToList(), (g, u) => g.U32(u).U8(0).U8(100));
-				Frame reply = new Frame(13520).U64(m.id).U8(stage).List(Pairs(m), (f, p) =>
-				{
-					f.U64(0).U8(played ? (byte)2 : (byte)0).U32(played ? p.a[0] : 0).U32(played ? p.a[1] : 0);
-					school(f, p.a, true);
-					school(f, p.b, false);
-				});
-				s.Send(reply.I8(!played ? (sbyte)0 : Leads(m, mine) ? (sbyte)1 : (sbyte)-1));
+				Frame reply = new Frame(13520).U64(m.id).U8(stage).List(Pairs(m), (f, p) => Pk(f, m, stage, p));
+				s.Send(reply.I8(!Played(m, stage) ? (sbyte)0 : Won(m, stage, data.Class(s.user.classID).school) ? (sbyte)1 : (sbyte)-1));
 			});
 
-			// Ranks: 1 the schools by pairings won, 2 the players by score, 3 the players by likes; then the asker's own place.
+			// Ranks: 1 the schools by pairings won, 2 the players by points in the match's rooms, 3 the players by likes; then the asker's own place.
 			On(3525, (s, r) =>
 			{
 				InterMatch m = Inter(r.U64());
 				byte type = r.U8();
 				List<(uint school, uint user, int score)> rows = type == 1
 					? m.schools.Select(x => (x[0], x[1], Wins(m, x[0]).Count)).ToList()
-					: m.schools.SelectMany(x => x.Skip(1).Select(u => (x[0], u, type == 3 ? m.likes.Count(l => l.to == u) : 0))).ToList();
+					: m.schools.SelectMany(x => x.Skip(1).Select(u => (x[0], u, type == 3 ? m.likes.Count(l => l.to == u) : m.rooms.Sum(room => room.score.ContainsKey(u) ? room.score[u] : 0)))).ToList();
 				rows = rows.OrderByDescending(x => x.score).ToList();
 				int own = type == 1 ? rows.FindIndex(x => x.school == data.Class(s.user.classID).school) : rows.FindIndex(x => x.user == s.user.id);
 				s.Send(new Frame(13525).U64(m.id).U8(type).List(rows.Select((x, i) => (x, i)).ToList(), (f, x) => f.U16((ushort)(x.i + 1)).U32(x.x.school).U32(x.x.user).U16((ushort)x.x.score))
@@ -212,12 +262,11 @@ namespace GameServer
 				InterMatch m = Inter(r.U64());
 				uint school = r.U32();
 				var pair = Pairs(m).FirstOrDefault(p => p.a[0] == school || p.b[0] == school);
-				bool won = pair.a != null && pair.a[0] == school;
-				List<byte> played = PlayedStages(m);
-				byte place = pair.a == null ? (byte)0 : won ? (byte)1 : (byte)2;
-				s.Send(new Frame(13526).U64(m.id).U8(m.state == 4 ? place : (byte)0).U8(played.Contains(0) ? place : (byte)0)
-					.List(pair.a == null ? new List<byte>() : played, (f, st) => f.U8(st).U8(won ? (byte)3 : (byte)0).U8(won ? (byte)0 : (byte)3)
-						.U32(won ? pair.b[0] : pair.a[0]).U8(won ? (byte)1 : (byte)0)));
+				uint other = pair.a == null ? 0 : pair.a[0] == school ? pair.b[0] : pair.a[0];
+				List<byte> played = pair.a == null ? new List<byte>() : PlayedStages(m);
+				Func<byte, byte> place = st => played.Contains(st) ? Won(m, st, school) ? (byte)1 : (byte)2 : (byte)0;
+				s.Send(new Frame(13526).U64(m.id).U8(m.state == 4 ? place(m.stage) : (byte)0).U8(place(0))
+					.List(played, (f, st) => f.U8(st).U8(Points(m, st, school)).U8(Points(m, st, other)).U32(other).U8(Won(m, st, school) ? (byte)1 : (byte)0)));
 			});
 
 			// The selection's table: each school's pairings played, won and lost, its score, and whether it went on.
@@ -225,10 +274,10 @@ namespace GameServer
 			{
 				InterMatch m = Inter(r.U64());
 				bool played = Played(m, 0);
-				s.Send(new Frame(13528).U64(m.id).List(m.schools.OrderByDescending(x => played && Leads(m, x[0])).ToList(), (f, x) =>
+				s.Send(new Frame(13528).U64(m.id).List(m.schools.OrderByDescending(x => played && Won(m, 0, x[0])).ToList(), (f, x) =>
 				{
-					byte wins = played && Leads(m, x[0]) ? (byte)1 : (byte)0;
-					f.U32(x[0]).Str(data.School(x[0]).name).U8(played ? (byte)1 : (byte)0).U8(wins).U8(played ? (byte)(1 - wins) : (byte)0).U16((ushort)(wins * 3)).U8(wins);
+					byte wins = played && Won(m, 0, x[0]) ? (byte)1 : (byte)0;
+					f.U32(x[0]).Str(data.School(x[0]).name).U8(played ? (byte)1 : (byte)0).U8(wins).U8(played ? (byte)(1 - wins) : (byte)0).U16(played ? Points(m, 0, x[0]) : (ushort)0).U8(wins);
 				}));
 			});
 		}

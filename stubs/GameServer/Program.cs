@@ -23,7 +23,7 @@ namespace GameServer
 			Server server = new Server(folder);
 			server.Start(tcpPort, httpPort);
 			Console.WriteLine("game server on 127.0.0.1:" + server.tcpPort + ", files on http://127.0.0.1:" + server.httpPort + "/");
-			Console.WriteLine("commands: notice TEXT, task, advance MATCH, close, stop, start, quit");
+			Console.WriteLine("commands: notice TEXT, task, advance MATCH, hearts on|off, close, stop, start, quit");
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{
@@ -41,6 +41,9 @@ namespace GameServer
 							server.Advance(uint.Parse(parts[1]));
 						else
 							server.AdvanceInter(ulong.Parse(parts[1]));
+						break;
+					case "hearts":
+						server.hearts = parts.Length < 2 || parts[1] != "off";
 						break;
 					case "close":
 						foreach (Session s in server.Sessions())

@@ -193,7 +193,11 @@ namespace GameServer
 				Answer(room, user.id, index, right);
 			});
 
-			On(3537, (s, r) => s.Send(new Frame(13537)));
+			On(3537, (s, r) =>
+			{
+				if (hearts)
+					s.Send(new Frame(13537));
+			});
 		}
 
 		void Start(Room room)

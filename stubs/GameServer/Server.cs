@@ -100,6 +100,7 @@ namespace GameServer
 			RegisterRooms();
 			RegisterSchoolPK();
 			RegisterInterscholastic();
+			RegisterInterRooms();
 		}
 
 		void On(uint id, Handler handler)
