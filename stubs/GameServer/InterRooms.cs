@@ -65,6 +65,11 @@ namespace GameServer
 			return school.Skip(1).All(u => r.hp[u] == 0);
 		}
 
+		static IEnumerable<uint> Players(InterRoom r)
+		{
+			return r.a.Skip(1).Concat(r.b.Skip(1));
+		}
+
 		static uint Answerer(InterRoom r, uint[] school)
 		{
 			return school.Skip(1).FirstOrDefault(u => State(r, school, u) == 2);
@@ -78,8 +83,7 @@ namespace GameServer
 
 		void ToInterRoom(InterRoom r, Frame f)
 		{
-			foreach (User u in r.ready.Select(id => data.User(id)).Concat(r.watchers).ToList())
-				SessionOf(u)?.Send(f);
+			ToUsers(r.ready.Select(id => data.User(id)).Concat(r.watchers), f);
 		}
 
 		Frame RoomInfo(InterRoom r)
@@ -104,8 +108,7 @@ namespace GameServer
 			m.begin = DateTime.Now.AddSeconds(interPrepareSeconds);
 			PushInterState(m);
 			Frame f = new Frame(23520).U64(m.id).Str(m.name).U8(m.gradeNo).U8(m.stage).Str(m.begin.ToString("yyyyMMddHHmmss"));
-			foreach (uint u in m.schools.SelectMany(x => x.Skip(1)))
-				SessionOf(data.User(u))?.Send(f);
+			ToUsers(m.schools.SelectMany(x => x.Skip(1)).Select(id => data.User(id)), f);
 			Task.Delay(interPrepareSeconds * 1000).ContinueWith(_ => { lock (data) Begin(m); });
 		}
 
@@ -118,7 +121,7 @@ namespace GameServer
 				questions = ids.OrderBy(_ => random.Next()).Take(interQuestions).ToList() }).ToList();
 			foreach (InterRoom r in begun)
 			{
-				foreach (uint u in r.a.Skip(1).Concat(r.b.Skip(1)))
+				foreach (uint u in Players(r))
 				{
 					r.hp[u] = (byte)interHp;
 					r.score[u] = 0;
@@ -128,9 +131,7 @@ namespace GameServer
 			PushInterState(m);
 			foreach (InterRoom r in begun)
 			{
-				Frame f = new Frame(23521).U64(m.id).U8(m.state).U64(r.id);
-				foreach (uint u in r.a.Skip(1).Concat(r.b.Skip(1)))
-					SessionOf(data.User(u))?.Send(f);
+				ToUsers(Players(r).Select(id => data.User(id)), new Frame(23521).U64(m.id).U8(m.state).U64(r.id));
 				Task.Delay(interLoadSeconds * 1000).ContinueWith(_ => { lock (data) Play(r); });
 				Task.Delay((interLoadSeconds + interSeconds) * 1000).ContinueWith(_ => { lock (data) EndRoom(r); });
 			}

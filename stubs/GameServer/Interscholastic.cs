@@ -218,8 +218,11 @@ namespace GameServer
 					return;
 				}
 				// A watcher back at the match has left the room.
-				foreach (InterRoom room in m.rooms.Where(x => x.watchers.Remove(s.user)))
+				foreach (InterRoom room in m.rooms.Where(x => x.watchers.Contains(s.user)).ToList())
+				{
+					room.watchers.Remove(s.user);
 					ToInterRoom(room, new Frame(23536).U64(room.id).U32(s.user.id));
+				}
 				s.Send(new Frame(13510).U8(1).Str(string.Empty).U64(m.id).U8(m.state).U8(m.stage).Str(m.allStage).List(m.books, (f, b) => f.U32(b))
 					.Str(m.begin.ToString("yyyyMMddHHmmss")).U8(m.gradeNo)
 					.List(list ? m.schools : new List<uint[]>(), (f, x) => f.U32(x[0]).Str(data.School(x[0]).name).List(x.Skip(1).Select(u => data.User(u)).ToList(),

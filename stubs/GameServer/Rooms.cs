@@ -53,10 +53,16 @@ namespace GameServer
 			return new[] { r.owner, r.participant }.Where(u => u != null).Concat(r.watchers);
 		}
 
+		/// <summary>A push to each of the users who is online.</summary>
+		void ToUsers(IEnumerable<User> users, Frame f)
+		{
+			foreach (User u in users.ToList())
+				SessionOf(u)?.Send(f);
+		}
+
 		void ToRoom(Room r, Frame f)
 		{
-			foreach (User u in Members(r))
-				SessionOf(u)?.Send(f);
+			ToUsers(Members(r), f);
 		}
 
 		Frame Member(Frame f, User u, byte type, Room r)
