@@ -36,7 +36,7 @@ namespace Player
                     && m.GetType().GetMethod("OnClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) != null);
         }
 
-        /// <summary>Each shown object with a label, input, sprite, texture, toggle, slider or click handler.</summary>
+        /// <summary>Each shown object with a label, input, sprite, texture, toggle, slider, character, sound or click handler.</summary>
         public static string Screen()
         {
             StringBuilder sb = new StringBuilder();
@@ -59,6 +59,9 @@ namespace Player
                     parts.Add("toggle " + (x.value ? "on" : "off"));
                 foreach (UISlider x in go.GetComponents<UISlider>())
                     parts.Add("slider " + x.value.ToString("0.00"));
+                foreach (AudioSource a in go.GetComponents<AudioSource>())
+                    if (a.isPlaying)
+                        parts.Add("sound \"" + a.clip.name + "\" volume " + a.volume.ToString("0.00") + (a.mute ? " muted" : ""));
                 foreach (Animator a in go.GetComponents<Animator>())
                     parts.Add("character " + a.current);
                 if (Clickable(go))

@@ -62,7 +62,9 @@ namespace Player
             main.AddComponent<HotUpdate>();
 
             Engine.prefabs["UI Bg"] = go => go.AddComponent<BgManager>();
-            Engine.prefabs["Sound"] = go => go.AddComponent<SoundManager>();
+            // The sound bundle's clips: music named by screen, effects by name (blank, no audio).
+            Engine.prefabs["Sound"] = go => go.AddComponent<SoundManager>().clips = GameObject.Find("UI Root").transform.Cast<Transform>()
+                .Select(t => t.name).Concat(Enum.GetNames(typeof(SoundManager.SoundEffect))).Select(n => new AudioClip { name = n }).ToArray();
             Engine.prefabs["Child"] = go =>
             {
                 go.AddComponent<Camera>();

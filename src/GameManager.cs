@@ -740,6 +740,7 @@ public class GameManager : MonoBehaviour
             if (msg.specialFlag > 0)
             {
 				Global.specialflag = msg.specialFlag;
+                Global.setSpecialSchool();
                 PlayerPrefs.SetInt("specialflag", Global.specialflag);
             }
             if (msg.cameraFlag > 0)

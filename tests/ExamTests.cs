@@ -64,8 +64,8 @@ namespace BookGame.Tests
                 string low = Sit(game, 2);
                 Assert.Contains("spriteHead: sprite \"60分以下\"", low);
                 Assert.DoesNotContain("spriteStar", low);
-                game.Expect("MainPanel/Window/btnBag", "click btnResultBack");
-                Assert.Contains("bgm: MainPanel volume 1", game.Log().Split("spriteHead").Last() + game.Log());
+                Assert.Contains("Sound(Clone): sound \"AnswerPanel\" volume 1.00 muted", low);
+                Assert.Matches("Sound\\(Clone\\): sound \"MainPanel\" volume 1.00(?! muted)", game.Expect("MainPanel/Window/btnBag", "click btnResultBack"));
             }
         }
 

@@ -193,6 +193,10 @@ namespace BookGame.Tests
                 Assert.DoesNotContain("测试版本测试版本", game.Do("wait 1", "type inputPassword sxlmrelease", "click btnLogin", "wait 1"));
                 game.Do("type inputPassword sxlmkilllauncher", "click btnLogin", "wait 1");
                 Assert.Contains("device: KillLauncher()", game.Log());
+                game.Do("type inputPassword sxlmsendlog", "click btnLogin");
+                for (int i = 0; i < 20 && !game.Log().Contains("POST /log "); i++)
+                    game.Do("wait 1");
+                Assert.Contains("POST /log ", game.Log());
                 game.Expect("PvpMainPanel/Window", "wait 1", "type inputPassword sxlmpvp", "click btnLogin");
             }
         }

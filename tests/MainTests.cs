@@ -54,15 +54,17 @@ namespace BookGame.Tests
         }
 
         [Fact]
-        public void FeaturesNotYetOpenToASchoolSayTheyAreComing()
+        public void ASchoolFlaggedInTheDataGetsItsChangedScreens()
         {
             using (Game game = new Game())
             {
-                game.Start("02:00:00:00:00:03");
-                game.Until("btnLogin");
-                game.Quit();
-                game.Start("02:00:00:00:00:03");
-                game.Login("stu10004", "abc123");
+                game.server.data.schools[0].specialFlag = 1;
+                game.Start();
+                string login = game.Until("btnLogin");
+                Assert.DoesNotContain("btnQrcode", login);
+                Assert.DoesNotContain("btnFinger", login);
+                Assert.DoesNotContain("btnFace", login);
+                game.Login("stu10001", "abc123");
                 game.Until("labelName");
                 Assert.Contains("该功能近期上线，敬请期待", game.Do("click btnReadBank"));
                 game.Do("click ConfirmButton");

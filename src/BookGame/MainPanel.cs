@@ -411,7 +411,8 @@ namespace BookGame
 		public void login()
 		{
 			BooksPanel.instance.reqBook();      
-			ExamPanel.instance.startQueryExam();
+			if (!ExamPanel.instance.IsInvoking("showNotify"))
+				ExamPanel.instance.startQueryExam();
 			checkFinger();
 			checkFace();
 			showPanel(true);

@@ -36,7 +36,7 @@ namespace BookGame
         public static string faceUrl = "http://127.0.0.1:9001/face";
 
         // 改版界面的学校
-        public static List<int> chgPanelSchList = new List<int> { 3 };
+        public static List<int> chgPanelSchList = new List<int>();
 
         static DateTime serverStart = DateTime.Now;
 

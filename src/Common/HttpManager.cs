@@ -21,7 +21,7 @@ namespace BookGame
         /// </summary>
         public string makeMD5(string str)
         {
-            byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(str));
+            byte[] hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(str));
             StringBuilder sb = new StringBuilder();
             foreach (byte b in hash)
                 sb.Append(b.ToString("x2"));

@@ -11,6 +11,7 @@ namespace BookGame
     public class LogManager : MonoBehaviour
     {
         public static LogManager instance;
+        static readonly HttpClient client = new HttpClient();
         string path;
 
         void Awake()
@@ -28,10 +29,7 @@ namespace BookGame
         public void upload(string url)
         {
             byte[] data = File.ReadAllBytes(path);
-            using (HttpClient client = new HttpClient())
-            {
-                client.PostAsync(url, new ByteArrayContent(data)).ContinueWith(t => { });
-            }
+            client.PostAsync(url, new ByteArrayContent(data)).ContinueWith(t => { });
         }
     }
 }

@@ -8,7 +8,7 @@ using BookMsg;
 namespace BookGame
 {
     /// <summary>
-    /// 网络：每种服务器一条 TCP 连接。收到的帧在主线程交给 MessageManager；
+    /// 网络：每种服务器一条 TCP 连接。收到的帧放进队列，在主线程的 Update 里交给 MessageManager；
     /// 连接成功、失败与断开分别以 MSG_ID.CONNECT、CONNECT_FAIL、DISCONNECT 通知。
     /// </summary>
     public class NetManager : MonoBehaviour
@@ -23,10 +23,32 @@ namespace BookGame
         }
 
         Dictionary<SEVER_TYPE, Connection> connections = new Dictionary<SEVER_TYPE, Connection>();
+        Queue<Action> received = new Queue<Action>();
 
         void Awake()
         {
             instance = this;
+        }
+
+        void post(Action action)
+        {
+            lock (received)
+                received.Enqueue(action);
+        }
+
+        void Update()
+        {
+            while (true)
+            {
+                Action action;
+                lock (received)
+                {
+                    if (received.Count == 0)
+                        return;
+                    action = received.Dequeue();
+                }
+                action();
+            }
         }
 
         /// <summary>
@@ -54,7 +76,7 @@ namespace BookGame
             connections[type] = conn;
             conn.client.ConnectAsync(host, port).ContinueWith(t =>
             {
-                Engine.Post(() =>
+                post(() =>
                 {
                     if (t.IsFaulted || conn.closing)
                     {
@@ -96,13 +118,13 @@ namespace BookGame
                     Array.Copy(rest, 0, frame, 4, len);
                     uint id = 0;
                     new ByteArray(frame, 4).read(ref id);
-                    Engine.Post(() => MessageManager.dispatch((int)id, frame));
+                    post(() => MessageManager.dispatch((int)id, frame));
                 }
             }
             catch (Exception)
             {
             }
-            Engine.Post(() =>
+            post(() =>
             {
                 if (conn.closing)
                     return;

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace BookGame
 {
     /// <summary>
-    /// 声音：每个界面一首背景音乐，答题音效；音量保存在 PlayerPrefs
+    /// 声音：每个界面一首背景音乐，答题音效，各用一个 AudioSource 播放；音量保存在 PlayerPrefs
     /// </summary>
     public class SoundManager : MonoBehaviour
     {
@@ -20,12 +20,30 @@ namespace BookGame
         public float volumeSE = 1f;
         public string bgm = string.Empty;
         public bool enable = true;
+        // 音乐以界面名命名，音效以 SoundEffect 的名字命名
+        public AudioClip[] clips;
+
+        AudioSource bgmSource;
+        AudioSource seSource;
 
         void Awake()
         {
             instance = this;
             volumeSound = PlayerPrefs.GetFloat("volumeSound", 1f);
             volumeSE = PlayerPrefs.GetFloat("volumeSE", 1f);
+            bgmSource = gameObject.AddComponent<AudioSource>();
+            bgmSource.loop = true;
+            seSource = gameObject.AddComponent<AudioSource>();
+        }
+
+        AudioClip getClip(string clipName)
+        {
+            foreach (AudioClip clip in clips)
+            {
+                if (clip.name == clipName)
+                    return clip;
+            }
+            return null;
         }
 
         /// <summary>
@@ -36,13 +54,19 @@ namespace BookGame
             if (bgm == panel)
                 return;
             bgm = panel;
-            DebugManager.instance.addLog("bgm: " + panel + " volume " + (enable ? volumeSound : 0));
+            bgmSource.clip = getClip(panel);
+            bgmSource.volume = volumeSound;
+            bgmSource.Play();
         }
 
         public void playerSe(SoundEffect se)
         {
             if (enable)
-                DebugManager.instance.addLog("se: " + se + " volume " + volumeSE);
+            {
+                seSource.clip = getClip(se.ToString());
+                seSource.volume = volumeSE;
+                seSource.Play();
+            }
         }
 
         public void setSound(float sound, float se)
@@ -51,6 +75,7 @@ namespace BookGame
             volumeSE = se;
             PlayerPrefs.SetFloat("volumeSound", sound);
             PlayerPrefs.SetFloat("volumeSE", se);
+            bgmSource.volume = sound;
         }
 
         /// <summary>
@@ -59,11 +84,13 @@ namespace BookGame
         public void setEnable(bool bEnable)
         {
             enable = bEnable;
+            bgmSource.mute = !bEnable;
         }
 
         public void stop()
         {
             bgm = string.Empty;
+            bgmSource.Stop();
         }
     }
 }

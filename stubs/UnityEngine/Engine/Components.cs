@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): built-in components (camera, colliders, animator, line renderer) and immediate-mode GUI; nothing is drawn.
+// Stand-in for the Unity engine (UnityEngine): built-in components (camera, colliders, animator, audio, line renderer) and immediate-mode GUI; nothing is drawn.
 using System;
 
 namespace UnityEngine
@@ -69,6 +69,31 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer)
 		{
 			return new AnimatorStateInfo { state = state };
+		}
+	}
+
+	/// <summary>A sound by its name; there is no audio.</summary>
+	public class AudioClip : Object
+	{
+	}
+
+	/// <summary>Holds the clip it plays and at what volume; nothing is heard.</summary>
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public bool loop;
+		public bool mute;
+		public bool isPlaying { get; private set; }
+
+		public void Play()
+		{
+			isPlaying = clip != null;
+		}
+
+		public void Stop()
+		{
+			isPlaying = false;
 		}
 	}
 

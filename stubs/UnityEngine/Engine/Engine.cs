@@ -26,7 +26,6 @@ namespace UnityEngine
 		internal static readonly List<Object> pendingDestroy = new List<Object>();
 		internal static readonly List<Timer> timers = new List<Timer>();
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-		static readonly Queue<Action> mainThread = new Queue<Action>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 
 		internal static long frameCount;
@@ -40,13 +39,6 @@ namespace UnityEngine
 		public static IList<GameObject> Roots
 		{
 			get { return roots.Where(r => !r.destroyed).ToList(); }
-		}
-
-		/// <summary>Hands an action to the main thread; it runs at the start of the next frame.</summary>
-		public static void Post(Action action)
-		{
-			lock (mainThread)
-				mainThread.Enqueue(action);
 		}
 
 		/// <summary>At quit, as Unity does, every object is destroyed (OnDisable, OnDestroy).</summary>
@@ -80,17 +72,6 @@ namespace UnityEngine
 			frameCount++;
 			delta = seconds;
 			clock += seconds;
-			while (true)
-			{
-				Action a;
-				lock (mainThread)
-				{
-					if (mainThread.Count == 0)
-						break;
-					a = mainThread.Dequeue();
-				}
-				Guard(a);
-			}
 			foreach (MonoBehaviour mb in behaviours.ToArray())
 			{
 				if (!mb.started && mb.awoken && Live(mb))
