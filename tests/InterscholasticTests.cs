@@ -1,3 +1,5 @@
+extern alias server;
+using System.Linq;
 using Xunit;
 
 namespace BookGame.Tests
@@ -73,6 +75,39 @@ namespace BookGame.Tests
                 Assert.Contains("WindowChampion/FiveChildPoint/Name5: label \"周大伟\"", over);
                 game.Do("click ConfirmPanelInter/Window/ConfirmButton", "click InterscholasticMatchPanel/Window/BackButton");
                 game.Until(Cell + "Countdown");
+            }
+        }
+
+        [Fact]
+        public void AFourSchoolMatchsFinalIsBetweenItsSemiFinalWinners()
+        {
+            using (Game game = ToHall("stu10004"))
+            {
+                var m = game.server.data.interMatches.Find(x => x.id == 902);
+                foreach (uint school in new uint[] { 4, 5 })
+                {
+                    game.server.data.schools.Add(new server::GameServer.School { id = school, name = school + "号小学" });
+                    game.server.data.classes.Add(new server::GameServer.ClassInfo { id = school, school = school, gradeNo = 3, classNo = 1 });
+                    uint[] team = { school, school * 10 + 1, school * 10 + 2, school * 10 + 3, school * 10 + 4, school * 10 + 5 };
+                    foreach (uint id in team.Skip(1))
+                        game.server.data.users.Add(new server::GameServer.User { id = id, name = "选手" + id, classID = school });
+                    m.schools.Insert(school == 4 ? 0 : m.schools.Count, team);
+                }
+                m.allStage = "4,2";
+                m.stage = 4;
+                game.server.interPrepareSeconds = 0;
+                game.Do("click " + Hall + "Toggles/Playing", "wait 1", "click " + Cell + "EnterButton");
+                game.Until("半决赛");
+                for (int i = 0; i < 4; i++)
+                {
+                    game.server.AdvanceInter(902);
+                    game.Do("wait 1");
+                }
+                game.Until("圆满结束");
+                game.Do("click ConfirmPanelInter/Window/ConfirmButton");
+                string record = game.Expect("获得亚军", "click InterscholasticMatchPanel/Window/AchievementButton");
+                Assert.Contains("1、半决赛中以0:0淘汰 5号小学,晋级", record);
+                Assert.Contains("2、决赛中以0:0不敌 4号小学,获得亚军", record);
             }
         }
 

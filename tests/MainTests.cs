@@ -192,6 +192,14 @@ namespace BookGame.Tests
                 game.Do("click ConfirmButton");
                 Assert.Contains("btnLogin", game.Until("btnLogin"));
             }
+            using (Game game = LoggedIn())
+            {
+                DateTime now = DateTime.Now;
+                game.server.data.schools[0].noPlayFrom = (ushort)(now.Hour * 100 + now.Minute);
+                game.server.data.schools[0].noPlayTo = (ushort)(now.AddHours(1).Hour * 100 + now.Minute);
+                game.Until("btnLogin", 60);
+                Assert.Contains("学校设置休息时段~", game.Log());
+            }
         }
     }
 }

@@ -83,11 +83,14 @@ namespace BookGame.Tests
                 b.Until("Slot0/Name: label \"李大壮\"");
                 b.Do("wait 3");
                 var room = game.server.rooms.Values.First();
-                game.server.Kick(room.id, room.participant.id);
+                Assert.True(game.server.Kick(room.id, room.participant.id));
                 Assert.Contains("你被房主踢出了房间", b.Until("你被房主踢出了房间"));
+                string owner = a.Do("wait 1");
+                Assert.DoesNotContain("你被房主踢出了房间", owner);
+                Assert.DoesNotContain("Slot1/Name", owner);
                 b.Do("click ConfirmButton", "wait 1");
 
-                a.Do("click ConfirmButton", "click PvpRoomPanel/Window/BackButton", "wait 1", "click btnAutoMatch");
+                a.Do("click PvpRoomPanel/Window/BackButton", "wait 1", "click btnAutoMatch");
                 b.Do("click btnAutoMatch");
                 b.Until("Slot0/Name: label \"李大壮\"");
                 b.Do("wait 3");

@@ -122,11 +122,13 @@ namespace BookGame.Tests
         {
             using (Game game = Hall())
             {
+                game.server.data.users[0].records.Add(new uint[] { 1, 1, 3 });
                 Pupil teacher = game.Another("02:00:00:00:00:98");
                 teacher.Login("tch20001", "teach1");
                 string classes = teacher.Until("gridBook/prefabBook(Clone)/Name");
                 Assert.Contains("gridClass/prefabClass(Clone)/Name: label \"三年级3班\"", classes);
-                Assert.Contains("PassRate: label \"80%\"", classes);
+                Assert.Contains("PassRate: label \"33%\"", classes);
+                Assert.Contains("PassRate: label \"0%\"", classes);
                 teacher.Do("click prefabClass(Clone)#1", "wait 1", "click prefabBook(Clone)#1", "type inputTime " + DateTime.Now.AddDays(1).ToString("yyyyMMdd") + "090000", "click btnCreate");
                 Assert.Contains("创建成功", teacher.Until("创建成功"));
                 Assert.Contains("Time: label \"" + DateTime.Now.AddDays(1).ToString("MM-dd") + " 09:00\"", game.Until(DateTime.Now.AddDays(1).ToString("MM-dd") + " 09:00"));

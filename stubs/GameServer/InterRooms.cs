@@ -117,7 +117,7 @@ namespace GameServer
 		{
 			m.state = 2;
 			List<uint> ids = m.books.SelectMany(b => QuestionFile(b).SelectNodes("database/table/id").Cast<XmlNode>().Select(n => uint.Parse(n.InnerText))).ToList();
-			List<InterRoom> begun = Pairs(m).Select(p => new InterRoom { id = nextInterRoom++, match = m, stage = m.stage, a = p.a, b = p.b,
+			List<InterRoom> begun = Pairs(m, m.stage).Select(p => new InterRoom { id = nextInterRoom++, match = m, stage = m.stage, a = p.a, b = p.b,
 				questions = ids.OrderBy(_ => random.Next()).Take(interQuestions).ToList() }).ToList();
 			foreach (InterRoom r in begun)
 			{

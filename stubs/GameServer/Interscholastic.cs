@@ -44,10 +44,22 @@ namespace GameServer
 			return Stages(m).Where(st => Played(m, st)).ToList();
 		}
 
-		/// <summary>The schools two by two.</summary>
-		static List<(uint[] a, uint[] b)> Pairs(InterMatch m)
+		/// <summary>
+		/// A stage's schools two by two: the first stage's as the match lists them, a later stage's
+		/// the best of the stage before by its standings, as many as the stage holds.
+		/// </summary>
+		static List<(uint[] a, uint[] b)> Pairs(InterMatch m, byte stage)
 		{
-			return Enumerable.Range(0, m.schools.Count / 2).Select(i => (m.schools[2 * i], m.schools[2 * i + 1])).ToList();
+			List<byte> stages = Stages(m);
+			int at = stages.IndexOf(stage);
+			List<uint[]> schools = at <= 0 ? m.schools : Standings(m, stages[at - 1]).Take(stage).ToList();
+			return Enumerable.Range(0, schools.Count / 2).Select(i => (schools[2 * i], schools[2 * i + 1])).ToList();
+		}
+
+		/// <summary>A played stage's schools: its winners before its losers, in the selection by points next, else as they were paired.</summary>
+		static List<uint[]> Standings(InterMatch m, byte stage)
+		{
+			return Pairs(m, stage).SelectMany(p => new[] { p.a, p.b }).OrderByDescending(x => Won(m, stage, x[0])).ThenByDescending(x => stage == 0 ? Points(m, stage, x[0]) : 0).ToList();
 		}
 
 		static InterRoom RoomOf(InterMatch m, byte stage, uint school)
@@ -59,7 +71,7 @@ namespace GameServer
 		static bool Won(InterMatch m, byte stage, uint school)
 		{
 			InterRoom r = RoomOf(m, stage, school);
-			return r != null && r.over ? r.winner == school : Pairs(m).Any(p => p.a[0] == school);
+			return r != null && r.over ? r.winner == school : Pairs(m, stage).Any(p => p.a[0] == school);
 		}
 
 		/// <summary>A school's points in a played stage: its room's, or 3 for a win where no room was played.</summary>
@@ -132,6 +144,8 @@ namespace GameServer
 				}
 				else if (m.state == 1 && m.begin <= DateTime.Now)
 					Invite(m);
+				else if (m.state == 1)
+					log("match " + m.id + ": its stage begins at " + m.begin.ToString("HH:mm:ss"));
 				else if (m.state == 2)
 					foreach (InterRoom r in m.rooms.Where(r => r.stage == m.stage && !r.over).ToList())
 						EndRoom(r);
@@ -148,22 +162,23 @@ namespace GameServer
 			int next = stages.IndexOf(m.stage) + 1;
 			if (next < stages.Count)
 			{
-				foreach (var p in Pairs(m))
+				List<uint[]> standings = Standings(m, m.stage);
+				foreach (var p in Pairs(m, m.stage))
 				{
 					uint[] pass = Won(m, m.stage, p.a[0]) ? p.a : p.b, fail = pass == p.a ? p.b : p.a;
-					ToSchools(m, new Frame(23523).U64(m.id).U8(m.stage).U32(pass[0]).U8(Points(m, m.stage, pass[0])).U16(m.stage == 0 ? (ushort)1 : (ushort)0)
-						.U32(fail[0]).U8(Points(m, m.stage, fail[0])).U16(m.stage == 0 ? (ushort)2 : (ushort)0).Str(data.School(pass[0]).name).Str(data.School(fail[0]).name));
+					ToSchools(m, new Frame(23523).U64(m.id).U8(m.stage).U32(pass[0]).U8(Points(m, m.stage, pass[0])).U16((ushort)(standings.IndexOf(pass) + 1))
+						.U32(fail[0]).U8(Points(m, m.stage, fail[0])).U16((ushort)(standings.IndexOf(fail) + 1)).Str(data.School(pass[0]).name).Str(data.School(fail[0]).name));
 				}
 				m.state = 1;
 				m.stage = stages[next];
-				m.begin = DateTime.Now;
+				m.begin = DateTime.Now.AddSeconds(interPrepareSeconds);
 				PushInterState(m);
 				return;
 			}
 			byte last = m.stage;
 			m.state = 4;
 			PushInterState(m);
-			var f = Pairs(m)[0];
+			var f = Pairs(m, last)[0];
 			uint[] first = Won(m, last, f.a[0]) ? f.a : f.b, second = first == f.a ? f.b : f.a;
 			string champion = data.School(first[0]).name;
 			ToSchools(m, new Frame(23524).U64(m.id).Str(m.name).U8(m.gradeNo).U32(first[0]).Str(champion).U8(Points(m, last, first[0])).U32(second[0]).Str(data.School(second[0]).name).U8(Points(m, last, second[0])));
@@ -236,13 +251,14 @@ namespace GameServer
 				s.Send(new Frame(13511).U8(1).Str(string.Empty));
 			});
 
-			// A stage's pairings: the schools two by two, and whether the asker's school went on.
+			// A stage's pairings (the selection's: the asker's school's rounds), and whether the asker's school went on.
 			On(3520, (s, r) =>
 			{
 				InterMatch m = Inter(r.U64());
 				byte stage = r.U8();
-				Frame reply = new Frame(13520).U64(m.id).U8(stage).List(Pairs(m), (f, p) => Pk(f, m, stage, p));
-				s.Send(reply.I8(!Played(m, stage) ? (sbyte)0 : Won(m, stage, data.Class(s.user.classID).school) ? (sbyte)1 : (sbyte)-1));
+				uint own = data.Class(s.user.classID).school;
+				Frame reply = new Frame(13520).U64(m.id).U8(stage).List(Pairs(m, stage).Where(p => stage != 0 || p.a[0] == own || p.b[0] == own).ToList(), (f, p) => Pk(f, m, stage, p));
+				s.Send(reply.I8(!Played(m, stage) ? (sbyte)0 : Won(m, stage, own) ? (sbyte)1 : (sbyte)-1));
 			});
 
 			// Ranks: 1 the schools by pairings won, 2 the players by points in the match's rooms, 3 the players by likes; then the asker's own place.
@@ -259,17 +275,16 @@ namespace GameServer
 					.U16((ushort)(own + 1)));
 			});
 
-			// A school's record: each played stage's pairing with its score and opponent, and its places.
+			// A school's record: each played stage's pairing with its score and opponent, and its places in the standings.
 			On(3526, (s, r) =>
 			{
 				InterMatch m = Inter(r.U64());
 				uint school = r.U32();
-				var pair = Pairs(m).FirstOrDefault(p => p.a[0] == school || p.b[0] == school);
-				uint other = pair.a == null ? 0 : pair.a[0] == school ? pair.b[0] : pair.a[0];
-				List<byte> played = pair.a == null ? new List<byte>() : PlayedStages(m);
-				Func<byte, byte> place = st => played.Contains(st) ? Won(m, st, school) ? (byte)1 : (byte)2 : (byte)0;
+				List<(byte st, uint other)> played = PlayedStages(m).Select(st => (st, p: Pairs(m, st).FirstOrDefault(p => p.a[0] == school || p.b[0] == school)))
+					.Where(x => x.p.a != null).Select(x => (x.st, x.p.a[0] == school ? x.p.b[0] : x.p.a[0])).ToList();
+				Func<byte, byte> place = st => played.Any(x => x.st == st) ? (byte)(Standings(m, st).FindIndex(x => x[0] == school) + 1) : (byte)0;
 				s.Send(new Frame(13526).U64(m.id).U8(m.state == 4 ? place(m.stage) : (byte)0).U8(place(0))
-					.List(played, (f, st) => f.U8(st).U8(Points(m, st, school)).U8(Points(m, st, other)).U32(other).U8(Won(m, st, school) ? (byte)1 : (byte)0)));
+					.List(played, (f, x) => f.U8(x.st).U8(Points(m, x.st, school)).U8(Points(m, x.st, x.other)).U32(x.other).U8(Won(m, x.st, school) ? (byte)1 : (byte)0)));
 			});
 
 			// The selection's table: each school's pairings played, won and lost, its score, and whether it went on.
@@ -277,7 +292,7 @@ namespace GameServer
 			{
 				InterMatch m = Inter(r.U64());
 				bool played = Played(m, 0);
-				s.Send(new Frame(13528).U64(m.id).List(m.schools.OrderByDescending(x => played && Won(m, 0, x[0])).ToList(), (f, x) =>
+				s.Send(new Frame(13528).U64(m.id).List(played ? Standings(m, 0) : m.schools, (f, x) =>
 				{
 					byte wins = played && Won(m, 0, x[0]) ? (byte)1 : (byte)0;
 					f.U32(x[0]).Str(data.School(x[0]).name).U8(played ? (byte)1 : (byte)0).U8(wins).U8(played ? (byte)(1 - wins) : (byte)0).U16(played ? Points(m, 0, x[0]) : (ushort)0).U8(wins);

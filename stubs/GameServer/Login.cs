@@ -55,10 +55,12 @@ namespace GameServer
 
 		void RegisterLogin()
 		{
+			// -1 while the pupil's school is in its rest hours.
 			On(1000, (s, r) =>
 			{
 				log("heartbeat from " + (s.user == null ? "?" : s.user.account));
-				s.Send(new Frame(11000).I8(0));
+				ClassInfo c = s.user == null ? null : data.Class(s.user.classID);
+				s.Send(new Frame(11000).I8(c != null && Resting(data.School(c.school), DateTime.Now) ? (sbyte)-1 : (sbyte)0));
 			});
 
 			On(2400, (s, r) =>
@@ -83,7 +85,7 @@ namespace GameServer
 				data.devices.RemoveAll(d => d.mac == mac || d.mac == registered);
 				if (school != null)
 					data.devices.Add(new Device { mac = registered, school = schoolID });
-				log("machine " + registered + " registered to school " + schoolID);
+				log(school == null ? "machine " + registered + " not registered: no school " + schoolID : "machine " + registered + " registered to school " + schoolID);
 				s.Send(new Frame(22401).U32(school == null ? 0 : schoolID).Str(registered).U8(school == null ? (byte)0 : school.specialFlag));
 			});
 

@@ -23,11 +23,13 @@ namespace GameServer
 			Server server = new Server(folder);
 			server.Start(tcpPort, httpPort);
 			Console.WriteLine("game server on 127.0.0.1:" + server.tcpPort + ", files on http://127.0.0.1:" + server.httpPort + "/");
-			Console.WriteLine("commands: notice TEXT, task, advance MATCH, hearts on|off, close, stop, start, quit");
+			Console.WriteLine("commands: notice TEXT, task, advance MATCH, kick ROOM MEMBER, hearts on|off, close, stop, start, quit");
 			string line;
 			while ((line = Console.ReadLine()) != null)
 			{
 				string[] parts = line.Trim().Split(' ', 2);
+				string[] ids = parts.Length > 1 ? parts[1].Split(' ') : new string[0];
+				uint id, member;
 				switch (parts[0])
 				{
 					case "notice":
@@ -37,10 +39,16 @@ namespace GameServer
 						server.PushTask();
 						break;
 					case "advance":
-						if (server.data.schoolMatches.Any(m => m.id == uint.Parse(parts[1])))
-							server.Advance(uint.Parse(parts[1]));
+						if (ids.Length == 1 && uint.TryParse(ids[0], out id) && server.data.schoolMatches.Any(m => m.id == id))
+							server.Advance(id);
+						else if (ids.Length == 1 && uint.TryParse(ids[0], out id) && server.data.interMatches.Any(m => m.id == id))
+							server.AdvanceInter(id);
 						else
-							server.AdvanceInter(ulong.Parse(parts[1]));
+							Console.WriteLine("no match " + (parts.Length > 1 ? parts[1] : "given") + ": advance MATCH takes a school or inter-school match's id");
+						break;
+					case "kick":
+						if (ids.Length != 2 || !uint.TryParse(ids[0], out id) || !uint.TryParse(ids[1], out member) || !server.Kick(id, member))
+							Console.WriteLine("kick ROOM MEMBER: no such room, or no such member in it but its owner");
 						break;
 					case "hearts":
 						server.hearts = parts.Length < 2 || parts[1] != "off";

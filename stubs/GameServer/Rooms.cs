@@ -291,16 +291,21 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>The owner puts a member out of the room.</summary>
-		public void Kick(uint roomID, uint member)
+		/// <summary>The owner puts a member out of the room: the member is told so, the rest that the member left; false when no such member is in the room.</summary>
+		public bool Kick(uint roomID, uint member)
 		{
 			lock (data)
 			{
-				Room room = rooms[roomID];
-				ToRoom(room, new Frame(11311).U8(3).U32(member));
-				if (room.participant != null && room.participant.id == member)
+				Room room;
+				User kicked = rooms.TryGetValue(roomID, out room) ? Members(room).FirstOrDefault(u => u.id == member && u != room.owner) : null;
+				if (kicked == null)
+					return false;
+				SessionOf(kicked)?.Send(new Frame(11311).U8(3).U32(member));
+				if (room.participant == kicked)
 					room.participant = null;
-				room.watchers.RemoveAll(w => w.id == member);
+				room.watchers.Remove(kicked);
+				ToRoom(room, new Frame(11311).U8(2).U32(member));
+				return true;
 			}
 		}
 	}

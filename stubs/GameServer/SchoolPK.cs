@@ -112,12 +112,15 @@ namespace GameServer
 				s.Send(new Frame(13400).List(teacher.teaches.Select(id => data.Class(id)).ToList(), (f, c) => f.U32(c.gradeID).U8(c.gradeNo).U32(c.id).U8(c.classNo)));
 			});
 
+			// Each book's pass rate: the share of the class's pupils (type 1: its grade's) who passed it, as the pupil card counts passed books.
 			On(3401, (s, r) =>
 			{
-				r.U8();
-				r.U8();
-				r.U32();
-				s.Send(new Frame(13401).List(BookIds(), (f, b) => f.U32(b).Str(BookName(b)).U8(1).U8(80)));
+				byte gradeNo = r.U8();
+				byte type = r.U8();
+				ClassInfo chosen = data.Class(r.U32());
+				List<User> pupils = data.users.Where(u => u.type == 0 && (type == 1 ? data.Class(u.classID).school == chosen.school && data.Class(u.classID).gradeNo == gradeNo : u.classID == chosen.id)).ToList();
+				s.Send(new Frame(13401).List(BookIds(), (f, b) => f.U32(b).Str(BookName(b)).U8(1)
+					.U8((byte)(pupils.Count == 0 ? 0 : 100 * pupils.Count(u => u.records.Any(x => x[0] == b && x[2] > 0)) / pupils.Count))));
 			});
 
 			// A new match for a class (type 0) or its grade (type 1), pushed to the pupils in the hall.
