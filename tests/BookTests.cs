@@ -9,10 +9,7 @@ namespace BookGame.Tests
     {
         static Game AtChapters()
         {
-            Game game = new Game();
-            game.Start("02:00:00:00:00:99", 4);
-            game.Login("stu10001", "abc123");
-            game.Until("labelName");
+            Game game = Game.AtMainScreen(mac: "02:00:00:00:00:99");
             game.Do("click btnReadExam");
             game.Until("bookCells0/Name: label \"森林读书会\"");
             game.Do("wait 2", "click bookCells0#2", "wait 1", "click btnRead");
@@ -121,7 +118,6 @@ namespace BookGame.Tests
                 game.Do("click btnReadExam");
                 game.Until("bookCells0/Name: label \"会说话的风筝\"");
                 game.Expect("本书暂不开放评测，如有需求请联系工作人员", "wait 2", "click bookCells0#1", "wait 1", "click btnRead");
-                game.server.data.schools.Find(s => s.id == 3).specialFlag = 0;
             }
             using (Game game = new Game())
             {

@@ -9,11 +9,7 @@ namespace BookGame.Tests
     {
         static Game AtExams()
         {
-            Game game = new Game();
-            game.Start("02:00:00:00:00:99", 4);
-            game.Login("stu10001", "abc123");
-            game.Until("labelName");
-            return game;
+            return Game.AtMainScreen(mac: "02:00:00:00:00:99");
         }
 
         static string Sit(Game game, int right)

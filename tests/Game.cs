@@ -20,6 +20,18 @@ namespace BookGame.Tests
         readonly Pupil pupil;
         public readonly StringBuilder log = new StringBuilder();
 
+        /// <summary>A new game, its server's data prepared first, started on the device and logged in: at the main screen.</summary>
+        public static Game AtMainScreen(string account = "stu10001", string mac = "02:00:00:00:00:01", Action<Game> prepare = null, string password = "abc123")
+        {
+            Game game = new Game();
+            if (prepare != null)
+                prepare(game);
+            game.Start(mac);
+            game.Login(account, password);
+            game.Until("labelName");
+            return game;
+        }
+
         public Game()
         {
             Copy(Path.Combine(AppContext.BaseDirectory, "data"), serverData);

@@ -12,10 +12,7 @@ namespace BookGame.Tests
 
         static Game ToHall(string account = "stu10001")
         {
-            Game game = new Game();
-            game.Start("02:00:00:00:00:99");
-            game.Login(account, "abc123");
-            game.Until("labelName");
+            Game game = Game.AtMainScreen(account, "02:00:00:00:00:99");
             game.Do("click btnSchoolPK");
             game.Until("SchoolPKHall/Toggles/Interscholastic");
             game.Do("wait 1", "click SchoolPKHall/Toggles/Interscholastic");

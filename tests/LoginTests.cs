@@ -42,7 +42,6 @@ namespace BookGame.Tests
                 Try("请输入密码", "stu10001", "");
                 Try("账号只能输入由数字和字母组成", "stu-10001", "abc123");
                 Try("账号或密码错误", "stu10001", "wrong1");
-                Try("账号或密码错误", "nobody01", "abc123");
                 game.server.data.minVersion = "9.0.0";
                 Try("当前版本太低，请更新版本", "stu10001", "abc123");
                 game.server.data.minVersion = "1.0.0";

@@ -9,12 +9,7 @@ namespace BookGame.Tests
     {
         static Game LoggedIn(string account = "stu10001", string password = "abc123", Action<Game> prepare = null)
         {
-            Game game = new Game();
-            if (prepare != null)
-                prepare(game);
-            game.Start();
-            game.Login(account, password);
-            game.Until("labelName");
+            Game game = Game.AtMainScreen(account, prepare: prepare, password: password);
             game.Do("click CancelButton");
             return game;
         }

@@ -23,13 +23,12 @@ namespace BookGame.Tests
 
         static Game RobotRoom(Action<Game> prepare = null)
         {
-            Game game = new Game();
-            game.server.robotFrom = game.server.robotTo = 600000;
-            if (prepare != null)
-                prepare(game);
-            game.Start("02:00:00:00:00:99");
-            game.Login("stu10001", "abc123");
-            game.Until("labelName");
+            Game game = Game.AtMainScreen(mac: "02:00:00:00:00:99", prepare: g =>
+            {
+                g.server.robotFrom = g.server.robotTo = 600000;
+                if (prepare != null)
+                    prepare(g);
+            });
             game.Do("click btnPvp");
             game.Until("PvpMainPanel/Window/btnMatch");
             game.Do("click btnMatch", "click btnAutoMatch");

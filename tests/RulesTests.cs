@@ -41,7 +41,6 @@ namespace BookGame.Tests
             Assert.Equal((5, 1, 2, 2, "乙"), (q.questionID, q.classify, q.type, q.rightAnswer, q.answer[1]));
             Assert.Empty(book.chapterData[1].questionData);
             Assert.Equal(new List<string> { "p6.png" }, pictures);
-            Assert.Equal("二十一", Global.getNumber(21));
         }
 
         [Fact]

@@ -18,9 +18,9 @@ namespace BookGame.Tests
 
         static Game Hall(string account = "stu10001")
         {
-            Game game = new Game();
-            game.Start("02:00:00:00:00:99");
-            ToHall(game.First, account);
+            Game game = Game.AtMainScreen(account, "02:00:00:00:00:99");
+            game.Do("click btnSchoolPK");
+            game.Until("prefabHallCell(Clone)/Time");
             return game;
         }
 
@@ -93,7 +93,6 @@ namespace BookGame.Tests
                 Assert.Contains("labelStage: label \"决赛\"", pairs);
                 Assert.Contains("Left/Normal/Name: label \"张小明\"", pairs);
                 other.Until("SchoolPKMatchPanel/Window/btnDuel");
-                game.server.robotFrom = game.server.robotTo = 600000;
                 other.Do("click btnDuel");
                 game.Do("click btnDuel");
                 Quiz.Duel(game.First, new[] { file }, i => true, "恭喜晋级成功！");

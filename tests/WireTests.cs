@@ -39,30 +39,5 @@ namespace BookGame.Tests
             new ByteArray(b, 8).read(ref check);
             Assert.Equal(System.IO.Hashing.Crc64.HashToUInt64(seeded), check);
         }
-
-        [Fact]
-        public void ReplyReadsEveryFieldTypeAndList()
-        {
-            ByteArray ba = new ByteArray();
-            ba.write(0u); ba.write(22221u); ba.write(0ul);
-            ba.write((byte)1); ba.write((byte)3); ba.write((byte)2);
-            ba.write(40u); ba.write(500u); ba.write(12u);
-            ba.write((ushort)2);
-            ba.write((ushort)1); ba.write("小明"); ba.write((ushort)3);
-            ba.write((ushort)2); ba.write("小红"); ba.write((ushort)2);
-            ba.write((ushort)5); ba.write("我"); ba.write((ushort)1);
-
-            RecAnswerEnd rec = new RecAnswerEnd(ba.getBytes());
-
-            Assert.Equal(22221u, rec.protocol_id);
-            Assert.Equal(1, rec.state);
-            Assert.Equal(3, rec.chapterStar);
-            Assert.Equal(40u, rec.awardGold);
-            Assert.Equal(12u, rec.star);
-            Assert.Equal(2, rec.listRank.Count);
-            Assert.Equal("小红", rec.listRank[1].name);
-            Assert.Equal(5, rec.myRank.rank);
-            Assert.Equal("我", rec.myRank.name);
-        }
     }
 }

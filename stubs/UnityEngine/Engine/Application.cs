@@ -67,11 +67,6 @@ namespace UnityEngine
 		{
 			Engine.quit = true;
 		}
-
-		public static void OpenURL(string url)
-		{
-			Debug.Log("OpenURL " + url);
-		}
 	}
 
 	public static class Screen
@@ -90,7 +85,6 @@ namespace UnityEngine
 	public static class SystemInfo
 	{
 		public static string operatingSystem = "Android OS (stand-in)";
-		public static string deviceUniqueIdentifier = "stand-in";
 	}
 
 	public static class QualitySettings
@@ -151,11 +145,6 @@ namespace UnityEngine
 			return down.Contains(key);
 		}
 
-		public static bool GetKey(KeyCode key)
-		{
-			return GetKeyDown(key);
-		}
-
 		public static bool anyKey
 		{
 			get
@@ -172,11 +161,6 @@ namespace UnityEngine
 				Expire();
 				return touched;
 			}
-		}
-
-		public static bool anyKeyDown
-		{
-			get { return anyKey; }
 		}
 	}
 

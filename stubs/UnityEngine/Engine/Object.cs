@@ -66,15 +66,6 @@ namespace UnityEngine
 			Engine.timers.Add(new Engine.Timer { owner = null, time = Time.time + delay, action = () => Destroy(obj) });
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			Engine.DestroyNow(obj);
-		}
-
-		public static void DontDestroyOnLoad(Object obj)
-		{
-		}
-
 		public static Object Instantiate(Object original)
 		{
 			if (original is GameObject go)
@@ -200,15 +191,6 @@ namespace UnityEngine
 			if (parts.Length == 1)
 				return top;
 			return top.transform.Find(string.Join("/", parts, 1, parts.Length - 1)).gameObject;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			foreach (GameObject root in Engine.roots.ToArray())
-				foreach (Transform t in root.transform.Walk())
-					if (t.gameObject.tag == tag)
-						return t.gameObject;
-			return null;
 		}
 
 		internal Component FindComponent(Type type)
@@ -423,9 +405,6 @@ namespace UnityEngine
 		public Vector3 localPosition;
 		public Vector3 localEulerAngles;
 		public Vector3 localScale = Vector3.one;
-		public Quaternion localRotation = Quaternion.identity;
-		public Quaternion rotation = Quaternion.identity;
-		public Vector3 eulerAngles;
 
 		public Transform parent
 		{
@@ -438,20 +417,10 @@ namespace UnityEngine
 			get { return parentRef == null ? this : parentRef.root; }
 		}
 
-		public int childCount
-		{
-			get { return children.Count; }
-		}
-
 		public Vector3 position
 		{
 			get { return parentRef == null ? localPosition : parentRef.position + localPosition; }
 			set { localPosition = parentRef == null ? value : value - parentRef.position; }
-		}
-
-		public Vector3 lossyScale
-		{
-			get { return localScale; }
 		}
 
 		public void SetParent(Transform p)
@@ -483,33 +452,12 @@ namespace UnityEngine
 			return children[index];
 		}
 
-		public int GetSiblingIndex()
-		{
-			return parentRef == null ? 0 : parentRef.children.IndexOf(this);
-		}
-
 		public void SetAsLastSibling()
 		{
 			if (parentRef == null)
 				return;
 			parentRef.children.Remove(this);
 			parentRef.children.Add(this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			if (parentRef == null)
-				return;
-			parentRef.children.Remove(this);
-			parentRef.children.Insert(0, this);
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			if (parentRef == null)
-				return;
-			parentRef.children.Remove(this);
-			parentRef.children.Insert(Math.Min(index, parentRef.children.Count), this);
 		}
 
 		/// <summary>
@@ -535,11 +483,6 @@ namespace UnityEngine
 			return cur;
 		}
 
-		public Transform FindChild(string path)
-		{
-			return Find(path);
-		}
-
 		public void LookAt(Transform target)
 		{
 			LookAt(target.position);
@@ -549,24 +492,6 @@ namespace UnityEngine
 		{
 			Vector3 d = target - position;
 			localEulerAngles = new Vector3(0, 0, (float)(Math.Atan2(d.y, d.x) * 180 / Math.PI));
-		}
-
-		public void Rotate(Vector3 euler)
-		{
-			localEulerAngles += euler;
-		}
-
-		public void Translate(Vector3 d)
-		{
-			localPosition += d;
-		}
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentRef)
-				if (t == p)
-					return true;
-			return false;
 		}
 
 		public IEnumerator GetEnumerator()

@@ -39,17 +39,10 @@ namespace UnityEngine
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 		public static bool operator ==(Vector3 a, Vector3 b) { return a.x == b.x && a.y == b.y && a.z == b.z; }
 		public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
-		public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 
 		public static float Distance(Vector3 a, Vector3 b)
 		{
 			return (a - b).magnitude;
-		}
-
-		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return a + (b - a) * t;
 		}
 
 		public override bool Equals(object o) { return o is Vector3 v && v == this; }
@@ -66,24 +59,6 @@ namespace UnityEngine
 		{
 			this.x = x;
 			this.y = y;
-		}
-
-		public static Vector2 zero { get { return new Vector2(0, 0); } }
-		public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
-		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-		public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-		public override string ToString() { return "(" + x + ", " + y + ")"; }
-	}
-
-	public struct Quaternion
-	{
-		public float x, y, z, w;
-
-		public static Quaternion identity { get { return new Quaternion { w = 1 }; } }
-
-		public static Quaternion Euler(float x, float y, float z)
-		{
-			return identity;
 		}
 	}
 
@@ -102,9 +77,6 @@ namespace UnityEngine
 		public static Color white { get { return new Color(1, 1, 1); } }
 		public static Color black { get { return new Color(0, 0, 0); } }
 		public static Color red { get { return new Color(1, 0, 0); } }
-		public static Color green { get { return new Color(0, 1, 0); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f); } }
-		public static Color yellow { get { return new Color(1, 0.92f, 0.016f); } }
 		public static Color clear { get { return new Color(0, 0, 0, 0); } }
 		public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
 		public static bool operator !=(Color a, Color b) { return !(a == b); }
@@ -131,30 +103,17 @@ namespace UnityEngine
 		public static float time { get { return (float)Engine.clock; } }
 		public static float deltaTime { get { return Engine.delta; } }
 		public static float realtimeSinceStartup { get { return (float)Engine.clock; } }
-		public static float unscaledDeltaTime { get { return Engine.delta; } }
 		public static int frameCount { get { return (int)Engine.frameCount; } }
-		public static float timeScale = 1f;
 	}
 
 	public static class Mathf
 	{
-		public const float PI = (float)Math.PI;
 		public static int Min(int a, int b) { return Math.Min(a, b); }
 		public static float Min(float a, float b) { return Math.Min(a, b); }
 		public static int Max(int a, int b) { return Math.Max(a, b); }
 		public static float Max(float a, float b) { return Math.Max(a, b); }
-		public static float Abs(float a) { return Math.Abs(a); }
-		public static int Abs(int a) { return Math.Abs(a); }
 		public static float Clamp(float v, float min, float max) { return Math.Max(min, Math.Min(max, v)); }
 		public static int Clamp(int v, int min, int max) { return Math.Max(min, Math.Min(max, v)); }
-		public static float Clamp01(float v) { return Clamp(v, 0, 1); }
-		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		public static int CeilToInt(float v) { return (int)Math.Ceiling(v); }
-		public static int FloorToInt(float v) { return (int)Math.Floor(v); }
-		public static int RoundToInt(float v) { return (int)Math.Round(v); }
-		public static float Floor(float v) { return (float)Math.Floor(v); }
-		public static float Ceil(float v) { return (float)Math.Ceiling(v); }
-		public static float Sqrt(float v) { return (float)Math.Sqrt(v); }
 	}
 
 	public static class Random
@@ -186,16 +145,6 @@ namespace UnityEngine
 		public static void Log(object message)
 		{
 			output("[log] " + message);
-		}
-
-		public static void LogWarning(object message)
-		{
-			output("[warning] " + message);
-		}
-
-		public static void LogError(object message)
-		{
-			output("[error] " + message);
 		}
 
 		public static void LogException(Exception e)

@@ -62,16 +62,6 @@ namespace UnityEngine
 			return data.Length > 0;
 		}
 
-		public byte[] EncodeToPNG()
-		{
-			return data;
-		}
-
-		public byte[] EncodeToJPG()
-		{
-			return data;
-		}
-
 		public void Apply()
 		{
 		}
@@ -384,16 +374,6 @@ namespace UnityEngine.Networking
 		public bool isDone
 		{
 			get { return task.IsCompleted; }
-		}
-
-		public bool isNetworkError
-		{
-			get { return error != null; }
-		}
-
-		public bool isHttpError
-		{
-			get { return false; }
 		}
 
 		public void Dispose()

@@ -43,11 +43,6 @@ public class UITweener : MonoBehaviour
 		factor = 0;
 		OnUpdate(0);
 	}
-
-	public void PlayForward()
-	{
-		enabled = true;
-	}
 }
 
 public class TweenPosition : UITweener

@@ -30,17 +30,12 @@ public class UIWidget : MonoBehaviour
 		get { return color.a; }
 		set { color.a = value; }
 	}
-
-	public void MakePixelPerfect()
-	{
-	}
 }
 
 public class UILabel : UIWidget
 {
 	public string text = string.Empty;
 	public int fontSize = 30;
-	public Color gradientTop = Color.white;
 	public Color gradientBottom = Color.white;
 
 	public int finalFontSize
@@ -203,7 +198,6 @@ public class UISlider : MonoBehaviour
 public class UIGrid : MonoBehaviour
 {
 	public bool repositionNow;
-	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 
 	/// <summary>The children, in order.</summary>
@@ -248,13 +242,9 @@ public class UICamera : MonoBehaviour
 public class UIEventListener : MonoBehaviour
 {
 	public delegate void VoidDelegate(GameObject go);
-	public delegate void BoolDelegate(GameObject go, bool state);
 
 	public object parameter;
 	public VoidDelegate onClick;
-	public VoidDelegate onDoubleClick;
-	public BoolDelegate onPress;
-	public BoolDelegate onSelect;
 
 	public static UIEventListener Get(GameObject go)
 	{
@@ -266,12 +256,6 @@ public class UIEventListener : MonoBehaviour
 	{
 		if (onClick != null)
 			onClick(gameObject);
-	}
-
-	void OnPress(bool isPressed)
-	{
-		if (onPress != null)
-			onPress(gameObject, isPressed);
 	}
 }
 
