@@ -133,11 +133,7 @@ namespace BookGame.Tests
                 game.Start("02:00:00:00:00:99");
                 Pupil other = game.Another("02:00:00:00:00:98");
                 ToRoom(other, "stu10003");
-                game.Login("stu10001", "abc123");
-                game.Until("labelName");
-                game.Do("click btnPvp");
-                game.Until("PvpMainPanel/Window/btnMatch");
-                game.Do("click btnMatch", "click btnAutoMatch");
+                ToRoom(game.First, "stu10001");
                 other.Until("Slot1/Name: label \"张小明\"");
                 other.Do("wait 2", "click StartButton");
                 game.Until("Pvp11Panel/Window/Round");
@@ -152,11 +148,7 @@ namespace BookGame.Tests
                 game.Start("02:00:00:00:00:99");
                 Pupil other = game.Another("02:00:00:00:00:98");
                 ToRoom(other, "stu10003");
-                game.Login("stu10001", "abc123");
-                game.Until("labelName");
-                game.Do("click btnPvp");
-                game.Until("PvpMainPanel/Window/btnMatch");
-                game.Do("click btnMatch", "click btnAutoMatch");
+                ToRoom(game.First, "stu10001");
                 other.Until("Slot1/Name: label \"张小明\"");
                 game.Quit(true);
                 other.Do("wait 2", "click StartButton");
