@@ -124,13 +124,14 @@ namespace BookGame.Tests
                 game.Start("02:00:00:00:00:99");
                 game.Login("stu10001", "abc123");
                 game.Until("labelName");
+                game.server.data.users[0].records.Add(new uint[] { 2, 1, 3 });
                 game.Do("click btnReadExam");
                 game.Until("bookCells0/Name: label \"会说话的风筝\"");
                 game.Do("wait 2", "click bookCells0#1", "wait 1", "click btnRead");
                 string first = game.Until("Right/Chapter4/Name: label \"第十章\"");
                 Assert.DoesNotContain("btnLastPage", first);
                 game.Expect("Left/Chapter0/Name: label \"第十一章\"", "click btnNextPage");
-                Assert.Contains("labelChapterStar: label \"0/36\"", game.Do());
+                Assert.Contains("labelChapterStar: label \"3/36\"", game.Do());
             }
         }
     }

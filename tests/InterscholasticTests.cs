@@ -58,7 +58,7 @@ namespace BookGame.Tests
                 game.server.AdvanceInter(902);
                 Assert.Contains("Detail/Watch/Label: label \"观战\"", game.Until("选拔赛第一轮进行中"));
                 game.server.AdvanceInter(902);
-                Assert.Contains("ConfirmPanelInter/Window/Pass/Rank: label \"2位\"", game.Until("未能晋级下一轮"));
+                Assert.Contains("ConfirmPanelInter/Window/Pass/Rank: label \"2位\"", game.Until("Pass/Pass: label \"晋级下一轮\""));
                 game.Do("click ConfirmPanelInter/Window/ConfirmButton", "click Stage/Round1/StageButton");
                 string paper = game.Expect("WindowMatchResult/Score/School1", "click prefabSelectionCell(Clone)/Detail/Newspaper");
                 Assert.Contains("WindowMatchResult/Score/School1: label \"江边小学\"", paper);
@@ -76,11 +76,12 @@ namespace BookGame.Tests
         }
 
         [Fact]
-        public void AFourSchoolMatchsFinalIsBetweenItsSemiFinalWinners()
+        public void AFourSchoolMatchsSelectionSendsAllOnAndItsFinalIsBetweenItsSemiFinalWinners()
         {
             using (Game game = ToHall("stu10004"))
             {
                 var m = game.server.data.interMatches.Find(x => x.id == 902);
+                m.schools.Reverse();
                 foreach (uint school in new uint[] { 4, 5 })
                 {
                     game.server.data.schools.Add(new server::GameServer.School { id = school, name = school + "号小学" });
@@ -90,21 +91,34 @@ namespace BookGame.Tests
                         game.server.data.users.Add(new server::GameServer.User { id = id, name = "选手" + id, classID = school });
                     m.schools.Insert(school == 4 ? 0 : m.schools.Count, team);
                 }
-                m.allStage = "4,2";
-                m.stage = 4;
-                game.server.interPrepareSeconds = 0;
-                game.Do("click " + Hall + "Toggles/Playing", "wait 1", "click " + Cell + "EnterButton");
-                game.Until("半决赛");
-                for (int i = 0; i < 4; i++)
-                {
-                    game.server.AdvanceInter(902);
-                    game.Do("wait 1");
-                }
+                m.allStage = "0,4,2";
+                Enter(game);
+                game.server.AdvanceInter(902);
+                game.Until("选拔赛第一轮进行中");
+                game.server.AdvanceInter(902);
+                Assert.Contains("ConfirmPanelInter/Window/Pass/Rank: label \"3位\"", game.Until("Pass/Pass: label \"晋级下一轮\""));
+                game.Do("click ConfirmPanelInter/Window/ConfirmButton");
+                game.server.AdvanceInter(902);
+                game.Until("半决赛进行中");
+                game.server.AdvanceInter(902);
+                game.Until("战胜 5号小学");
+                // A player of the school the semi-final put out, at the main screen as the final's players are invited.
+                Pupil loser = game.Another("02:00:00:00:00:98", 1);
+                loser.Login("stu10001", "abc123");
+                loser.Until("labelName");
+                game.server.interPrepareSeconds = 3;
+                game.server.AdvanceInter(902);
+                Assert.DoesNotContain("InvitationWindow", loser.Do("wait 1"));
+                game.Do("click ConfirmPanelInter/Window/ConfirmButton");
+                game.Until("Window/Title: label \"决赛进行中\"", 40);
+                game.server.AdvanceInter(902);
                 game.Until("圆满结束");
                 game.Do("click ConfirmPanelInter/Window/ConfirmButton");
                 string record = game.Expect("获得亚军", "click InterscholasticMatchPanel/Window/AchievementButton");
-                Assert.Contains("1、半决赛中以0:0淘汰 5号小学,晋级", record);
-                Assert.Contains("2、决赛中以0:0不敌 4号小学,获得亚军", record);
+                Assert.Contains("1、选拔赛中0胜1负总分0分，净胜分0分，位列第3名，晋级", record);
+                Assert.Contains("2、半决赛中以0:0淘汰 5号小学,晋级", record);
+                Assert.Contains("3、决赛中以0:0不敌 4号小学,获得亚军", record);
+                loser.Quit();
             }
         }
 

@@ -45,11 +45,12 @@ namespace GameServer
 			return QuestionFile(bookID).SelectNodes("database/table/bookguanid").Cast<XmlNode>().Select(n => int.Parse(n.InnerText)).DefaultIfEmpty(0).Max();
 		}
 
+		/// <summary>A pupil's standing on a chapter, starting from the best stars the pupil's records hold.</summary>
 		public ChapterRecord Record(uint user, uint book, uint chapter)
 		{
 			ChapterRecord r;
 			if (!chapters.TryGetValue((user, book, chapter), out r))
-				chapters[(user, book, chapter)] = r = new ChapterRecord();
+				chapters[(user, book, chapter)] = r = new ChapterRecord { star = data.User(user).records.Where(x => x[0] == book && x[1] == chapter).Select(x => x[2]).DefaultIfEmpty(0u).Max() };
 			return r;
 		}
 

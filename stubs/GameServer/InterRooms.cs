@@ -102,13 +102,13 @@ namespace GameServer
 			return new Frame(23532).U64(r.id).List(all, (f, x) => f.U32(x.user).I8(State(r, x.school, x.user)).U8(r.score[x.user]).U8(r.hp[x.user]));
 		}
 
-		/// <summary>The stage's players are invited; the round begins when the time comes.</summary>
+		/// <summary>The players of the stage's pairings are invited; the round begins when the time comes.</summary>
 		void Invite(InterMatch m)
 		{
 			m.begin = DateTime.Now.AddSeconds(interPrepareSeconds);
 			PushInterState(m);
 			Frame f = new Frame(23520).U64(m.id).Str(m.name).U8(m.gradeNo).U8(m.stage).Str(m.begin.ToString("yyyyMMddHHmmss"));
-			ToUsers(m.schools.SelectMany(x => x.Skip(1)).Select(id => data.User(id)), f);
+			ToUsers(Pairs(m, m.stage).SelectMany(p => p.a.Skip(1).Concat(p.b.Skip(1))).Select(id => data.User(id)), f);
 			Task.Delay(interPrepareSeconds * 1000).ContinueWith(_ => { lock (data) Begin(m); });
 		}
 

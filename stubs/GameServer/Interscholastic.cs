@@ -81,6 +81,14 @@ namespace GameServer
 			return r != null ? (r.a[0] == school ? r.scoreA : r.scoreB) : Won(m, stage, school) ? (byte)3 : (byte)0;
 		}
 
+		/// <summary>Whether a school of a played stage goes on: the next stage pairs it.</summary>
+		static bool GoesOn(InterMatch m, byte stage, uint school)
+		{
+			List<byte> stages = Stages(m);
+			int next = stages.IndexOf(stage) + 1;
+			return next < stages.Count && Pairs(m, stages[next]).Any(p => p.a[0] == school || p.b[0] == school);
+		}
+
 		/// <summary>The played stages a school won.</summary>
 		static List<byte> Wins(InterMatch m, uint school)
 		{
@@ -114,10 +122,10 @@ namespace GameServer
 			return data.interMatches.First(x => x.id == id);
 		}
 
-		/// <summary>A push to every pupil online whose school plays in the match.</summary>
-		void ToSchools(InterMatch m, Frame f)
+		/// <summary>A push to every pupil online whose school plays in the match, or only to one of its schools.</summary>
+		void ToSchools(InterMatch m, Frame f, uint only = 0)
 		{
-			foreach (Session x in Sessions().Where(x => x.user != null && data.Class(x.user.classID) != null && m.schools.Any(sc => sc[0] == data.Class(x.user.classID).school)))
+			foreach (Session x in Sessions().Where(x => x.user != null && data.Class(x.user.classID) != null && m.schools.Any(sc => sc[0] == data.Class(x.user.classID).school && (only == 0 || sc[0] == only))))
 				x.Send(f);
 		}
 
@@ -153,8 +161,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Every room of the stage is over: each pairing's pass and the next stage; after the last
-		/// come the champion and the end.
+		/// Every room of the stage is over: each school hears whether it goes on, beside its pairing's
+		/// other school, and the next stage comes; after the last come the champion and the end.
 		/// </summary>
 		void StagePlayed(InterMatch m)
 		{
@@ -164,11 +172,12 @@ namespace GameServer
 			{
 				List<uint[]> standings = Standings(m, m.stage);
 				foreach (var p in Pairs(m, m.stage))
-				{
-					uint[] pass = Won(m, m.stage, p.a[0]) ? p.a : p.b, fail = pass == p.a ? p.b : p.a;
-					ToSchools(m, new Frame(23523).U64(m.id).U8(m.stage).U32(pass[0]).U8(Points(m, m.stage, pass[0])).U16((ushort)(standings.IndexOf(pass) + 1))
-						.U32(fail[0]).U8(Points(m, m.stage, fail[0])).U16((ushort)(standings.IndexOf(fail) + 1)).Str(data.School(pass[0]).name).Str(data.School(fail[0]).name));
-				}
+					foreach (uint[] x in new[] { p.a, p.b })
+					{
+						uint[] other = x == p.a ? p.b : p.a, pass = GoesOn(m, m.stage, x[0]) ? x : other, fail = pass == x ? other : x;
+						ToSchools(m, new Frame(23523).U64(m.id).U8(m.stage).U32(pass[0]).U8(Points(m, m.stage, pass[0])).U16((ushort)(standings.IndexOf(pass) + 1))
+							.U32(fail[0]).U8(Points(m, m.stage, fail[0])).U16((ushort)(standings.IndexOf(fail) + 1)).Str(data.School(pass[0]).name).Str(data.School(fail[0]).name), x[0]);
+					}
 				m.state = 1;
 				m.stage = stages[next];
 				m.begin = DateTime.Now.AddSeconds(interPrepareSeconds);
@@ -258,7 +267,7 @@ namespace GameServer
 				byte stage = r.U8();
 				uint own = data.Class(s.user.classID).school;
 				Frame reply = new Frame(13520).U64(m.id).U8(stage).List(Pairs(m, stage).Where(p => stage != 0 || p.a[0] == own || p.b[0] == own).ToList(), (f, p) => Pk(f, m, stage, p));
-				s.Send(reply.I8(!Played(m, stage) ? (sbyte)0 : Won(m, stage, own) ? (sbyte)1 : (sbyte)-1));
+				s.Send(reply.I8(!Played(m, stage) ? (sbyte)0 : GoesOn(m, stage, own) ? (sbyte)1 : (sbyte)-1));
 			});
 
 			// Ranks: 1 the schools by pairings won, 2 the players by points in the match's rooms, 3 the players by likes; then the asker's own place.
@@ -295,7 +304,8 @@ namespace GameServer
 				s.Send(new Frame(13528).U64(m.id).List(played ? Standings(m, 0) : m.schools, (f, x) =>
 				{
 					byte wins = played && Won(m, 0, x[0]) ? (byte)1 : (byte)0;
-					f.U32(x[0]).Str(data.School(x[0]).name).U8(played ? (byte)1 : (byte)0).U8(wins).U8(played ? (byte)(1 - wins) : (byte)0).U16(played ? Points(m, 0, x[0]) : (ushort)0).U8(wins);
+					f.U32(x[0]).Str(data.School(x[0]).name).U8(played ? (byte)1 : (byte)0).U8(wins).U8(played ? (byte)(1 - wins) : (byte)0).U16(played ? Points(m, 0, x[0]) : (ushort)0)
+						.U8(played && GoesOn(m, 0, x[0]) ? (byte)1 : (byte)0);
 				}));
 			});
 		}
