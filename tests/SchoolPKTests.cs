@@ -95,7 +95,10 @@ namespace BookGame.Tests
                 other.Until("SchoolPKMatchPanel/Window/btnDuel");
                 other.Do("click btnDuel");
                 game.Do("click btnDuel");
-                Quiz.Duel(game.First, new[] { file }, i => true, "恭喜晋级成功！");
+                Quiz.Duel(game.First, new[] { file }, i => true, "Round: label \"2/");
+                // The console's advance ends the duel in play as it stands.
+                game.server.Advance(802);
+                game.Until("恭喜晋级成功！");
                 Assert.Contains("晋级失败", other.Until("晋级失败", 40));
                 Assert.Equal(4, game.server.data.schoolMatches.First(m => m.id == 802).state);
                 other.Quit();

@@ -278,7 +278,7 @@ namespace GameServer
 				SchoolDuelOver(room, winner);
 		}
 
-		/// <summary>A player whose connection closed in a duel: the other is told the opponent is gone.</summary>
+		/// <summary>A player whose connection closed in a duel: the other is told the opponent is gone, and wins a school duel.</summary>
 		void Left(User user)
 		{
 			foreach (Room room in rooms.Values.Where(r => r.clock != null && !r.over && (r.owner == user || r.participant == user)).ToList())
@@ -288,6 +288,8 @@ namespace GameServer
 				User other = room.owner == user ? room.participant : room.owner;
 				SessionOf(other)?.Send(new Frame(11420));
 				rooms.Remove(room.id);
+				if (room.match != null)
+					SchoolDuelOver(room, other);
 			}
 		}
 

@@ -144,12 +144,13 @@ namespace GameServer
 					x.Send(MatchInfo(new Frame(23402), m, x.user));
 			});
 
+			// The selection's questions and its seconds: the config's pvpGradeMatch0Time, less the 4 the game keeps back.
 			On(3420, (s, r) =>
 			{
 				uint matchId = r.U32();
 				SchoolMatch m = data.schoolMatches.First(x => x.id == matchId);
 				List<uint[]> qs = Questions(m);
-				s.Send(new Frame(13420).U32(m.id).U32(120).List(qs, (f, q) => f.U32(q[0]).U32(q[1])));
+				s.Send(new Frame(13420).U32(m.id).U32((uint)(Config("pvpGradeMatch0Time", 64) - 4)).List(qs, (f, q) => f.U32(q[0]).U32(q[1])));
 			});
 
 			// The selection's score is the right answers sent.
@@ -208,7 +209,8 @@ namespace GameServer
 		/// <summary>
 		/// The match goes on to its next stage: it starts with the selection; after the selection
 		/// the best go on (as many as the next stage holds) and are paired for duels; after a round
-		/// of duels the winners go on; after the last it is over.
+		/// of duels the winners go on; after the last it is over. Duels still in play end as they
+		/// stand, one that never began goes to its first player, and the last end moves the match on.
 		/// </summary>
 		public void Advance(uint matchId)
 		{
@@ -221,6 +223,21 @@ namespace GameServer
 					m.state = 1;
 					m.stage = stages[0];
 					PushState(m);
+					return;
+				}
+				if (m.stage != 0 && m.pairs.Any(p => p.state < 2))
+				{
+					foreach (var p in m.pairs.Where(p => p.state < 2).ToList())
+					{
+						Room room = rooms[p.room];
+						if (room.clock != null)
+							Over(room);
+						else
+						{
+							rooms.Remove(room.id);
+							SchoolDuelOver(room, room.owner);
+						}
+					}
 					return;
 				}
 				if (m.stage == 0)
