@@ -7,9 +7,9 @@ namespace BookGame.Tests
     /// <summary>The book shelf, a book's chapters, the chapter quiz and its result.</summary>
     public class BookTests
     {
-        static Game AtChapters()
+        static Game AtChapters(System.Action<Game> prepare = null)
         {
-            Game game = Game.AtMainScreen(mac: "02:00:00:00:00:99");
+            Game game = Game.AtMainScreen(mac: "02:00:00:00:00:99", prepare: prepare);
             game.Do("click btnReadExam");
             game.Until("bookCells0/Name: label \"森林读书会\"");
             game.Do("wait 2", "click bookCells0#2", "wait 1", "click btnRead");
@@ -64,6 +64,19 @@ namespace BookGame.Tests
                 Assert.Contains("CD: label \"01:5", game.Do());
                 game.Expect("请在1分5", "click Chapter0#1");
             }
+            // A chapter with fewer questions than a quiz takes goes back to the chapter list.
+            using (Game game = AtChapters(g => File.WriteAllText(g.FilePath("book/1/question.xml"),
+                System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(g.FilePath("book/1/question.xml")), "<table><bookid>1</bookid><bookguanid>1</bookguanid><id>10(0[5-9]|10)</id>.*\n", ""))))
+            {
+                game.Do("click Chapter0#1", "wait 8");
+                Assert.Contains("ChapterPanel/Window/labelBookName", game.Do());
+            }
+        }
+
+        static int Cooldown(string screen)
+        {
+            System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(screen, "Left/Chapter0/CD: label \"([0-9]+):([0-9]+)\"");
+            return int.Parse(m.Groups[1].Value) * 60 + int.Parse(m.Groups[2].Value);
         }
 
         [Fact]
@@ -125,6 +138,7 @@ namespace BookGame.Tests
                 game.Login("stu10001", "abc123");
                 game.Until("labelName");
                 game.server.data.users[0].records.Add(new uint[] { 2, 1, 3 });
+                game.server.Record(1001, 2, 1).frozenUntil = System.DateTime.Now.AddMinutes(2);
                 game.Do("click btnReadExam");
                 game.Until("bookCells0/Name: label \"会说话的风筝\"");
                 game.Do("wait 2", "click bookCells0#1", "wait 1", "click btnRead");
@@ -132,6 +146,9 @@ namespace BookGame.Tests
                 Assert.DoesNotContain("btnLastPage", first);
                 game.Expect("Left/Chapter0/Name: label \"第十一章\"", "click btnNextPage");
                 Assert.Contains("labelChapterStar: label \"3/36\"", game.Do());
+                // However often the pages turn, a cooldown goes down a second a second.
+                int before = Cooldown(game.Do("click btnLastPage"));
+                Assert.InRange(before - Cooldown(game.Do("click btnNextPage", "click btnLastPage", "wait 10")), 9, 12);
             }
         }
     }

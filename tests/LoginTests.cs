@@ -52,6 +52,10 @@ namespace BookGame.Tests
                 game.server.data.schools[0].noPlayFrom = game.server.data.schools[0].noPlayTo = 0;
                 game.server.data.users[0].restUntil = now.AddSeconds(330);
                 Try("您需要再休息:5分", "stu10001", "abc123");
+                // Asked again before the first message closes itself, the second stays its own time.
+                game.Expect("您需要再休息:5分", "wait 6", "click btnLogin");
+                game.Do("wait 3", "click btnLogin");
+                Assert.Contains("您需要再休息:5分", game.Do("wait 3"));
                 game.server.data.users[0].restUntil = DateTime.MinValue;
                 game.Expect("无效的二维码", "click btnQrcode", "scan NOT-A-CODE");
                 game.Do("click ConfirmButton");

@@ -109,6 +109,8 @@ namespace BookGame.Tests
                 Assert.Contains("Result/Result: sprite \"胜利彩带\"", win);
                 Assert.Contains("Result/Winner/Name: label \"张小明\"", win);
                 Assert.Contains("sprite \"prefabCombo0\"", win);
+                game.Do("click PvpResultPanel/Window/BackButton", "wait 1", "click PvpFacePanel/Window/btnBack", "wait 1", "click PvpMainPanel/Window/btnBack", "wait 1", "click btnBag");
+                Assert.Contains("labelGold: label \"130\"", game.Until("BagPanel/Window/labelGold"));
             }
             using (Game game = RobotRoom())
             {

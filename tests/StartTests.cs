@@ -79,9 +79,13 @@ namespace BookGame.Tests
                 game.Do("click ConfirmButton");
                 Assert.Contains("labelName: label \"张小明\"", game.Until("labelName"));
 
-                foreach (var s in game.server.Sessions())
-                    s.Close();
+                // A reconnect that fails asks again, and waits for the pupil however long it takes.
+                game.server.StopTcp();
                 game.Until("与服务器失去连接，是否重连？");
+                game.Do("click ConfirmButton", "wait 1");
+                game.Until("与服务器失去连接，是否重连？");
+                game.server.StartTcp();
+                Assert.Contains("与服务器失去连接，是否重连？", game.Do("wait 8"));
                 game.Do("click CancelButton");
                 Assert.Contains("btnLogin", game.Until("btnLogin"));
             }

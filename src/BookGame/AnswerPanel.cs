@@ -224,9 +224,12 @@ namespace BookGame
         private bool initQuestion()
         {
             // Draws answerCount distinct questions with no repeats by removing each picked index
-            // from the pool. If answerCount is larger than the chapter's question count, the pool
-            // empties and Random.Range(0, 0) returns 0, so all[0] throws.
+            // from the pool. A chapter with fewer questions than answerCount returns false.
             questionData.Clear();
+            if (gameData.chapter.questionData.Count < gameData.answerCount)
+            {
+                return false;
+            }
             List<int> all = new List<int>();
             for (int i = 0; i < gameData.chapter.questionData.Count; i++)
             {
@@ -530,6 +533,7 @@ namespace BookGame
         void answerOver()
         {
             CancelInvoke("flashTimer");
+            CancelInvoke("nextQuestion");
             playing = false;
 
             if (gameData.gameType == 1)  // 考试

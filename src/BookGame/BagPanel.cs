@@ -167,9 +167,9 @@ namespace BookGame
 
 			foreach (ItemData item in Global.userData.bag)
 			{
-				if (item.type == itemType)
+				// Matching items past the last cell are not shown.
+				if (item.type == itemType && index < bagCell.Length)
 				{
-					// More matching items than cells would run index past the end of bagCell.
 					bagCell[index++].setItem(item, selItem, true);
 				}
 			}

@@ -155,6 +155,9 @@ namespace BookGame
 				return;
 			if (blacking) //in防沉迷写字过程中，停止计时
 				return;
+			// The reply names no check, so the play-time one waits for an idle check's reply.
+			if (hasReqTouch)
+				return;
 			if (playTime == 0)
 				return;
 			// Example: playTime 2400 means a rest is requested 40 minutes after _loginTime.

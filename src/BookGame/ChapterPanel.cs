@@ -230,8 +230,9 @@ namespace BookGame
             // Earned stars over the maximum, three per chapter, e.g. 12/30 for ten chapters.
             labelChapterStar.text = bookData.getStar() + "/" + (bookData.chapterData.Count * 3);
 
-            // Started by string name so StopCoroutine("refreshTime") can stop it; each page change
-            // starts another copy while the old ones keep running.
+            // Started by string name so StopCoroutine("refreshTime") can stop it; the copy an
+            // earlier page started is stopped first, so one copy counts down.
+            StopCoroutine("refreshTime");
             StartCoroutine("refreshTime");
         }
 

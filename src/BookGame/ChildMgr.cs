@@ -496,7 +496,7 @@ namespace BookGame
             character.localPosition = new Vector3(0, -1.45f, 7);
             child.transform.localPosition = Vector3.zero;
             child.transform.localEulerAngles = new Vector3(0, 180, 0);
-            if(petId > 0)
+            if(petId > 0 && pets[0] != null)
             {
                 Animator pet = pets[0];
                 pet.transform.localPosition = pos + new Vector3(0.59f, -1.45f, 7);

@@ -144,6 +144,8 @@ namespace BookGame
 
                 uncover = useUncover;
                 labelTitle.text = title;
+                // A delayed confirm left by the dialog this one replaces must not fire on it.
+                CancelInvoke("clkConfirm");
 
                 onConfirm = clkConfirm;
                 onCancel = clkCancel;
@@ -181,6 +183,7 @@ namespace BookGame
 
                 uncover = useUncover;
                 labelSuccedTitle.text = title;
+                CancelInvoke("clkConfirm");
 
                 onConfirm = clkConfirm;
                 onCancel = clkCancel;
@@ -250,6 +253,7 @@ namespace BookGame
             {
                 return;
             }
+            uncover = false;
 
             // Cancels every pending Invoke on this object, including a delayed confirm and the
             // invitation countdown.
@@ -268,6 +272,7 @@ namespace BookGame
         /// <param name="title"></param>
         public void showTips(string title, int type, string qrstring = null, Action clkConfirm = null)
         {
+            CancelInvoke("clkConfirm");
             window.SetActive(false);
             succedWindow.SetActive(false);
             tipsWindow.SetActive(true);
@@ -317,6 +322,7 @@ namespace BookGame
             // beginTime is read as yyyyMMddHHmmss and measured against server time, not device
             // time; if the match has already begun the window opens with no countdown.
             TimeSpan timeSpan = DateTime.ParseExact(interscholasticInfo.beginTime, "yyyyMMddHHmmss", CultureInfo.InvariantCulture) - Global.serverTime;
+            this.invitationCountdownTime = timeSpan.TotalSeconds;
             if (timeSpan.TotalSeconds > 0 && !IsInvoking("countdown"))
             {
                 interscholasticInfo = msg;

@@ -40,6 +40,8 @@ namespace BookGame
                 return;
             }
             uncover = useUncover;
+            // The delayed close of the message this one replaces must not close it.
+            CancelInvoke("clkConfirm");
             labelTitle1.text = title1;
             labelTitle2.text = title2;
             window.SetActive(true);
@@ -65,6 +67,7 @@ namespace BookGame
             {
                 return;
             }
+            uncover = false;
             // Cancels a pending delayed close so it cannot later shut a message shown afterwards.
             CancelInvoke();
             window.SetActive(false);

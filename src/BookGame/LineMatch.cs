@@ -65,6 +65,7 @@ namespace BookGame
 			int [] leftrnd = rndAnswer(has4);
 			int [] rightrnd = rndAnswer(has4);
 			
+			answer.Clear();
 			for(int i=0;i<leftrnd.Length;i++)
 			{
 				for(int j=0;j<rightrnd.Length;j++)

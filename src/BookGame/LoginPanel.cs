@@ -851,6 +851,7 @@ namespace BookGame
                     activity.Call("KillLauncher");
                 }
                 Application.Quit();
+                return true;
             }
             else if (txt == "sxlmset")
             {
@@ -859,6 +860,7 @@ namespace BookGame
                 {
                     activity.Call("openSet");
                 }
+                return true;
             }
 
             if (txt == "sxlmlogon")
@@ -1103,6 +1105,7 @@ namespace BookGame
             //创建一个byte[]数组，用来存储本地文件的内容，然后开始读取内容到该数组中。  
             byte[] fileToUpload = new byte[fs.Length];
             fs.Read(fileToUpload, 0, (int)fs.Length);
+            fs.Close();
 
 
             long length = dataHeaderBytes.Length + fileToUpload.Length + endBytes.Length;

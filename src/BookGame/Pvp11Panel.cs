@@ -699,7 +699,9 @@ namespace BookGame
                 ConfirmPanel.instance.show("正在下载书目。。。", ConfirmTemplate.Text, 8);
                 BookManager.instance.downloadBooks(ids, delegate () {
                     ConfirmPanel.instance.hide();
-                    nextQuestion();
+                    // The screen may have closed, and dropped the packet, while the books came.
+                    if (answerInfo != null)
+                        nextQuestion();
                 });
             }
             else if (m.answerID == 0)
@@ -769,7 +771,8 @@ namespace BookGame
                 labelHint.text = string.Empty;
                 QuestionData question = getQuestion(answerInfo.nextQuestoinID);
 
-                // When the id is found in no room book, this logs the book list and the id.
+                // When the id is found in no room book, this logs the book list and the id, and shows
+                // no question.
                 if (question == null)
                 {
                     string ids = "";
@@ -779,6 +782,7 @@ namespace BookGame
                         ids += (int)b + ",";
                     }
                     DebugManager.instance.addLog("roombook: " + ids + "   nextQuestoinID: " + answerInfo.nextQuestoinID);
+                    return;
                 }
 
 

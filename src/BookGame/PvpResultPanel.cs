@@ -174,7 +174,6 @@ namespace BookGame {
                 labelWinGold.text = "0";
                 // Counts the shown gold from 0 up to the award; see increaseScore.
                 StartCoroutine(increaseScore(result.award));
-                Global.userData.gold += result.award;
                 labelNoGold.gameObject.SetActive(false);
 
                 ChildMgr.instance.play(ChildMgr.AnimationType.Win);

@@ -264,14 +264,13 @@ namespace GameServer
 			User winner = a >= b ? room.owner : room.participant, loser = winner == room.owner ? room.participant : room.owner;
 			byte draw = a == b ? (byte)1 : (byte)0;
 			int award = draw == 1 ? 0 : 10;
-			uint winnerGold = winner.gold;
 			winner.gold += (uint)award;
 			if (draw == 0)
 			{
 				winner.pvpScore += 10;
 				loser.pvpScore = loser.pvpScore >= 5 ? loser.pvpScore - 5 : 0;
 			}
-			ToRoom(room, new Frame(11402).U8(1).U8(draw).U32(winner.id).U32(loser.id).U32(winnerGold).U32(loser.gold)
+			ToRoom(room, new Frame(11402).U8(1).U8(draw).U32(winner.id).U32(loser.id).U32(winner.gold).U32(loser.gold)
 				.U32(winner.pvpScore).U32(loser.pvpScore).I32(award).I32((int)(DateTime.Now - room.begin).TotalSeconds));
 			rooms.Remove(room.id);
 			if (room.match != null)
