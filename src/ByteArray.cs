@@ -64,11 +64,11 @@ public class ByteArray
     }
 
     /// <summary>
-    /// Inserts in host byte order with no conversion, unlike write(ushort); on little-endian hosts
-    /// 0x0102 goes in as 02 01.
+    /// Inserts in network byte order, as write(ushort) appends: 0x0102 goes in as 01 02.
     /// </summary>
     public void insert(ushort v, int p)
     {
+        v = (ushort)System.Net.IPAddress.HostToNetworkOrder((short)v);
         byte[] value = BitConverter.GetBytes(v);
         writeBytes.InsertRange(p, value);
     }
@@ -249,12 +249,11 @@ public class ByteArray
     }
 
     /// <summary>
-    /// The length prefix is read as signed; a prefix above 32767 comes out negative and GetString
-    /// then throws.
+    /// The length prefix is unsigned, as write(string) writes it, so up to 65535 bytes read back.
     /// </summary>
     public void read(ref string str)
     {
-        short len = 0;
+        ushort len = 0;
         read(ref len);
         str = System.Text.Encoding.UTF8.GetString(readBytes, readPos, len);
         readPos += len;

@@ -205,7 +205,9 @@ public class GameManager : MonoBehaviour
             using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
             {
                 Global.imei = jo.Call<string>("GetImei");
-                Global.mac = jo.Call<string>("GetMac");
+                // A school device keeps the machine code it was registered with.
+                if (Global.mac.Length == 0)
+                    Global.mac = jo.Call<string>("GetMac");
                 Global.hasFinger = jo.Call<bool>("CheckFinger");
             }
         }
@@ -247,12 +249,17 @@ public class GameManager : MonoBehaviour
         UnityWebRequest request = UnityWebRequest.Get(Global.xluaUrl + "myLuaFile.lua.txt");
         yield return request.SendWebRequest();
         string myLuaFileText = request.downloadHandler.text;
-        File.WriteAllText(Application.persistentDataPath + "/MyLuaFile/myLuaFile.lua.txt", myLuaFileText);
+        // A failed download keeps the script saved before.
+        if (string.IsNullOrEmpty(request.error))
+            File.WriteAllText(Application.persistentDataPath + "/MyLuaFile/myLuaFile.lua.txt", myLuaFileText);
+        request.Dispose();
 
         UnityWebRequest request1 = UnityWebRequest.Get(Global.xluaUrl + "myLuaDisable.lua.txt");
         yield return request1.SendWebRequest();
         string myLuaDisableText = request1.downloadHandler.text;
-        File.WriteAllText(Application.persistentDataPath + "/MyLuaFile/myLuaDisable.lua.txt", myLuaDisableText);
+        if (string.IsNullOrEmpty(request1.error))
+            File.WriteAllText(Application.persistentDataPath + "/MyLuaFile/myLuaDisable.lua.txt", myLuaDisableText);
+        request1.Dispose();
     }
 
     private IEnumerator getVersion()
@@ -269,7 +276,8 @@ public class GameManager : MonoBehaviour
                 string[] ss = www.text.Split(new string[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
                 for (int i = 0; i < ss.Length; i++)
                 {
-                    string[] tt = ss[i].Split('=');
+                    // Split at the first '=' only: a value (a url's query) may hold more.
+                    string[] tt = ss[i].Split(new char[] { '=' }, 2);
                     versionInfo[tt[0]] = tt[1];
                 }
 
@@ -326,7 +334,11 @@ public class GameManager : MonoBehaviour
         yield return StartCoroutine(AssetManager.instance.loadAsset(url + "bg.book", versionBg, (asset) =>
         {
             DownloadPanel.instance.show("成功读取背景数据", 1f);
-            GameObject bg = Instantiate(asset.LoadAsset("UI Bg")) as GameObject;
+            // A retry after a later stage failed keeps the background made before.
+            if (BgManager.instance == null)
+            {
+                GameObject bg = Instantiate(asset.LoadAsset("UI Bg")) as GameObject;
+            }
             asset.Unload(false);
         }, (err) =>
         {
@@ -348,7 +360,10 @@ public class GameManager : MonoBehaviour
         yield return StartCoroutine(AssetManager.instance.loadAsset(url + "sound.book", versionSound, (asset) =>
         {
             DownloadPanel.instance.show("成功读取音乐数据", 1f);
-            GameObject sound = Instantiate(asset.LoadAsset("Sound")) as GameObject;
+            if (SoundManager.instance == null)
+            {
+                GameObject sound = Instantiate(asset.LoadAsset("Sound")) as GameObject;
+            }
             SoundManager.instance.playBgm(string.Empty);
             asset.Unload(false);
         }, (err) =>
@@ -372,6 +387,7 @@ public class GameManager : MonoBehaviour
         {
             DownloadPanel.instance.show("成功读取角色数据", 1f);
             GameObject character = Instantiate(asset.LoadAsset("Child")) as GameObject;
+            asset.Unload(false);
         }, (err) =>
         {
             DownloadPanel.instance.show("下载角色数据失败(" + err + ")，正在重试", 0f);
@@ -453,6 +469,7 @@ public class GameManager : MonoBehaviour
         DebugManager.instance.addLog("downloadApk " + url + " " + Application.temporaryCachePath + "/book.apk");
         BookManager.instance.downloadFile(url, Application.temporaryCachePath + "/book.apk", () =>
         {
+            percent = 0;
             Invoke("startInstallApk", 0.1f);           
         },
         (p) =>

@@ -61,9 +61,13 @@ public class MyXluaVm : MonoBehaviour
     {
         var request = UnityWebRequest.GetAssetBundle(fileUrl + filePath);
         yield return request.SendWebRequest();
-        AssetBundle ab = (request.downloadHandler as DownloadHandlerAssetBundle).assetBundle;
+        // A failed request gives no bundle and no prefab; a name loaded again is replaced.
+        AssetBundle ab = string.IsNullOrEmpty(request.error) ? (request.downloadHandler as DownloadHandlerAssetBundle).assetBundle : null;
+        request.Dispose();
+        if (ab == null)
+            yield break;
         GameObject go = ab.LoadAsset<GameObject>(resName);
-        prefabDict.Add(resName, go);
+        prefabDict[resName] = go;
     }
     [LuaCallCSharp]
     public void LoadResource(string resName, string filePath)

@@ -163,9 +163,9 @@ public class XmlOperation : MonoBehaviour
     /// <param name="value">Value.</param>
     public static void SetFloat(string name, float value)
     {
-        // float.ToString and float.Parse both follow the current culture, so a value written under
-        // one decimal separator may not parse under another.
-        string newValue = value.ToString();
+        // Written and read in the invariant culture, so a change of the device's locale reads the
+        // same value.
+        string newValue = value.ToString(System.Globalization.CultureInfo.InvariantCulture);
         if (HasKey(name))
         {
             UpdateXml(name, newValue);
@@ -196,7 +196,7 @@ public class XmlOperation : MonoBehaviour
                     foreach (XmlElement first in el.ChildNodes)
                     {
                         Debug.Log(first.InnerText);
-                        return float.Parse(first.InnerText);
+                        return float.Parse(first.InnerText, System.Globalization.CultureInfo.InvariantCulture);
                     }
                 }
             }

@@ -99,12 +99,16 @@ namespace BookGame.Tests
                 game.Start();
                 game.Until("btnLogin");
                 game.Quit();
-                Assert.True(File.Exists(Path.Combine(game.playerData, "persistent", "MyLuaFile", "myLuaFile.lua.txt")));
+                string script = Path.Combine(game.playerData, "persistent", "MyLuaFile", "myLuaFile.lua.txt");
+                Assert.Equal(File.ReadAllText(game.FilePath("myLuaFile.lua.txt")), File.ReadAllText(script));
+                // Scripts the server no longer has are kept as they were saved.
+                File.Move(game.FilePath("myLuaFile.lua.txt"), game.FilePath("old.lua.txt"));
                 game.Start();
                 Assert.Contains("labelVersion: label \"v1.0.0 (lua)\"", game.Until("btnLogin"));
                 game.Quit();
                 Assert.Contains("[lua] [util]\tmyLuaFile loaded", game.Log());
                 Assert.Contains("[lua] [util]\tmyLuaDisable ran", game.Log());
+                Assert.Equal(File.ReadAllText(game.FilePath("old.lua.txt")), File.ReadAllText(script));
             }
         }
     }

@@ -38,6 +38,13 @@ namespace BookGame.Tests
             ulong check = 0;
             new ByteArray(b, 8).read(ref check);
             Assert.Equal(System.IO.Hashing.Crc64.HashToUInt64(seeded), check);
+
+            // A string of up to 65535 bytes reads back whole.
+            ByteArray text = new ByteArray();
+            text.write(new string('读', 20000));
+            string read = null;
+            new ByteArray(text.getBytes()).read(ref read);
+            Assert.Equal(20000, read.Length);
         }
     }
 }

@@ -49,9 +49,6 @@ namespace BookGame
                         www = new WWW (url);
 #endif
             yield return www;
-#if !UNITY_WEBGL
-            }
-#endif
             if (www.error == null) {
                 if (onfinish != null) {
                     onfinish (www.assetBundle);
@@ -62,6 +59,11 @@ namespace BookGame
                     onerror (err.ToString ());
                 }
             }
+#if !UNITY_WEBGL
+            }
+#endif
+            // The request is done with, so Update stops reading its progress.
+            onAssetDownload = null;
         }
         public IEnumerator loadAssets(List<KeyValuePair<string, int>> files){
             foreach (KeyValuePair<string, int> file in files) {
@@ -75,17 +77,20 @@ namespace BookGame
                 www = new WWW (url);
                 #endif
                 yield return www;
+                // A failed download is not kept, and a file loaded again replaces its entry.
                 #if !UNITY_WEBGL
-                    assets.Add (file.Key, new AssetRef ()
+                    if (www.error == null)
+                        assets [file.Key] = new AssetRef ()
                         {
                             asset = www.assetBundle
-                        });
+                        };
                 }
                 #else
-                assets.Add(file.Key, new AssetRef()
+                if (www.error == null)
+                    assets[file.Key] = new AssetRef()
                 {
                     asset = www.assetBundle
-                });
+                };
                 #endif
             }
         }

@@ -285,9 +285,7 @@ namespace BookMsg
 
     public ReqInterscholasticWatch()
     {
-      // This request id sits in the 23xxx range like the pushed messages, not the 3xxx range of
-      // the other requests.
-      protocol_id = 23527;
+      protocol_id = 3527;
 
       if (_c__Hotfix0_ctor != null) {
         _c__Hotfix0_ctor.__Gen_Delegate_Imp3(this);
@@ -512,13 +510,7 @@ namespace BookMsg
       ba.read(ref totalQuestion);
       ba.read(ref questionIndex);
       ba.read(ref totalTime);
-      {
-        // Time left travels as an unsigned 16-bit whole number and is only widened to float here,
-        // so it never holds a fraction after decoding.
-        ushort leftTimeShort = 0;
-        ba.read(ref leftTimeShort);
-        leftTime = leftTimeShort;
-      }
+      ba.read(ref leftTime);
       ba.read(ref school1.schoolId);
       ba.read(ref school1.name);
       ba.read(ref school1.score);

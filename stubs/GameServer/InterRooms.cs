@@ -89,7 +89,7 @@ namespace GameServer
 		Frame RoomInfo(InterRoom r)
 		{
 			int left = r.index == 0 ? interSeconds : Math.Max(0, interSeconds - (int)(DateTime.Now - r.start).TotalSeconds);
-			Frame f = new Frame(23530).U64(r.id).List(r.match.books, (g, b) => g.U32(b)).U16((ushort)r.questions.Count).U16((ushort)r.index).U16((ushort)interSeconds).U16((ushort)left);
+			Frame f = new Frame(23530).U64(r.id).List(r.match.books, (g, b) => g.U32(b)).U16((ushort)r.questions.Count).U16((ushort)r.index).U16((ushort)interSeconds).F32(left);
 			foreach (uint[] x in new[] { r.a, r.b })
 				f.U32(x[0]).Str(data.School(x[0]).name).U8(x == r.a ? r.scoreA : r.scoreB).List(x.Skip(1).Select(id => data.User(id)).ToList(), (g, u) => g.U32(u.id).Str(u.name).U32(u.cloth)
 					.U8(u.sex).U32(u.pet).U8(data.Class(u.classID).gradeNo).U8(data.Class(u.classID).classNo).I8(State(r, x, u.id)).U8(r.score[u.id]).U8(r.hp[u.id]).U32(Title(u)));
