@@ -10,14 +10,25 @@ namespace BookGame.Tests
         const string Hall = "UI Root/InterscholasticHall/Window/";
         const string Cell = Hall + "ScrollView/Grid/prefabHallCell(Clone)/";
 
-        static Game ToHall(string account = "stu10001")
+        static Game ToHall(string account = "stu10001", System.Action<Game> prepare = null)
         {
-            Game game = Game.AtMainScreen(account, "02:00:00:00:00:99");
+            Game game = Game.AtMainScreen(account, "02:00:00:00:00:99", prepare);
             game.Do("click btnSchoolPK");
             game.Until("SchoolPKHall/Toggles/Interscholastic");
             game.Do("wait 1", "click SchoolPKHall/Toggles/Interscholastic");
             game.Until(Cell + "Countdown");
             return game;
+        }
+
+        /// <summary>A third-grade school of the data's own, its players 选手N1, 选手N2 …; returns its team as a match lists it.</summary>
+        static uint[] NewSchool(Game game, uint school, int players)
+        {
+            game.server.data.schools.Add(new server::GameServer.School { id = school, name = school + "号小学" });
+            game.server.data.classes.Add(new server::GameServer.ClassInfo { id = school, school = school, gradeNo = 3, classNo = 1 });
+            uint[] team = new[] { school }.Concat(Enumerable.Range(1, players).Select(i => school * 10 + (uint)i)).ToArray();
+            foreach (uint id in team.Skip(1))
+                game.server.data.users.Add(new server::GameServer.User { id = id, name = "选手" + id, classID = school });
+            return team;
         }
 
         /// <summary>Into the match in play, its round about to be called at once.</summary>
@@ -83,14 +94,7 @@ namespace BookGame.Tests
                 var m = game.server.data.interMatches.Find(x => x.id == 902);
                 m.schools.Reverse();
                 foreach (uint school in new uint[] { 4, 5 })
-                {
-                    game.server.data.schools.Add(new server::GameServer.School { id = school, name = school + "号小学" });
-                    game.server.data.classes.Add(new server::GameServer.ClassInfo { id = school, school = school, gradeNo = 3, classNo = 1 });
-                    uint[] team = { school, school * 10 + 1, school * 10 + 2, school * 10 + 3, school * 10 + 4, school * 10 + 5 };
-                    foreach (uint id in team.Skip(1))
-                        game.server.data.users.Add(new server::GameServer.User { id = id, name = "选手" + id, classID = school });
-                    m.schools.Insert(school == 4 ? 0 : m.schools.Count, team);
-                }
+                    m.schools.Insert(school == 4 ? 0 : m.schools.Count, NewSchool(game, school, 5));
                 m.allStage = "0,4,2";
                 Enter(game);
                 game.server.AdvanceInter(902);
@@ -198,8 +202,17 @@ namespace BookGame.Tests
         [Fact]
         public void TheDetailShowsASchoolsFivePlayersWhoMayBeLikedOnceADay()
         {
-            using (Game game = ToHall())
+            using (Game game = ToHall(prepare: g =>
             {
+                g.server.data.interMatches.Find(x => x.id == 901).begin = System.DateTime.Now.AddHours(26).AddMinutes(30);
+                g.server.data.interMatches.Find(x => x.id == 902).schools.Add(NewSchool(g, 4, 3));
+            }))
+            {
+                // A match more than a day off counts all its hours.
+                game.Do("click " + Cell + "Detail");
+                Assert.Matches("Title/Countdown: label \"26小时[0-9]+分后开赛\"", game.Until("Title/Countdown"));
+                game.Do("click InterscholasticDetail/Window/BackButton");
+                game.Until(Cell + "Countdown");
                 game.Do("click " + Hall + "Toggles/Playing", "wait 1", "click " + Cell + "Detail");
                 game.Until("Child5/Name");
                 string detail = game.Until("《会说话的风筝》");
@@ -208,6 +221,11 @@ namespace BookGame.Tests
                 Assert.Contains("Child5/Name: label \"周大伟\"", detail);
                 Assert.Contains("Child2/ThumbsUp/Label: label \"1\"", game.Expect("Child2/ThumbsUp: sprite \"点赞\"", "click Child2/ThumbsUp"));
                 game.Expect("每日只能点赞1次", "click Child3/ThumbsUp");
+                // A school of three shows its three and none of the school shown before.
+                game.Do("click ConfirmButton");
+                string three = game.Expect("Child1/Name: label \"选手41\"", "click prefabSchoolCell(Clone)#3");
+                Assert.Contains("Child3/Name: label \"选手43\"", three);
+                Assert.DoesNotContain("Child4", three);
             }
         }
     }

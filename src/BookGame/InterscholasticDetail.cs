@@ -233,18 +233,21 @@ namespace BookGame
         }
 
         /// <summary>
-        /// Draws names, classes, like counts and like states for five players and places their
-        /// avatars. Any list that does not hold exactly five players leaves the previous view
-        /// unchanged.
+        /// Draws names, classes, like counts and like states for up to five players and places
+        /// their avatars. Slots past a shorter list are hidden and no avatars are placed; a longer
+        /// list leaves the previous view unchanged.
         /// </summary>
         private void refresh()              //刷新书童数据
         {
-            if (this.listPlayer.Count != 5)
+            if (this.listPlayer.Count > 5)
                 return;
 
             this.listFiveChild.Clear();
             for (int i = 0; i < 5; i++)
             {
+                this.child[i].gameObject.SetActive(i < this.listPlayer.Count);
+                if (i >= this.listPlayer.Count)
+                    continue;
                 UILabel labName = this.child[i].Find("Name").GetComponent<UILabel>();
                 UILabel labClass = this.child[i].Find("Class").GetComponent<UILabel>();
                 UISprite spriteThumbsUp = this.child[i].Find("ThumbsUp").GetComponent<UISprite>();
@@ -275,13 +278,14 @@ namespace BookGame
                 ChildInfo childInfo = new ChildInfo(this.listPlayer[i].sex, (int)this.listPlayer[i].clothId, (int)this.listPlayer[i].petId);
                 this.listFiveChild.Add(childInfo);
             }
+            if (this.listFiveChild.Count < 5)
+                ChildMgr.instance.clearChilds();
             // The spacing 8.5 and the count 5 must match the five child slots.
             ChildMgr.instance.setFiveChild(this.listFiveChild, this.childPoint, 8.5f, 5, false);
         }
 
         /// <summary>
-        /// The index comes from the five fixed buttons. If fewer than five players have been
-        /// loaded, listPlayer[index] throws.
+        /// The index comes from the five fixed buttons; those past the loaded players are hidden.
         /// </summary>
         private void thumbsUp(int index)           //玩家点赞
         {
@@ -310,9 +314,7 @@ namespace BookGame
 
             int index = 0;
             bool bFind = false;
-            // Assumes listPlayer holds five entries. A shorter list throws here before the search
-            // ends.
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < 5 && i < this.listPlayer.Count; i++)
             {
                 if (this.listPlayer[i].userId == msg.userId)
                 {
@@ -373,9 +375,8 @@ namespace BookGame
             {
                 string countdown = string.Empty;
                 this.labCountdown.gameObject.SetActive(true);
-                // Days are never shown. For 1 day 2 hours 5 minutes away it shows "2小时5分后开赛",
-                // because only the Hours and Minutes parts are read.
-                if (ts.Minutes < 1)
+                // Whole hours count the days in: 1 day 2 hours 5 minutes away shows "26小时5分后开赛".
+                if (ts.TotalMinutes < 1)
                 {
                     // Below one second, for example 0.4 s, the label is set to an empty string
                     // until the next tick ends the countdown.
@@ -387,9 +388,9 @@ namespace BookGame
                 else
                 {
                     countdown = ts.Minutes + "分后开赛";
-                    if (ts.Hours >= 1)
+                    if (ts.TotalHours >= 1)
                     {
-                        countdown = ts.Hours + "小时" + countdown;
+                        countdown = (int)ts.TotalHours + "小时" + countdown;
                     }
                 }
 

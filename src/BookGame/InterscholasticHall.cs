@@ -346,9 +346,8 @@ namespace BookGame
             List<Transform> childs = this.gridHall.GetChildList();
             foreach (Transform child in childs)
             {
-                // Cells in this grid come from prefabHallCell and may carry no SchoolPKHallCell,
-                // in which case nothing is updated.
-                SchoolPKHallCell cell = child.GetComponent<SchoolPKHallCell>();
+                // Cells in this grid come from prefabHallCell and carry an InterHallCell.
+                InterHallCell cell = child.GetComponent<InterHallCell>();
                 if (cell != null && cell.match.matchId == matchId)
                 {
                     cell.SetCount(count);

@@ -69,7 +69,8 @@ namespace BookGame {
                 if (spriteRank == null) {
                     return;
                 }
-                spriteRank.gameObject.SetActive(true);
+                // No champion yet (0) marks no slot, an empty one (school 0) included.
+                spriteRank.gameObject.SetActive(first != 0);
                 if (schoolId == first) {
                     spriteRank.spriteName = "冠军";
                 } else if (schoolId == second) {
@@ -344,14 +345,17 @@ namespace BookGame {
             };
             UIEventListener.Get(btnSemifinalNewspaper1).onClick = (GameObject go) => {
                 // The semifinal and final buttons index dicMatchStage[4] and dicMatchStage[2]
-                // directly. That stage must already be cached, with enough pairings, before one of
-                // these buttons is clicked. Otherwise the lookup throws.
+                // directly, with the pairings their window showed; while a state push has
+                // dropped the stage and its fresh copy is on the way, a click does nothing.
+                if (getStage(4) == null) return;
                 showMatchResult(true, dicMatchStage[4].listPK[0]);
             };
             UIEventListener.Get(btnSemifinalNewspaper2).onClick = (GameObject go) => {
+                if (getStage(4) == null) return;
                 showMatchResult(true, dicMatchStage[4].listPK[1]);
             };
             UIEventListener.Get(btnChampionNewspaper).onClick = (GameObject go) => {
+                if (getStage(2) == null) return;
                 showMatchResult(true, dicMatchStage[2].listPK[0]);
             };
             UIEventListener.Get(btnChampionRank).onClick = (GameObject go) => {
@@ -384,12 +388,15 @@ namespace BookGame {
                 showRankWindow(false);
             };
             UIEventListener.Get(btnSemifinalWatch1).onClick = (GameObject go) => {
+                if (getStage(4) == null) return;
                 clkWatch(dicMatchStage[4].listPK[0]);
             };
             UIEventListener.Get(btnSemifinalWatch2).onClick = (GameObject go) => {
+                if (getStage(4) == null) return;
                 clkWatch(dicMatchStage[4].listPK[1]);
             };
             UIEventListener.Get(btnFinalWatch).onClick = (GameObject go) => {
+                if (getStage(2) == null) return;
                 clkWatch(dicMatchStage[2].listPK[0]);
             };
 
@@ -417,11 +424,10 @@ namespace BookGame {
 
                 //获取比赛进度
                 RecInterscholasticMatchStageInfo stageInfo = getStage(selStage);
-                // A cached stage counts as stale unless every pairing has a winner. Setting the
-                // entry to null makes getStage return null, so the show methods send a fresh
-                // request. The key itself stays in the dictionary.
+                // A cached stage counts as stale unless every pairing has a winner. Removing the
+                // entry makes getStage return null, so the show methods send a fresh request.
                 if (!checkWinner(stageInfo)) {//判断当前stage信息是否正确 
-                    dicMatchStage[selStage] = null; 
+                    dicMatchStage.Remove(selStage); 
                 }
                 refreshStage();
                 // The object passed is goCell, not btnStage, so clkStage skips its not-yet-reached

@@ -350,8 +350,9 @@ public class InterscholasticRoomPanel : MonoBehaviour
         schoolUI[0].labelScore.text = leftSchool.score.ToString();
 
         // Start as a watcher and clear the flag only if the user's id is found among either
-        // school's players.
+        // school's players; the answerers too are only this room's.
         isWatcher = true;
+        playerLeft = playerRight = 0;
 
         for (int i = 0; i < schoolUI[0].uiPlayer.Length; i++)
         {
@@ -497,10 +498,13 @@ public class InterscholasticRoomPanel : MonoBehaviour
     }
     private void onInterscholasticAnswer(int id, byte[] data)
     {
+        OnInterscholasticAnswer last = answerInfo;
         answerInfo = new OnInterscholasticAnswer(data);
         if (roomInfo == null) return;
         if (answerInfo.roomId != roomInfo.roomId)
         {
+            // Another room's answer leaves this room's one in place.
+            answerInfo = last;
             DebugManager.instance.addError("InterscholasticRoomPanel.onInterscholasticAnswer roomId error " + data);
             return;
         }
@@ -519,6 +523,8 @@ public class InterscholasticRoomPanel : MonoBehaviour
         else
         {
             bool right = answerInfo.right == 1;
+            // A player hears the right side's answers as the other school's; a watcher has its own view below.
+            if (!isWatcher)
             if (isLeft(answerInfo.answerId))
             {
                 if (right)
@@ -907,6 +913,7 @@ public class InterscholasticRoomPanel : MonoBehaviour
     private void onInterscholasticWatcherJoin(int id, byte[] data)
     {
         OnInterscholasticWatcherJoin info = new OnInterscholasticWatcherJoin(data);
+        if (roomInfo == null) return;
         if (info.roomId != roomInfo.roomId)
         {
             DebugManager.instance.addError("InterscholasticRoomPanel.onInterscholasticWatcherJoin roomId error " + data);
@@ -917,6 +924,7 @@ public class InterscholasticRoomPanel : MonoBehaviour
     private void onInterscholasticWatcherLeave(int id, byte[] data)
     {
         OnInterscholasticWatcherLeave info = new OnInterscholasticWatcherLeave(data);
+        if (roomInfo == null) return;
 
         if (info.roomId != roomInfo.roomId)
         {

@@ -104,14 +104,19 @@ namespace BookGame
         }
 
         /// <summary>
-        /// Ignores score updates for other rooms, or when the cell is empty. Scores are written by
-        /// position: school1 goes left and school2 goes right.
+        /// Ignores score updates for other rooms, or when the cell is empty. The player's own school
+        /// is swapped to school1 as setData does, then school1 goes left and school2 goes right.
         /// </summary>
         void onInterscholasticScore(BookMsg.InterscholasticPKInfo msg){
             if (info == null || info.roomId != msg.roomId) {
                 return;
             }
             info = msg;
+            if (info.school1.schoolId != Global.userData.schoolID) {
+                BookMsg.InterscholasticPKSchoolInfo temp = info.school1;
+                info.school1 = info.school2;
+                info.school2 = temp;
+            }
             school [0].labelScore.text = info.school1.score.ToString ();
             school [1].labelScore.text = info.school2.score.ToString ();
         }

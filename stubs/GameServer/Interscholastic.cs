@@ -18,7 +18,7 @@ namespace GameServer
 		public byte gradeNo;
 		/// <summary>Each school: its id, then its players.</summary>
 		public List<uint[]> schools = new List<uint[]>();
-		internal DateTime begin;
+		public DateTime begin;
 		/// <summary>Who liked whom, and on which day.</summary>
 		internal List<(uint from, uint to, DateTime day)> likes = new List<(uint, uint, DateTime)>();
 		/// <summary>The rooms its pairings played.</summary>
