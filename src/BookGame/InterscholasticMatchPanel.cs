@@ -174,8 +174,8 @@ namespace BookGame {
 
         RecInterscholasticEnterMatch matchInfo;
         /// <summary>
-        /// Keyed by stage value (0, 32, 16, 8, 4, 2). A key may hold null after onSchMatchState
-        /// marks a stage as stale.
+        /// Keyed by stage value (0, 32, 16, 8, 4, 2). A stage that onSchMatchState finds stale is
+        /// removed, so a key never holds null.
         /// </summary>
         Dictionary<byte, RecInterscholasticMatchStageInfo> dicMatchStage = new Dictionary<byte, RecInterscholasticMatchStageInfo>();   //key:stage
         /// <summary>
