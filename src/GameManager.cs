@@ -181,7 +181,7 @@ public class GameManager : MonoBehaviour
         DownloadPanel.instance.show("正在读取本地配置", 1f);
         if(PlayerPrefs.HasKey("schoolID") == false)
         {
-            DebugManager.instance.addWarining("not have schoolId PlayerPrefs");
+            DebugManager.instance.addWarning("not have schoolId PlayerPrefs");
         }
 
         if (PlayerPrefs.HasKey("schoolID"))

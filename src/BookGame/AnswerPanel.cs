@@ -605,7 +605,7 @@ namespace BookGame
             ResultPanel.instance.open();
         }
 
-        public void restar()
+        public void restart()
         {
             // 发送重新开始消息
             ReqAnswerBegin reqBegin = new ReqAnswerBegin();

@@ -40,7 +40,7 @@ namespace BookGame
 		private bool hasReqBlack;
 
 		private float _loginTime;
-		private float _tempRemberTime;
+		private float _tempRememberTime;
 
 		private void Awake()
 		{
@@ -120,7 +120,7 @@ namespace BookGame
 				_loginTime = Global.userData.loginTime;
 				playTime = Global.gameData.playTime;
 				restTime = Global.gameData.restTime;// 休息时间
-				_tempRemberTime = 0;
+				_tempRememberTime = 0;
 				
 				// A saved quitTime wins over the game-data school idle limit; 0 disables the
 				// school idle logout.
@@ -229,7 +229,7 @@ namespace BookGame
                         }
                         // blacking stops takeRest from counting while the rest countdown runs.
                         blacking = true;
-                        _tempRemberTime = 0;
+                        _tempRememberTime = 0;
                         CancelInvoke("InvokeCalTime");
                         DebugManager.instance.addLog("连续在线触发防沉迷：" + playTime + "休息一下" + restTime);
                         string strMsg = string.Format("【健康系统】\n您今日使用已经超过{0},根据健康规则,您需要下线{1}后，才能再次使用!", Global.getTimeStr(playTime), Global.getTimeStr(restTime)).Replace("\\n", "\n");
@@ -275,21 +275,21 @@ namespace BookGame
 
         void InvokeCalTime()
 		{
-			_tempRemberTime++;
+			_tempRememberTime++;
 			// Counts seconds; once past restTime the play clock restarts from now and the play
 			// check is re-armed.
-			if (_tempRemberTime > restTime)
+			if (_tempRememberTime > restTime)
 			{
 				if (ConfirmPanel2.instance.isShow)
 					ConfirmPanel2.instance.hide();
 				_loginTime = Time.realtimeSinceStartup;
 				hasReqBlack = false;
 				blacking = false;
-				_tempRemberTime = 0;
+				_tempRememberTime = 0;
 				CancelInvoke("InvokeCalTime");
 			}
 			else
-				ConfirmPanel2.instance.show(string.Empty, "您需要再休息:" + Global.getTimeStr((int)(restTime - _tempRemberTime)));
+				ConfirmPanel2.instance.show(string.Empty, "您需要再休息:" + Global.getTimeStr((int)(restTime - _tempRememberTime)));
 		}
 
 		public void clear()
@@ -305,7 +305,7 @@ namespace BookGame
 			hasReqBlack = false;
 			hasReqTouch = false;
 			blacking = false;
-			_tempRemberTime = 0;
+			_tempRememberTime = 0;
 		}
 	}
 }

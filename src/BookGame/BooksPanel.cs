@@ -90,7 +90,7 @@ namespace BookGame
             yield return www;
             if (www.error != null)
             {
-                DebugManager.instance.addWarining("book list: " + www.error);
+                DebugManager.instance.addWarning("book list: " + www.error);
                 yield break;
             }
             XmlDocument xml = new XmlDocument();

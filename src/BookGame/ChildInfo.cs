@@ -11,9 +11,9 @@ namespace BookGame {
         public int cloth;
         public int pet;
 
-        public ChildInfo(int sxeid, int clothid, int petid)
+        public ChildInfo(int sex, int clothid, int petid)
         {
-            this.sex = sxeid;
+            this.sex = sex;
             this.cloth = clothid;
             this.pet = petid;
         }

@@ -294,7 +294,7 @@ namespace BookGame
                 Transform point1 =  MallPanel.instance.childPoint;
                 Vector3 point2 = uiCamera.WorldToScreenPoint(point1.position);
 
-                steCharacterPoint(character.transform, point2, new Vector3(-1.84f, -0.86f, 7.2f), child, pet);
+                setCharacterPoint(character.transform, point2, new Vector3(-1.84f, -0.86f, 7.2f), child, pet);
 
                 shadow.gameObject.SetActive(false);
             }
@@ -343,7 +343,7 @@ namespace BookGame
 
                 Vector3 point2 = uiCamera.WorldToScreenPoint(point1.position);
 
-                steCharacterPoint(character.transform, point2, new Vector3(-1.6f, -0.74f, 7.35f), child, pet);
+                setCharacterPoint(character.transform, point2, new Vector3(-1.6f, -0.74f, 7.35f), child, pet);
                 childCamera.depth = 6;
                 shadow.gameObject.SetActive(false);
             }
@@ -355,7 +355,7 @@ namespace BookGame
 
                 Vector3 point2 = uiCamera.WorldToScreenPoint(point1.position);
 
-                steCharacterPoint(character.transform, point2, new Vector3(-1.6f, -0.74f, 9f), child, pet);
+                setCharacterPoint(character.transform, point2, new Vector3(-1.6f, -0.74f, 9f), child, pet);
                 childCamera.depth = 6;
                 shadow.gameObject.SetActive(false);
             }
@@ -372,7 +372,7 @@ namespace BookGame
             hide();
             reset(0, sex1, cloth1, petId1);
             reset(1, sex2, cloth2, petId2);
-            // Character is moved back to the origin so that placing each child in stePvpChildPoint
+            // Character is moved back to the origin so that placing each child in setPvpChildPoint
             // can rely on local z.
             character.localPosition = new Vector3(0, 0, 0);
             shadow.gameObject.SetActive(false);
@@ -381,8 +381,8 @@ namespace BookGame
             Transform childR = rightP;
             Vector3 childLp = uiCamera.WorldToScreenPoint(childL.position);
             Vector3 childRp = uiCamera.WorldToScreenPoint(childR.position);
-            stePvpChildPoint(childs[0].transform, childLp, new Vector3(-2.9f, -1.3f, 8));
-            stePvpChildPoint(childs[1].transform, childRp, new Vector3(-2.9f, -1.3f, 8));
+            setPvpChildPoint(childs[0].transform, childLp, new Vector3(-2.9f, -1.3f, 8));
+            setPvpChildPoint(childs[1].transform, childRp, new Vector3(-2.9f, -1.3f, 8));
 
             if(pets[0] != null)
             {
@@ -409,7 +409,7 @@ namespace BookGame
             }
         }
 
-        void steCharacterPoint(
+        void setCharacterPoint(
             Transform character,
             Vector3 point, 
             Vector3 initVec,
@@ -458,7 +458,7 @@ namespace BookGame
             }
         }
 
-        void stePvpChildPoint(
+        void setPvpChildPoint(
             Transform child,
             Vector3 point,
             Vector3 initVec)
@@ -676,7 +676,7 @@ namespace BookGame
             // slots. Any other count leaves the current group unchanged.
             if (listFiveChild.Count != 5)
                 return;
-            float offestX = 1;
+            float offsetX = 1;
             
             if (fiveChild.Count > 0)
             {
@@ -699,13 +699,13 @@ namespace BookGame
             Vector3 childWorldPoint = childCamera.ScreenToWorldPoint(childCameraPoint);
             childWorldPoint = new Vector3(childWorldPoint.x, childWorldPoint.y, depth);
 
-            // Five slots are spread evenly around the anchor, offestX apart. With an offset of 1,
+            // Five slots are spread evenly around the anchor, offsetX apart. With an offset of 1,
             // the slots sit at -2, -1, 0, +1 and +2 world units from the centre. isProminent moves
             // only the centre slot one unit towards the camera.
             Vector3[] worldPointList = new Vector3[5];
             for (int i = 0; i < 5; i++)
             {
-                worldPointList[i] = childWorldPoint + new Vector3(offestX, 0, 0) * (i - 2);
+                worldPointList[i] = childWorldPoint + new Vector3(offsetX, 0, 0) * (i - 2);
                 if (isProminent && i == 2)
                     worldPointList[i] = worldPointList[i] + new Vector3(0,0,-1);
                 fiveChild[i].transform.position = worldPointList[i];

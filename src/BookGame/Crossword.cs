@@ -35,7 +35,7 @@ namespace BookGame
             typed = string.Empty;
             List<char> list = new List<char>(rightWord.ToCharArray());
             while (list.Count < wordCount)
-                list.Add(DataManager.instance.getRandormWord());
+                list.Add(DataManager.instance.getRandomWord());
             for (int i = 0; i < wordCount; i++)
             {
                 int r = Random.Range(0, list.Count);

@@ -64,7 +64,7 @@ namespace BookGame
 				bdata = getBookData(bookID);
 				if (bdata == null)
 				{
-					DebugManager.instance.addWarining("can't find this book: " + bookID);
+					DebugManager.instance.addWarning("can't find this book: " + bookID);
 					return null;
 				}
 			}
@@ -83,7 +83,7 @@ namespace BookGame
 			return null;
 		}
 
-		public char getRandormWord ()
+		public char getRandomWord ()
 		{
 			// Lazy load. If the word table is empty, the indexing below throws.
 			if (wordData.Count == 0)

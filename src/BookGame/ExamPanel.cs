@@ -212,7 +212,7 @@ namespace BookGame
                 }
                 else
                 {
-                    DebugManager.instance.addWarining(question.questionID + " can't find in book: " + question.bookID);
+                    DebugManager.instance.addWarning(question.questionID + " can't find in book: " + question.bookID);
                 }
             }
             // Starts with the exam id saved in startExam, so a second start request sent before

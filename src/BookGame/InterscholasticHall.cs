@@ -109,7 +109,7 @@ namespace BookGame
                 }
                 else
                 {
-                    DebugManager.instance.addWarining("OnInterscholasticMatchState match is null");
+                    DebugManager.instance.addWarning("OnInterscholasticMatchState match is null");
                 }
 
                 if (Global.matchData.onSchMatchState != null)

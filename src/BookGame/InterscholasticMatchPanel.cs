@@ -405,7 +405,7 @@ namespace BookGame {
             // current stage on every push.
             Global.matchData.onSchMatchState += (state) => {
                 if (matchInfo == null || state.matchId != matchInfo.matchId) {
-                    DebugManager.instance.addWarining("InterscholasticMatchPanel.onInterscholasticMatchState matchId error " + state.matchId);
+                    DebugManager.instance.addWarning("InterscholasticMatchPanel.onInterscholasticMatchState matchId error " + state.matchId);
                     return;
                 }
                 DebugManager.instance.addLog("state.state:" + state.state + "   state.stage:" + state.stage + "   state.beginTime:" + state.beginTime);
@@ -452,14 +452,14 @@ namespace BookGame {
             if (dicSchool.ContainsKey(schoolId)) {
                 return dicSchool[schoolId];
             }
-            DebugManager.instance.addWarining("InterscholasticMatchPanel.getSchool not exist school: " + schoolId);
+            DebugManager.instance.addWarning("InterscholasticMatchPanel.getSchool not exist school: " + schoolId);
             return null;
         }
         public InterscholasticMatchPlayerInfo getPlayer(uint playerId, bool showWarning = true) {
             if (dicPlayer.ContainsKey(playerId)) {
                 return dicPlayer[playerId];
             }
-            DebugManager.instance.addWarining("InterscholasticMatchPanel.getPlayer not exist player: " + playerId);
+            DebugManager.instance.addWarning("InterscholasticMatchPanel.getPlayer not exist player: " + playerId);
             return null;
         }
         /// <summary>
@@ -540,7 +540,7 @@ namespace BookGame {
             matchInfo = new RecInterscholasticEnterMatch(data);
             if (matchInfo.result == 1) {
                 if (matchInfo.listSchool.Count <= 0) {
-                    DebugManager.instance.addWarining("recInterscholasticEnterMatch: matchid=" + matchInfo.matchId + " listSchool=0");
+                    DebugManager.instance.addWarning("recInterscholasticEnterMatch: matchid=" + matchInfo.matchId + " listSchool=0");
                     return;
                 }
                 foreach (var school in matchInfo.listSchool) {
@@ -548,7 +548,7 @@ namespace BookGame {
                     // without players is still stored, so its name can be looked up.
                     dicSchool[school.schoolId] = school;
                     if (school.listPlayer.Count <= 0) {
-                        DebugManager.instance.addWarining("recInterscholasticEnterMatch: matchid=" + matchInfo.matchId + " listSchool="
+                        DebugManager.instance.addWarning("recInterscholasticEnterMatch: matchid=" + matchInfo.matchId + " listSchool="
                             + school.schoolName + " listPlayer=0");
                         continue;
                     }
@@ -562,7 +562,7 @@ namespace BookGame {
                     SchoolPKHall.instance.showPanel(false, false);
                     showPanel(true);
                 } else {
-                    DebugManager.instance.addWarining("InterscholasticEnterMatch match is null");
+                    DebugManager.instance.addWarning("InterscholasticEnterMatch match is null");
                 }
 
             } else {
@@ -858,7 +858,7 @@ namespace BookGame {
 
             RecInterscholasticMatchStageInfo msg = new RecInterscholasticMatchStageInfo(data);
             if (matchInfo==null || msg.matchId != matchInfo.matchId) {
-                DebugManager.instance.addWarining("InterscholasticMatchPanel.recInterscholasticMatchStageInfo matchId error " + (data).ToString());
+                DebugManager.instance.addWarning("InterscholasticMatchPanel.recInterscholasticMatchStageInfo matchId error " + (data).ToString());
                 return;
             }
             if (!dicMatchStage.ContainsKey(msg.stage)) {
@@ -869,7 +869,7 @@ namespace BookGame {
             // A reply for a stage other than the selected one only updates the cache and does not
             // redraw.
             if (selStage != msg.stage) {
-                DebugManager.instance.addWarining("InterscholasticMatchPanel.recInterscholasticMatchStageInfo stage error " + (data).ToString());
+                DebugManager.instance.addWarning("InterscholasticMatchPanel.recInterscholasticMatchStageInfo stage error " + (data).ToString());
                 return;
             }
             if (selStage == 0) {
@@ -1035,7 +1035,7 @@ namespace BookGame {
             // present. Until then the previous window stays visible.
             var stageInfo = getStage(selStage);
             if (stageInfo == null || stageInfo.listPK.Count==0) {
-                DebugManager.instance.addWarining("showSemiFinal stage error: " + selStage);
+                DebugManager.instance.addWarning("showSemiFinal stage error: " + selStage);
                 reqInterscholasticMatchStageInfo();
                 return;
             }
@@ -1050,7 +1050,7 @@ namespace BookGame {
         {
             var stageInfo = getStage(selStage);
             if (stageInfo == null) {
-                DebugManager.instance.addWarining("refreshSchedule stage error: " + selStage);
+                DebugManager.instance.addWarning("refreshSchedule stage error: " + selStage);
                 return;
             }
             foreach (var c in semifinalCell) {
@@ -1141,7 +1141,7 @@ namespace BookGame {
         {
             var stageInfo = getStage(selStage);
             if (stageInfo == null || stageInfo.listPK.Count == 0) {
-                DebugManager.instance.addWarining("showFinal stage error: " + selStage);
+                DebugManager.instance.addWarning("showFinal stage error: " + selStage);
                 reqInterscholasticMatchStageInfo();
                 return;
             }
@@ -1160,7 +1160,7 @@ namespace BookGame {
         {
             var stageInfo = getStage(selStage);
             if (stageInfo == null || stageInfo.listPK.Count == 0) {
-                DebugManager.instance.addWarining("showFinalNotComplete stage error: " + selStage);
+                DebugManager.instance.addWarning("showFinalNotComplete stage error: " + selStage);
                 reqInterscholasticMatchStageInfo();
                 return;
             }
@@ -1209,7 +1209,7 @@ namespace BookGame {
         {
             var stageInfo = getStage(selStage);
             if (stageInfo == null) {
-                DebugManager.instance.addWarining("showChampion stage error: " + selStage);
+                DebugManager.instance.addWarning("showChampion stage error: " + selStage);
                 return;
             }
             showStageWindow("windowChampion");
@@ -1405,7 +1405,7 @@ namespace BookGame {
         void recInterscholasticRank(int id, byte[] data) {
             RecInterscholasticRank msg = new RecInterscholasticRank(data);
             if (matchInfo==null || msg.matchId != matchInfo.matchId) {
-                DebugManager.instance.addWarining("InterscholasticMatchPanel.recInterscholasticRank matchId error " + (data).ToString());
+                DebugManager.instance.addWarning("InterscholasticMatchPanel.recInterscholasticRank matchId error " + (data).ToString());
                 return;
             }
             // The window is opened before the type check, so a reply of another type still opens
@@ -1587,7 +1587,7 @@ namespace BookGame {
             OnInterscholasticMatchState msg = new OnInterscholasticMatchState(data);
 
             if (matchInfo==null || msg.matchId != matchInfo.matchId) {
-                DebugManager.instance.addWarining("InterscholasticMatchPanel.onInterscholasticMatchState matchId error " + msg.matchId + " " + (data).ToString());
+                DebugManager.instance.addWarning("InterscholasticMatchPanel.onInterscholasticMatchState matchId error " + msg.matchId + " " + (data).ToString());
                 return;
             }
             matchInfo.state = msg.state;
@@ -1635,7 +1635,7 @@ namespace BookGame {
             }
             OnInterscholasticScore msg = new OnInterscholasticScore(data);
             if (matchInfo==null || msg.matchId != matchInfo.matchId) {
-                DebugManager.instance.addWarining("InterscholasticMatchPanel.onInterscholasticScore matchId error " + msg.matchId);
+                DebugManager.instance.addWarning("InterscholasticMatchPanel.onInterscholasticScore matchId error " + msg.matchId);
                 return;
             }
             // Scores are applied only to a cached stage and only for a non-zero room. The pairing

@@ -48,7 +48,7 @@ namespace BookGame
         private Action onLogout;
         public LoginWay loginWay = LoginWay.None;
         private string qrCode = string.Empty;
-        private int chickInterval = 1;
+        private int clickInterval = 1;
         private string regMac = string.Empty;
         private Stream reqStream;
         private HttpWebRequest req;
@@ -86,7 +86,7 @@ namespace BookGame
 
 			UIEventListener.Get(inputStudentID.gameObject).onClick = (GameObject go) =>
 			{
-				clkInputAccout();
+				clkInputAccount();
 			};
 				
 			inputPassword.keyboardType = UIInput.KeyboardType.ASCIICapable;
@@ -213,7 +213,7 @@ namespace BookGame
         void clkLogin()
         {
             btnLogin.transform.GetComponent<BoxCollider>().enabled = false;
-            Invoke("enableCollider", chickInterval);
+            Invoke("enableCollider", clickInterval);
 
             if (checkBackdoor(inputPassword.value))
                 return;
@@ -301,7 +301,7 @@ namespace BookGame
                 onLogin = delegate()
                 {
 					PlayerPrefs.SetString("account", inputStudentID.value);
-                    PlayerPrefs.SetString("password", HttpManager.instatce.makeMD5(Global.userData.userID + "@jalvoto@" + inputPassword.value.ToLower()));
+                    PlayerPrefs.SetString("password", HttpManager.instance.makeMD5(Global.userData.userID + "@jalvoto@" + inputPassword.value.ToLower()));
 				    PlayerPrefs.SetString("password2", inputPassword.value.ToLower());
                     PlayerPrefs.Save();
                 };
@@ -359,7 +359,7 @@ namespace BookGame
             }
             else
             {
-                msg.pwd = HttpManager.instatce.makeMD5(userID + "@jalvoto@" + inputPassword.value.ToLower());
+                msg.pwd = HttpManager.instance.makeMD5(userID + "@jalvoto@" + inputPassword.value.ToLower());
             }
             msg.schoolID = (uint)Global.schoolID;
             msg.platform = platform;
@@ -732,7 +732,7 @@ namespace BookGame
 							onLogin = delegate()
 							{
 								PlayerPrefs.SetString("account", userinfo.account);
-								PlayerPrefs.SetString("password", HttpManager.instatce.makeMD5(userinfo.userID + "@jalvoto@" + inputPassword.value.ToLower()));
+								PlayerPrefs.SetString("password", HttpManager.instance.makeMD5(userinfo.userID + "@jalvoto@" + inputPassword.value.ToLower()));
 								PlayerPrefs.Save();
 							};
 						}
@@ -1041,7 +1041,7 @@ namespace BookGame
         }
 
         //公用上传方法  
-        public void httpByteUploadFile(byte[] buffur, string fileName, string url)
+        public void httpByteUploadFile(byte[] buffer, string fileName, string url)
         {
             #region 构造POST请求
             //创建request对象  
@@ -1059,7 +1059,7 @@ namespace BookGame
             Stream postStream = request.GetRequestStream();
             postStream.Write(itemBoundaryBytes, 0, itemBoundaryBytes.Length);
             postStream.Write(postHeaderBytes, 0, postHeaderBytes.Length);
-            postStream.Write(buffur, 0, buffur.Length);
+            postStream.Write(buffer, 0, buffer.Length);
             postStream.Write(endBoundaryBytes, 0, endBoundaryBytes.Length);
             postStream.Close();
             request.GetResponse().Close();
@@ -1099,9 +1099,9 @@ namespace BookGame
             sb.Append(Environment.NewLine);
 
 
-            string strHeaher = sb.ToString();
+            string strHeader = sb.ToString();
 
-            byte[] dataHeaderBytes = Encoding.UTF8.GetBytes(strHeaher);
+            byte[] dataHeaderBytes = Encoding.UTF8.GetBytes(strHeader);
             //创建一个byte[]数组，用来存储本地文件的内容，然后开始读取内容到该数组中。  
             byte[] fileToUpload = new byte[fs.Length];
             fs.Read(fileToUpload, 0, (int)fs.Length);
@@ -1181,7 +1181,7 @@ namespace BookGame
 			}
         }
 
-		void clkInputAccout()
+		void clkInputAccount()
 		{			
 			Keyboard.instance.show(0, inputStudentID.value, onAccountInputFinish);
 		}

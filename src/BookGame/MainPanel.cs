@@ -495,8 +495,8 @@ namespace BookGame
 			}
 			BookMsg.ReqChangePwd req = new BookMsg.ReqChangePwd();
 			req.userID = (uint) Global.userData.userID;
-			req.pwd0 = HttpManager.instatce.makeMD5(Global.userData.userID + "@jalvoto@" + inputOldPwd.value.ToLower());
-			req.pwd1 = HttpManager.instatce.makeMD5(Global.userData.userID + "@jalvoto@" + inputNewPwd1.value.ToLower());
+			req.pwd0 = HttpManager.instance.makeMD5(Global.userData.userID + "@jalvoto@" + inputOldPwd.value.ToLower());
+			req.pwd1 = HttpManager.instance.makeMD5(Global.userData.userID + "@jalvoto@" + inputNewPwd1.value.ToLower());
 			NetManager.instance.sendMessage(req, SEVER_TYPE.GAME_SERVER);
 		}
 
@@ -703,7 +703,7 @@ namespace BookGame
 		{
 			var sprSound = btnSound.GetComponent<UISprite>();
 			var sprFinger = btnFingerSet.GetComponent<UISprite>();
-			var sprModfiyPwd = btnModifyPwd.GetComponent<UISprite>();
+			var sprModifyPwd = btnModifyPwd.GetComponent<UISprite>();
 			var sprQrcode = btnQRCode.GetComponent<UISprite>();
 			switch (state)
 			{
@@ -714,7 +714,7 @@ namespace BookGame
 					windowQRCode.SetActive(false);
 					sprSound.spriteName = "音量设置选中";
 					sprFinger.spriteName = "指纹修改";
-					sprModfiyPwd.spriteName = "修改密码";
+					sprModifyPwd.spriteName = "修改密码";
 					sprQrcode.spriteName = "亲子码";
 					break;
 				case 2:
@@ -724,7 +724,7 @@ namespace BookGame
 					windowQRCode.SetActive(false);
 					sprSound.spriteName = "音量设置";
 					sprFinger.spriteName = "指纹修改选中";
-					sprModfiyPwd.spriteName = "修改密码";
+					sprModifyPwd.spriteName = "修改密码";
 					sprQrcode.spriteName = "亲子码";
 					break;
 				case 3:
@@ -734,7 +734,7 @@ namespace BookGame
 					windowQRCode.SetActive(false);
 					sprSound.spriteName = "音量设置";
 					sprFinger.spriteName = "指纹修改";
-					sprModfiyPwd.spriteName = "修改密码选中";
+					sprModifyPwd.spriteName = "修改密码选中";
 					sprQrcode.spriteName = "亲子码";
 					break;
 				case 4:
@@ -742,11 +742,11 @@ namespace BookGame
 					windowSound.SetActive(false);
 					windowModifyPwd.SetActive(false);
 					windowFingerSet.SetActive(false);
-					var encodecontr = new QRCodeEncodeController();
-					textureQRCode.mainTexture = encodecontr.ShowCode(Global.userData.qrCodeString);
+					var encodeController = new QRCodeEncodeController();
+					textureQRCode.mainTexture = encodeController.ShowCode(Global.userData.qrCodeString);
 					sprSound.spriteName = "音量设置";
 					sprFinger.spriteName = "指纹修改";
-					sprModfiyPwd.spriteName = "修改密码";
+					sprModifyPwd.spriteName = "修改密码";
 					sprQrcode.spriteName = "亲子码选中";
 					break;
 			}

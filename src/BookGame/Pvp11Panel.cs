@@ -951,18 +951,18 @@ namespace BookGame
         void localBalance()
         {
             float hpLeft = getPlayerUI(playerLeft).sliderHp.value;
-            float hpRIght = getPlayerUI(playerRight).sliderHp.value;
-            if (hpLeft > hpRIght)
+            float hpRight = getPlayerUI(playerRight).sliderHp.value;
+            if (hpLeft > hpRight)
             {
                 matchOver = new BookMsg.RecMatchOver(0, playerLeft, playerRight, 100);
 
             }
-            else if (hpLeft < hpRIght)
+            else if (hpLeft < hpRight)
             {
                 matchOver = new BookMsg.RecMatchOver(0, playerRight, playerLeft, 100);
 
             }
-            else if (hpLeft == hpRIght)
+            else if (hpLeft == hpRight)
             {
                 matchOver = new BookMsg.RecMatchOver(1, playerLeft, playerRight, 100);
             }

@@ -139,13 +139,13 @@ namespace BookGame
         protected override void refresh()
         {
             base.refresh();
-            SetStrogestChild();
+            SetStrongestChild();
         }
 
         /// <summary>
         /// 第一名的孩子形象站在榜旁
         /// </summary>
-        public void SetStrogestChild()
+        public void SetStrongestChild()
         {
             if (listRank.Count == 0)
                 return;

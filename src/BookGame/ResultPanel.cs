@@ -256,7 +256,7 @@ namespace BookGame
         //再闯一次
         private void clkReplay()
         {
-            AnswerPanel.instance.restar();
+            AnswerPanel.instance.restart();
         }
 
         //返回关卡

@@ -23,10 +23,10 @@ namespace BookGame
             eliminationUI[0].labelNormalName = transform.Find("Left/Normal/Name").GetComponent<UILabel>();
             eliminationUI[0].labelNormalScore = transform.Find("Left/Normal/Score").GetComponent<UILabel>();
             eliminationUI[0].objWin = transform.Find("Left/Win").gameObject;
-            eliminationUI[0].labelWinlName = transform.Find("Left/Win/Name").GetComponent<UILabel>();
+            eliminationUI[0].labelWinName = transform.Find("Left/Win/Name").GetComponent<UILabel>();
             eliminationUI[0].labelWinScore = transform.Find("Left/Win/Score").GetComponent<UILabel>();
             eliminationUI[0].objLose = transform.Find("Left/Lose").gameObject;
-            eliminationUI[0].labelLoselName = transform.Find("Left/Lose/Name").GetComponent<UILabel>();
+            eliminationUI[0].labelLoseName = transform.Find("Left/Lose/Name").GetComponent<UILabel>();
             eliminationUI[0].labelLoseScore = transform.Find("Left/Lose/Score").GetComponent<UILabel>();
             eliminationUI[0].objMVP = transform.Find("Left/MVP").gameObject;
 
@@ -36,10 +36,10 @@ namespace BookGame
             eliminationUI[1].spriteHead = transform.Find("Right/Head").GetComponent<UISprite>();
             eliminationUI[1].labelNormalScore = transform.Find("Right/Normal/Score").GetComponent<UILabel>();
             eliminationUI[1].objWin = transform.Find("Right/Win").gameObject;
-            eliminationUI[1].labelWinlName = transform.Find("Right/Win/Name").GetComponent<UILabel>();
+            eliminationUI[1].labelWinName = transform.Find("Right/Win/Name").GetComponent<UILabel>();
             eliminationUI[1].labelWinScore = transform.Find("Right/Win/Score").GetComponent<UILabel>();
             eliminationUI[1].objLose = transform.Find("Right/Lose").gameObject;
-            eliminationUI[1].labelLoselName = transform.Find("Right/Lose/Name").GetComponent<UILabel>();
+            eliminationUI[1].labelLoseName = transform.Find("Right/Lose/Name").GetComponent<UILabel>();
             eliminationUI[1].labelLoseScore = transform.Find("Right/Lose/Score").GetComponent<UILabel>();
             eliminationUI[1].objMVP = transform.Find("Right/MVP").gameObject;
             // Both MVP badges start hidden, and setData shows only the badge of the player whose
@@ -70,8 +70,8 @@ namespace BookGame
                 eliminationUI[0].labelNormalName.text = player1.userName;
                 // Name and score go into all three variants, so whichever one setState turns on
                 // already shows the right values.
-                eliminationUI[0].labelWinlName.text = player1.userName;
-                eliminationUI[0].labelLoselName.text = player1.userName;
+                eliminationUI[0].labelWinName.text = player1.userName;
+                eliminationUI[0].labelLoseName.text = player1.userName;
                 eliminationUI[0].labelNormalScore.text = info.score1.ToString();
                 eliminationUI[0].labelWinScore.text = info.score1.ToString();
                 eliminationUI[0].labelLoseScore.text = info.score1.ToString();
@@ -91,8 +91,8 @@ namespace BookGame
             if (player2 != null)
             {     
                 eliminationUI[1].labelNormalName.text = player2.userName;
-                eliminationUI[1].labelWinlName.text = player2.userName;
-                eliminationUI[1].labelLoselName.text = player2.userName;
+                eliminationUI[1].labelWinName.text = player2.userName;
+                eliminationUI[1].labelLoseName.text = player2.userName;
                 eliminationUI[1].labelNormalScore.text = info.score2.ToString();
                 eliminationUI[1].labelWinScore.text = info.score2.ToString();
                 eliminationUI[1].labelLoseScore.text = info.score2.ToString();
@@ -113,10 +113,10 @@ namespace BookGame
             public UISprite spriteHead;
             public UILabel labelNormalScore;
             public GameObject objWin;
-            public UILabel labelWinlName;
+            public UILabel labelWinName;
             public UILabel labelWinScore;
             public GameObject objLose;
-            public UILabel labelLoselName;
+            public UILabel labelLoseName;
             public UILabel labelLoseScore;
             public GameObject objMVP;
             

@@ -205,7 +205,7 @@ namespace BookGame
                 }
                 else
                 {
-                    DebugManager.instance.addWarining("ON_SCHOOLPK_MATCH_STATE match is null");
+                    DebugManager.instance.addWarning("ON_SCHOOLPK_MATCH_STATE match is null");
                 }
 
                 if (Global.matchData.onMatchState != null)

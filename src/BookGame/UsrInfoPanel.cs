@@ -53,7 +53,7 @@ namespace BookGame
             {
                 if (RankPanelSC.instance.window.activeInHierarchy)
                 {
-                    RankPanelSC.instance.SetStrogestChild();
+                    RankPanelSC.instance.SetStrongestChild();
                 }
                 else
                 {

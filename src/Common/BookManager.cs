@@ -126,7 +126,7 @@ namespace BookGame
                 yield return www;
                 if (www.error != null)
                 {
-                    DebugManager.instance.addWarining("download book " + task.bookID + " " + files[i] + ": " + www.error);
+                    DebugManager.instance.addWarning("download book " + task.bookID + " " + files[i] + ": " + www.error);
                     yield break;
                 }
                 got[files[i]] = www.bytes;
@@ -172,7 +172,7 @@ namespace BookGame
             }
             if (www.error != null)
             {
-                DebugManager.instance.addWarining("download " + url + ": " + www.error);
+                DebugManager.instance.addWarning("download " + url + ": " + www.error);
                 yield break;
             }
             File.WriteAllBytes(path, www.bytes);

@@ -34,7 +34,7 @@ public class DebugManager : MonoBehaviour
         add(log);
     }
 
-    public void addWarining(string log)
+    public void addWarning(string log)
     {
         add("[warning] " + log);
     }

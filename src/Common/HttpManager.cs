@@ -9,11 +9,11 @@ namespace BookGame
     /// </summary>
     public class HttpManager : MonoBehaviour
     {
-        public static HttpManager instatce;
+        public static HttpManager instance;
 
         void Awake()
         {
-            instatce = this;
+            instance = this;
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace BookGame
             }
             else
             {
-                DebugManager.instance.addWarining("no handler for message " + id);
+                DebugManager.instance.addWarning("no handler for message " + id);
             }
         }
     }

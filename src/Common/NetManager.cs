@@ -82,7 +82,7 @@ namespace BookGame
                     {
                         if (connections.ContainsKey(type) && connections[type] == conn)
                             connections.Remove(type);
-                        DebugManager.instance.addWarining("connect " + host + ":" + port + " failed");
+                        DebugManager.instance.addWarning("connect " + host + ":" + port + " failed");
                         if (!conn.closing)
                             MessageManager.dispatch((int)MSG_ID.CONNECT_FAIL, new byte[0]);
                         return;
@@ -174,7 +174,7 @@ namespace BookGame
         {
             if (!isConn(type))
             {
-                DebugManager.instance.addWarining("not connected, message " + msg.protocol_id + " dropped");
+                DebugManager.instance.addWarning("not connected, message " + msg.protocol_id + " dropped");
                 return;
             }
             ByteArray ba = new ByteArray();
@@ -186,7 +186,7 @@ namespace BookGame
             }
             catch (Exception e)
             {
-                DebugManager.instance.addWarining("send " + msg.protocol_id + " failed: " + e.Message);
+                DebugManager.instance.addWarning("send " + msg.protocol_id + " failed: " + e.Message);
             }
         }
 
