@@ -366,15 +366,15 @@ namespace BookGame
 
                 // Type 1 is crossword and type 5 is line match. Type 2 and every other value go to
                 // the choice widget.
-                if (curQuestion.type == 1)
+                if (curQuestion.type == (int)ChildType.Crossword)
                 {
                     crossword.setQuestion(curQuestion);
                 }
-                else if (curQuestion.type == 5) // line match
+                else if (curQuestion.type == (int)ChildType.Linematch)
                 {
                     linematch.setQuestion(curQuestion);
                 }
-                else if (curQuestion.type == 2) // 2选1选择题
+                else if (curQuestion.type == (int)ChildType.Choice) // 2选1选择题
                 {
                     choice.setQuestion(curQuestion);
                 }
@@ -499,7 +499,7 @@ namespace BookGame
             {
                 leftTime -= Time.deltaTime;
                 labelTime.text = Global.formatTime((int)leftTime);
-                sliderTime.value = leftTime * 1.0f / answerTime;
+                sliderTime.value = leftTime / answerTime;
                 // Below 20 seconds the label and bar turn red, and the bar starts toggling every
                 // half second until answerOver cancels it.
                 if (leftTime < 20 && !IsInvoking("flashTimer"))

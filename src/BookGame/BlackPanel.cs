@@ -199,13 +199,13 @@ namespace BookGame
             {
                 switch (stopType)
                 {
-                    case (sbyte)-1:
+                    case -1:
                         CancelInvoke("SetHasReqFalseInvoke");
                         // The play-time check is blocked for 60 seconds, then may ask again.
                         Invoke("SetHasReqFalseInvoke", 60f);
                         break;
-                    case (sbyte)1:
-                    case (sbyte)2:
+                    case 1:
+                    case 2:
                         lastTouchTime = Time.realtimeSinceStartup;
                         hasReqTouch = false;
                         break;
@@ -216,7 +216,7 @@ namespace BookGame
 
                 switch (stopType)
                 {
-                    case (sbyte)-1:
+                    case -1:
                         if (blacking)
                             return;
                         // If the clock was reset by a finished rest meanwhile, the request is
@@ -239,7 +239,7 @@ namespace BookGame
                             InvokeRepeating("InvokeCalTime", 0, 1);
                         }, null, false, 5);
                         break;
-                    case (sbyte)1:
+                    case 1:
                         LoginPanel.instance.reqLogout();
                         showPanel(true);
                         ConfirmPanel.instance.show("由于您长时间未操作，系统已自动退出。", 1, null, null, false, 5);
@@ -247,14 +247,14 @@ namespace BookGame
                         lastTouchTime = Time.realtimeSinceStartup;
                         hasReqTouch = false;
                         break;
-                    case (sbyte)2:
+                    case 2:
                         LoginPanel.instance.reqLogout();
                         ConfirmPanel.instance.show("由于您长时间未操作，系统已自动退出。", 1, null, null, false, 5);
                         DebugManager.instance.addLog("个人设备长时间不操作退出,间隔时间：" + perReLogTime);
                         lastTouchTime = Time.realtimeSinceStartup;
                         hasReqTouch = false;
                         break;
-                    case (sbyte)4:
+                    case 4:
                         DebugManager.instance.addLog("学校设置休息时段~");
                         LoginPanel.instance.reqLogout();
                         hasReqTouch = false;

@@ -51,7 +51,7 @@ namespace BookGame
 			spriteRecommend.gameObject.SetActive(info.recommend > 0);
 			if (info.recommend > 0)
 			{
-				if (Global.userData.schoolType == 1)
+				if (Global.userData.schoolType == (int)SchoolType.PUBLIC)
 				{	// 学校类型为1时的推荐图
 					spriteRecommend.spriteName = "推荐";
 				}
@@ -182,12 +182,12 @@ namespace BookGame
             if (tem.y > nameLabel.finalFontSize)
             {
                 nameLabel.pivot = UIWidget.Pivot.Left;
-                nameLabel.transform.Find("Bg").transform.localPosition = new Vector3(110, 0, 0);
+                nameLabel.transform.Find("Bg").localPosition = new Vector3(110, 0, 0);
             }
             else
             {
                 nameLabel.pivot = UIWidget.Pivot.Center;
-                nameLabel.transform.Find("Bg").transform.localPosition = new Vector3(0, 0, 0);
+                nameLabel.transform.Find("Bg").localPosition = new Vector3(0, 0, 0);
             }
         }
 	}

@@ -294,7 +294,7 @@ namespace BookGame
                 Transform point1 =  MallPanel.instance.childPoint;
                 Vector3 point2 = uiCamera.WorldToScreenPoint(point1.position);
 
-                setCharacterPoint(character.transform, point2, new Vector3(-1.84f, -0.86f, 7.2f), child, pet);
+                setCharacterPoint(character, point2, new Vector3(-1.84f, -0.86f, 7.2f), child, pet);
 
                 shadow.gameObject.SetActive(false);
             }
@@ -343,7 +343,7 @@ namespace BookGame
 
                 Vector3 point2 = uiCamera.WorldToScreenPoint(point1.position);
 
-                setCharacterPoint(character.transform, point2, new Vector3(-1.6f, -0.74f, 7.35f), child, pet);
+                setCharacterPoint(character, point2, new Vector3(-1.6f, -0.74f, 7.35f), child, pet);
                 childCamera.depth = 6;
                 shadow.gameObject.SetActive(false);
             }
@@ -351,11 +351,9 @@ namespace BookGame
             // its own panel name. The caller must pass a non-null point here.
             if(panel == "RankPanelSC")
             {
-                Transform point1 = point;
+                Vector3 point2 = uiCamera.WorldToScreenPoint(point.position);
 
-                Vector3 point2 = uiCamera.WorldToScreenPoint(point1.position);
-
-                setCharacterPoint(character.transform, point2, new Vector3(-1.6f, -0.74f, 9f), child, pet);
+                setCharacterPoint(character, point2, new Vector3(-1.6f, -0.74f, 9f), child, pet);
                 childCamera.depth = 6;
                 shadow.gameObject.SetActive(false);
             }
@@ -377,10 +375,8 @@ namespace BookGame
             character.localPosition = new Vector3(0, 0, 0);
             shadow.gameObject.SetActive(false);
 
-            Transform childL = leftP;
-            Transform childR = rightP;
-            Vector3 childLp = uiCamera.WorldToScreenPoint(childL.position);
-            Vector3 childRp = uiCamera.WorldToScreenPoint(childR.position);
+            Vector3 childLp = uiCamera.WorldToScreenPoint(leftP.position);
+            Vector3 childRp = uiCamera.WorldToScreenPoint(rightP.position);
             setPvpChildPoint(childs[0].transform, childLp, new Vector3(-2.9f, -1.3f, 8));
             setPvpChildPoint(childs[1].transform, childRp, new Vector3(-2.9f, -1.3f, 8));
 

@@ -350,7 +350,7 @@ namespace BookGame
                 this.btnInvitationCancel.SetActive(true);
                 this.labelCountdown.gameObject.SetActive(false);
                 this.btnInvitationConfirm.transform.localPosition = new Vector3(200, -355, 0);
-                this.labelMatchName.text = interscholasticInfo.matchName + "-" + Global.getGrade((int)interscholasticInfo.gradeNo) +
+                this.labelMatchName.text = interscholasticInfo.matchName + "-" + Global.getGrade(interscholasticInfo.gradeNo) +
                     MatchData.getStageText(interscholasticInfo.stage) + "将在" + (int)invitationCountdownTime + "秒后开始，";
                 this.labelInvitationText.text = "是否先前往比赛大厅看看？";
             }
@@ -360,7 +360,7 @@ namespace BookGame
                 this.btnInvitationCancel.SetActive(false);
                 this.labelCountdown.gameObject.SetActive(true);
                 this.btnInvitationConfirm.transform.localPosition = new Vector3(0, -355, 0);
-                this.labelMatchName.text = interscholasticInfo.matchName + "-" + Global.getGrade((int)interscholasticInfo.gradeNo) + MatchData.getStageText(interscholasticInfo.stage) + "即将开始，";
+                this.labelMatchName.text = interscholasticInfo.matchName + "-" + Global.getGrade(interscholasticInfo.gradeNo) + MatchData.getStageText(interscholasticInfo.stage) + "即将开始，";
                 this.labelInvitationText.text = "系统将在倒计时结束后将你传送至比赛场地";
                 this.labelCountdown.text = timeSpan.Seconds.ToString();
             }

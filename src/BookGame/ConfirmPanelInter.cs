@@ -163,7 +163,7 @@ namespace BookGame
                     msg.secondScore.ToString() + ":" + msg.championScore.ToString();
             labelChampionSchoolName.text = (type == (int)TipType.Success) ? "战胜 " + msg.secondName : "不敌 " + msg.championName;
             labelChampionMatchName.text = "获得" + msg.matchName;
-            labelChampionPass.text = Global.getGrade((int)msg.gradeNo) + ((type == (int)TipType.Success) ? "冠军" : "亚军");
+            labelChampionPass.text = Global.getGrade(msg.gradeNo) + ((type == (int)TipType.Success) ? "冠军" : "亚军");
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace BookGame
             goChampion.SetActive(false);
             labelOverSchoolName.text = msg.championName;
             labelOverMatchName.text = msg.matchName + "  圆满结束";
-            labelOverGrade.text = Global.getGrade((int)msg.gradeNo) + "冠军：";
+            labelOverGrade.text = Global.getGrade(msg.gradeNo) + "冠军：";
 
 
         }

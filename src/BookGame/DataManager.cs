@@ -225,7 +225,7 @@ namespace BookGame
 					if (node.SelectSingleNode("type") != null)
 						int.TryParse( node.SelectSingleNode("type").InnerText, out qdata.type);
 					if (node.SelectSingleNode("isneedorder") != null)
-						qdata.isNeedOrder = (node.SelectSingleNode("isneedorder").InnerText == "1") ? true : false;
+						qdata.isNeedOrder = node.SelectSingleNode("isneedorder").InnerText == "1";
 					if (node.SelectSingleNode("question") != null)
 						qdata.question = node.SelectSingleNode("question").InnerText;
 					if (node.SelectSingleNode("rightanswer") != null)
@@ -241,7 +241,7 @@ namespace BookGame
 					if (node.SelectSingleNode("picname") != null)
 						qdata.picture = node.SelectSingleNode("picname").InnerText;
 					if (node.SelectSingleNode("exponly") != null)
-						qdata.isExpOnly = (node.SelectSingleNode("exponly").InnerText == "1") ? true : false;
+						qdata.isExpOnly = node.SelectSingleNode("exponly").InnerText == "1";
 
 					list.Add(qdata);
 

@@ -46,7 +46,7 @@ namespace BookGame
 
 		public void setQuestion(QuestionData question)
 		{
-			base.gameObject.SetActive(true);
+			gameObject.SetActive(true);
 			
 			selIndex = -1;
 			

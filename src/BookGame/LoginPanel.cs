@@ -150,7 +150,7 @@ namespace BookGame
                     }
 
                     MainPanel.instance.SetIsFace(true);
-                    if (Global.chgPanelSchList.Contains(Global.schoolID) || Global.schoolType == 1)
+                    if (Global.chgPanelSchList.Contains(Global.schoolID) || Global.schoolType == (int)SchoolType.PUBLIC)
                     {
                         btnQrcode.gameObject.SetActive(false);
                         btnFace.gameObject.SetActive(false);
@@ -196,7 +196,7 @@ namespace BookGame
                 BgManager.instance.show(BgManager.BgTex.Login);
                 SoundManager.instance.playBgm(name);
 
-				if (Global.schoolType == 1 && Global.schoolID > 0) {
+				if (Global.schoolType == (int)SchoolType.PUBLIC && Global.schoolID > 0) {
 					btnExperience.SetActive (true);
 				} else {
 					btnExperience.SetActive (false);
@@ -445,13 +445,13 @@ namespace BookGame
 				Global.userData.cloth = (int)msg.cloth;
 				Global.gameData.lastBookID = (int)msg.lastBookID;
 				Global.gameData.lastChapterID = (int)msg.lastChapterID;
-				Global.userData.fingerFlag = msg.fingerFlag == 1 ? true : false;
+				Global.userData.fingerFlag = msg.fingerFlag == 1;
                 Global.userData.userType = (UserData.UserType)msg.userType;
 				Global.userData.loginTime = Time.realtimeSinceStartup;
 				Global.userData.qrCodeString = msg.qrCodeString;
 				Global.userData.schoolType = msg.schoolType;
 				Global.userData.tips = msg.tips;
-				if (Global.userData.schoolType == 1)
+				if (Global.userData.schoolType == (int)SchoolType.PUBLIC)
 				{
 					MainPanel.instance.totalSeconds = 300;
 				}
@@ -768,7 +768,7 @@ namespace BookGame
 				btnFinger.gameObject.SetActive(true);
 			}
 
-			if (Global.chgPanelSchList.Contains(Global.schoolID) || Global.schoolType == 1)
+			if (Global.chgPanelSchList.Contains(Global.schoolID) || Global.schoolType == (int)SchoolType.PUBLIC)
 			{
                 btnFinger.gameObject.SetActive(false);
             }
@@ -1068,7 +1068,6 @@ namespace BookGame
         //公用上传方法  
         public void httpUploadFile(string filePath,string url)
         {
-            string result = string.Empty;
             //====================================================  
             //  获取Web服务端对象  
             //====================================================  

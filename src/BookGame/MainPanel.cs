@@ -608,7 +608,7 @@ namespace BookGame
 
 
 
-			GameObject cameraPrefab = (GameObject)Instantiate(Resources.Load("QrCode")) as GameObject;
+			GameObject cameraPrefab = Instantiate(Resources.Load("QrCode")) as GameObject;
 			var q = cameraPrefab.GetComponentInChildren<QRCodeDecodeController>();
 			q.onStopwork += delegate(string txt) {
 				GameObject loginCamera = GameObject.Find("UI Bg(Clone)/Camera");

@@ -7,7 +7,7 @@ namespace BookGame
 	{
 		public void setNumber(int num)
 		{
-			UILabel label = base.GetComponent<UILabel>();
+			UILabel label = GetComponent<UILabel>();
 			if(num>0)
 			{
 				label.text = "+"+num.ToString();
@@ -18,16 +18,16 @@ namespace BookGame
 				label.text = num.ToString();
 				label.gradientBottom = new Color(1,0.2f,1);
 			}
-			iTween.ScaleTo(base.gameObject,new Vector3(3,3,3),0.1f);
+			iTween.ScaleTo(gameObject,new Vector3(3,3,3),0.1f);
 			Hashtable param = new Hashtable();
 			param.Add("scale",Vector3.one);
 			param.Add("delay",0.1f);
 			
-			iTween.ScaleTo(base.gameObject,param);
+			iTween.ScaleTo(gameObject,param);
 		}
 		public void setNumber(int num,Vector3 from)
 		{
-			UILabel label = base.GetComponent<UILabel>();
+			UILabel label = GetComponent<UILabel>();
 			if(num>0)
 			{
 				label.text = "+"+num.ToString();
@@ -38,7 +38,7 @@ namespace BookGame
 				label.text = num.ToString();
 				label.gradientBottom = new Color(1,0.2f,1);
 			}
-			TweenPosition tp = base.GetComponent<TweenPosition>();
+			TweenPosition tp = GetComponent<TweenPosition>();
 			tp.from = from;
 			tp.to = Vector3.zero;
 
@@ -47,7 +47,7 @@ namespace BookGame
 			param.Add("time",0.5f);
 			param.Add("easetype",iTween.EaseType.easeOutCubic);
 			param.Add("looptype","pingPong");
-			iTween.ScaleTo(base.gameObject,param);
+			iTween.ScaleTo(gameObject,param);
 		}
 	}	
 }

@@ -600,7 +600,7 @@ namespace BookGame
                         // Streaks of 3 to 9 map onto seven consecutive effect types, e.g. a combo
                         // of 5 plays Combo3 + 2.
                         if (combo >= 3 && combo <= 9) //显示连击效果
-                            EffectManager.instance.playEffect((EffectManager.EffectType)(EffectManager.EffectType.Combo3 + (combo - 3)));
+                            EffectManager.instance.playEffect(EffectManager.EffectType.Combo3 + (combo - 3));
 
                         SoundManager.instance.playerSe(SoundManager.SoundEffect.AnswerRight);
                         EffectManager.instance.playEffect(EffectManager.EffectType.PvpRight, playerUI[0].nodeEffect.localPosition, false);

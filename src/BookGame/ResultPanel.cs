@@ -139,7 +139,7 @@ namespace BookGame
                         }
                         break;
                 }
-                sliderTime.value = gameResult.leftTime * 1.0f / gameResult.answerTime;
+                sliderTime.value = gameResult.leftTime / gameResult.answerTime;
                 labelEvaluate.text = gameResult.star + " 星";
                 if (ReadTaskPanel.instance.isTask)
                 {
@@ -276,7 +276,7 @@ namespace BookGame
         //图书排行榜
         private void clkBookRank()
         {
-            if (Global.userData.schoolType == 1)
+            if (Global.userData.schoolType == (int)SchoolType.PUBLIC)
             {
                 RankPanelSC.instance.open(gameObject, 0);
             }

@@ -56,7 +56,7 @@ namespace BookGame {
             }
             else if (match.matchType == 2)
             {
-                labelClass.text = Global.getGrade((int)match.gradeNo);
+                labelClass.text = Global.getGrade(match.gradeNo);
             }
             labelCount.text = match.playerCount.ToString();
             labelCountdown.gameObject.SetActive(false);
@@ -170,7 +170,7 @@ namespace BookGame {
         private void showMatchBooks(SchoolPKMatchInfo match) {
             string books = string.Empty;
             foreach (int bookID in match.listBooks) {
-                BookData localBook = DataManager.instance.getBookData((int)bookID);
+                BookData localBook = DataManager.instance.getBookData(bookID);
                 if (null == localBook) {
                     continue;
                 }

@@ -310,7 +310,7 @@ namespace BookGame
 				// schoolType 1 uses a stage column and "user" wording and has no grade ranking.
 				// Schools in chgPanelSchList drop the class column and move the other headers
 				// left. All other schools get the full class/grade layout.
-				if (Global.userData.schoolType == 1)
+				if (Global.userData.schoolType == (int)SchoolType.PUBLIC)
 				{
                    
                      classNo.GetComponent<UILabel>().text = "学段";
@@ -496,7 +496,7 @@ namespace BookGame
 
             // Runs even when the panel is hidden or the one-shot callback was used, so the unread
             // count stays current.
-            SchoolPKHall.instance.setInterschCount((int)msg.notReadNo);
+            SchoolPKHall.instance.setInterschCount(msg.notReadNo);
         }
 
         /// <summary>
@@ -750,15 +750,15 @@ namespace BookGame
 				{
 					label.transform.localPosition = new Vector3(-105, 0, 0);
                     list[i].Find("Name").gameObject.SetActive(true);
-                    if (Global.chgPanelSchList.Contains(Global.userData.schoolID) || Global.userData.schoolType==1)
+                    if (Global.chgPanelSchList.Contains(Global.userData.schoolID) || Global.userData.schoolType == (int)SchoolType.PUBLIC)
                     {
                         label.gameObject.SetActive(false);
-                        list[i].Find("Name").transform.localPosition = new Vector3(0, 0, 0);
+                        list[i].Find("Name").localPosition = new Vector3(0, 0, 0);
                     }
                     else
                     {
                         label.gameObject.SetActive(true);
-                        list[i].Find("Name").transform.localPosition = new Vector3(115, 0, 0);
+                        list[i].Find("Name").localPosition = new Vector3(115, 0, 0);
                     }
                     list[i].Find("Name").GetComponent<UILabel>().text = info.name;
 				}
@@ -794,7 +794,7 @@ namespace BookGame
                 // request loads match-specific data, since rankMatchId suppresses the toggle's own
                 // request. Other schools open on the grade ranking, whose onChange sends
                 // reqRank(2).
-                if (Global.chgPanelSchList.Contains(Global.userData.schoolID)||Global.userData.schoolType == 1)
+                if (Global.chgPanelSchList.Contains(Global.userData.schoolID)||Global.userData.schoolType == (int)SchoolType.PUBLIC)
                 {
                     togRankGrade.Set(false, true);
                     togRankPlayer.Set(true, true);
