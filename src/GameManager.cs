@@ -19,7 +19,7 @@ public class GameManager : MonoBehaviour
 
     public MediaPlayer media;
     public GameObject mediaPlayer;
-    private bool finshedRun = false;
+    private bool finishedRun = false;
 
     void Awake()
     {
@@ -234,11 +234,11 @@ public class GameManager : MonoBehaviour
     //下载放在服务器端的lua
     public void downloadXlua()
     {
-        StartCoroutine(LoadResourceCorotine());
+        StartCoroutine(LoadResourceCoroutine());
     }
 
     //下载放在服务器端的lua
-    private IEnumerator LoadResourceCorotine()
+    private IEnumerator LoadResourceCoroutine()
     {
         string LuaPath = Application.persistentDataPath + "/MyLuaFile/";
         if (Directory.Exists(LuaPath) == false)
@@ -313,7 +313,7 @@ public class GameManager : MonoBehaviour
     {
         if (SceneManager.GetActiveScene().name == "scene")
         {
-            chenckLogin();
+            checkLogin();
         }
         else if (checkNetwork(startInitAsset))
         {
@@ -405,10 +405,10 @@ public class GameManager : MonoBehaviour
             yield break;
         }
         yield return StartCoroutine(AssetManager.instance.loadAssets(new List<KeyValuePair<string, int>> { new KeyValuePair<string, int>("child", versionCharacter) }));
-        chenckLogin();
+        checkLogin();
     }
 
-    public void chenckLogin()
+    public void checkLogin()
     {
         connectServer(() =>
         {
@@ -513,10 +513,10 @@ public class GameManager : MonoBehaviour
             AndroidJavaObject jo_intent = new AndroidJavaObject("android.content.Intent", intentClassAction);
 
             // 获取Apk文件的Uri
-            AndroidJavaObject jo__file = new AndroidJavaObject("java.io.File", path);
+            AndroidJavaObject jo_file = new AndroidJavaObject("java.io.File", path);
             AndroidJavaClass jc_Uri = new AndroidJavaClass("android.net.Uri");
-            AndroidJavaObject jo__uri = jc_Uri.CallStatic<AndroidJavaObject>("fromFile", jo__file);
-            jo_intent.Call<AndroidJavaObject>("setDataAndType", jo__uri, "application/vnd.android.package-archive");
+            AndroidJavaObject jo_uri = jc_Uri.CallStatic<AndroidJavaObject>("fromFile", jo_file);
+            jo_intent.Call<AndroidJavaObject>("setDataAndType", jo_uri, "application/vnd.android.package-archive");
             if (!bReTry)
             {
                 //不加下面这句话。不会弹出是否安装的提示
@@ -567,11 +567,11 @@ public class GameManager : MonoBehaviour
             int intentClassFlagGrand = intentClass.GetStatic<int>("FLAG_GRANT_READ_URI_PERMISSION");//intent.FLAG_GRANT_READ_URI_PERMISSION
 
             // 获取Apk文件的Uri
-            AndroidJavaObject jo__file = new AndroidJavaObject("java.io.File", apkPath);
+            AndroidJavaObject jo_file = new AndroidJavaObject("java.io.File", apkPath);
             AndroidJavaClass jc_Uri = new AndroidJavaClass("android.support.v4.content.FileProvider");
             //从7.0开始别用Uri.fromFile来获取APK的Uri。应该使用限制范围更小的FileProvider
-            AndroidJavaObject jo__uri = jc_Uri.CallStatic<AndroidJavaObject>("getUriForFile", application, authority, jo__file);
-            jo_intent.Call<AndroidJavaObject>("setDataAndType", jo__uri, "application/vnd.android.package-archive");
+            AndroidJavaObject jo_uri = jc_Uri.CallStatic<AndroidJavaObject>("getUriForFile", application, authority, jo_file);
+            jo_intent.Call<AndroidJavaObject>("setDataAndType", jo_uri, "application/vnd.android.package-archive");
             //不加下面这句话。不会弹出是否安装的提示
             jo_intent.Call<AndroidJavaObject>("addFlags", intentClassFlag);
             jo_intent.Call<AndroidJavaObject>("addFlags", intentClassFlagGrand);
@@ -622,12 +622,12 @@ public class GameManager : MonoBehaviour
 
         string finger2 = string.Empty;
 
-        string tempate = ss[3];
+        string template = ss[3];
         ReqRegFinger req = new ReqRegFinger();
         req.userID = (uint)Global.userData.userID;
         req.finger1 = finger1;
         req.finger2 = finger2;
-        req.fingerTemplate = tempate;
+        req.fingerTemplate = template;
 
         NetManager.instance.sendMessage(req, SEVER_TYPE.GAME_SERVER);
     }
@@ -661,12 +661,12 @@ public class GameManager : MonoBehaviour
 
     public void checkFinshed()
     {
-      if (finshedRun == false && media.Control.IsFinished())
+      if (finishedRun == false && media.Control.IsFinished())
       {
             mediaPlayer.SetActive(false);
             media.gameObject.SetActive(false);
             Debug.Log("is finished");
-            finshedRun = true;
+            finishedRun = true;
             init();
       }
     }

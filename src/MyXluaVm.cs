@@ -57,7 +57,7 @@ public class MyXluaVm : MonoBehaviour
         return null;
     }
 
-    IEnumerator LoadResourceCorotine(string resName, string filePath)
+    IEnumerator LoadResourceCoroutine(string resName, string filePath)
     {
         var request = UnityWebRequest.GetAssetBundle(fileUrl + filePath);
         yield return request.SendWebRequest();
@@ -72,6 +72,6 @@ public class MyXluaVm : MonoBehaviour
     [LuaCallCSharp]
     public void LoadResource(string resName, string filePath)
     {
-        StartCoroutine(LoadResourceCorotine(resName, filePath));
+        StartCoroutine(LoadResourceCoroutine(resName, filePath));
     }
 }

@@ -479,7 +479,7 @@ public class InterscholasticRoomPanel : MonoBehaviour
         foreach (uint bookID in roomInfo.listBooks)
         {
             // Books are searched in list order, and the first book holding the id wins.
-            qData = DataManager.instance.getQuestionData((int)bookID, (int)answerInfo.nextQuestoinID);
+            qData = DataManager.instance.getQuestionData((int)bookID, (int)answerInfo.nextQuestionID);
             if (qData != null)
                 break;
         }
@@ -625,7 +625,7 @@ public class InterscholasticRoomPanel : MonoBehaviour
         if (answerInfo == null) return;
         // A positive next id shows that question. An id of 0 ends the match, stops heartbeats and
         // returns to the hall.
-        if (answerInfo.nextQuestoinID > 0)
+        if (answerInfo.nextQuestionID > 0)
         {
             if (isAnswer)
                 mask.SetActive(false);
@@ -633,7 +633,7 @@ public class InterscholasticRoomPanel : MonoBehaviour
             // After the first question this becomes non-zero, so later answer messages play
             // effects.
             questionIndex = (int)answerInfo.questionIndex;
-            QuestionData qData = getQuestion(answerInfo.nextQuestoinID);
+            QuestionData qData = getQuestion(answerInfo.nextQuestionID);
             if (qData == null)
             {
                 string books = string.Empty;
@@ -641,7 +641,7 @@ public class InterscholasticRoomPanel : MonoBehaviour
                 {
                     books += id + ",";
                 }
-                DebugManager.instance.addError("nextQuestion error: books:" + books + " nextQuestoinID:" + answerInfo.nextQuestoinID);
+                DebugManager.instance.addError("nextQuestion error: books:" + books + " nextQuestionID:" + answerInfo.nextQuestionID);
                 return;
             }
             labelQuestion.text = qData.question;
@@ -675,7 +675,7 @@ public class InterscholasticRoomPanel : MonoBehaviour
                 choice.gameObject.SetActive(true);
             }
         }
-        else if (answerInfo.nextQuestoinID == 0)
+        else if (answerInfo.nextQuestionID == 0)
         {
             CancelInvoke("reqInterscholasticHeart");
             showPanel(false);

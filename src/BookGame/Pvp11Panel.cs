@@ -521,7 +521,7 @@ namespace BookGame
             QuestionData question = null;
             // Needs answerInfo already set by an answer packet. The lookup uses answerInfo's next
             // question id.
-            question = getQuestion(answerInfo.nextQuestoinID);//得到问题结构QuestionData
+            question = getQuestion(answerInfo.nextQuestionID);//得到问题结构QuestionData
             if (question != null)
             {
                 labelQuestion.text = question.question;
@@ -541,7 +541,7 @@ namespace BookGame
             // has the question.
             foreach (uint b in Global.roomData.books)
             {
-                question = DataManager.instance.getQuestionData((int)b, (int)answerInfo.nextQuestoinID);
+                question = DataManager.instance.getQuestionData((int)b, (int)answerInfo.nextQuestionID);
                 if (question != null)
                     break;
             }
@@ -758,7 +758,7 @@ namespace BookGame
         void nextQuestion()
         {
 
-            if (answerInfo.nextQuestoinID > 0)
+            if (answerInfo.nextQuestionID > 0)
             {
                 //显示下一题
                 if (!Global.roomData.isWatcher())
@@ -769,7 +769,7 @@ namespace BookGame
 
                 labelRound.text = answerInfo.questionIndex + "/" + totalQuestion + "题";
                 labelHint.text = string.Empty;
-                QuestionData question = getQuestion(answerInfo.nextQuestoinID);
+                QuestionData question = getQuestion(answerInfo.nextQuestionID);
 
                 // When the id is found in no room book, this logs the book list and the id, and shows
                 // no question.
@@ -781,12 +781,12 @@ namespace BookGame
 
                         ids += (int)b + ",";
                     }
-                    DebugManager.instance.addLog("roombook: " + ids + "   nextQuestoinID: " + answerInfo.nextQuestoinID);
+                    DebugManager.instance.addLog("roombook: " + ids + "   nextQuestionID: " + answerInfo.nextQuestionID);
                     return;
                 }
 
 
-                DebugManager.instance.addLog("nextQuestion: " + answerInfo.answerID + " " + answerInfo.questionIndex + " " + answerInfo.right + " " + answerInfo.punishedID + " " + answerInfo.punishedHP + " " + answerInfo.nextQuestoinID + " " + answerInfo.nextQuestionType);
+                DebugManager.instance.addLog("nextQuestion: " + answerInfo.answerID + " " + answerInfo.questionIndex + " " + answerInfo.right + " " + answerInfo.punishedID + " " + answerInfo.punishedHP + " " + answerInfo.nextQuestionID + " " + answerInfo.nextQuestionType);
 
                 labelQuestion.text = question.question;
                 typewriter.charsPerSecond = question.question.Length < 20 ? 4 : 8;

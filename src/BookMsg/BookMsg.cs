@@ -616,7 +616,7 @@ namespace BookMsg
     public sbyte right; // 对错
     public byte schoolScore1; // 学校1分数
     public byte schoolScore2; // 学校2分数
-    public uint nextQuestoinID; // 下道题题目ID
+    public uint nextQuestionID; // 下道题题目ID
     private static XLua.DelegateBridge _c__Hotfix0_ctor;
     private static XLua.DelegateBridge __Hotfix0_getData;
 
@@ -649,7 +649,7 @@ namespace BookMsg
       ba.read(ref right);
       ba.read(ref schoolScore1);
       ba.read(ref schoolScore2);
-      ba.read(ref nextQuestoinID);
+      ba.read(ref nextQuestionID);
     }
     private void __callBase_getData(ByteArray ba)
     {

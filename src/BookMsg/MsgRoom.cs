@@ -364,7 +364,7 @@ namespace BookMsg {
 		public sbyte right;
 		public uint punishedID;
 		public int punishedHP;
-		public uint nextQuestoinID;
+		public uint nextQuestionID;
 		public byte nextQuestionType;
 
 		public RecAnswer()
@@ -385,7 +385,7 @@ namespace BookMsg {
 			ba.read(ref right);
 			ba.read(ref punishedID);
 			ba.read(ref punishedHP);
-			ba.read(ref nextQuestoinID);
+			ba.read(ref nextQuestionID);
 			ba.read(ref nextQuestionType);
 		}
 	}
