@@ -337,7 +337,7 @@ public class GameManager : MonoBehaviour
             // A retry after a later stage failed keeps the background made before.
             if (BgManager.instance == null)
             {
-                GameObject bg = Instantiate(asset.LoadAsset("UI Bg")) as GameObject;
+                Instantiate(asset.LoadAsset("UI Bg"));
             }
             asset.Unload(false);
         }, (err) =>
@@ -362,7 +362,7 @@ public class GameManager : MonoBehaviour
             DownloadPanel.instance.show("成功读取音乐数据", 1f);
             if (SoundManager.instance == null)
             {
-                GameObject sound = Instantiate(asset.LoadAsset("Sound")) as GameObject;
+                Instantiate(asset.LoadAsset("Sound"));
             }
             SoundManager.instance.playBgm(string.Empty);
             asset.Unload(false);
@@ -386,7 +386,7 @@ public class GameManager : MonoBehaviour
         yield return StartCoroutine(AssetManager.instance.loadAsset(url + "child.book", versionCharacter, (asset) =>
         {
             DownloadPanel.instance.show("成功读取角色数据", 1f);
-            GameObject character = Instantiate(asset.LoadAsset("Child")) as GameObject;
+            Instantiate(asset.LoadAsset("Child"));
             asset.Unload(false);
         }, (err) =>
         {
@@ -599,7 +599,7 @@ public class GameManager : MonoBehaviour
 		connectServer(() =>
 		{
 			ReqNewLogin req = new ReqNewLogin();
-			req.action = 3;
+			req.action = (byte)LoginPanel.LoginWay.Finger;
 			req.code = finger1;
 			req.schoolID = (uint)Global.schoolID;
 			req.platform = LoginPanel.instance.platform;
@@ -784,7 +784,7 @@ public class GameManager : MonoBehaviour
 
         disconnectServer();
 
-        if (Global.schoolType == 1 && (Global.schoolID > 0))
+        if (Global.schoolType == (int)SchoolType.PUBLIC && (Global.schoolID > 0))
         {
             LoginPanel.instance.btnExperience.SetActive(true);
         }

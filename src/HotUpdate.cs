@@ -7,7 +7,7 @@ public class HotUpdate : MonoBehaviour {
     WWW www;
 	// Use this for initialization
 	void Start () {
-        base.gameObject.AddComponent<GameManager>();
+        gameObject.AddComponent<GameManager>();
         Object.Destroy(this);
     }
 
@@ -31,7 +31,7 @@ public class HotUpdate : MonoBehaviour {
 
             Assembly assembly = Assembly.Load(www.bytes);
             if (assembly.GetType("GameManager") != null)
-                base.gameObject.AddComponent(assembly.GetType("GameManager"));
+                gameObject.AddComponent(assembly.GetType("GameManager"));
             Destroy(this);
         }
         else

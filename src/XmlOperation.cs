@@ -301,7 +301,6 @@ public class XmlOperation : MonoBehaviour
         if (File.Exists(xmlPath))
         {
             xmlDoc.Load(xmlPath);
-            XmlNode xn = xmlDoc.SelectSingleNode(rootName);
             XmlNodeList xnl = xmlDoc.SelectSingleNode(rootName).ChildNodes;
             foreach (XmlElement xel in xnl)//遍历所有子节点 
             {
