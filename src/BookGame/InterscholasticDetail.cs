@@ -254,7 +254,7 @@ namespace BookGame
                 UILabel labLikeNum = spriteThumbsUp.transform.Find("Label").GetComponent<UILabel>();
 
                 labName.text = this.listPlayer[i].name;
-                Global.setClass(labClass, (int)this.match.gradeNo, (int)this.listPlayer[i].classNo);
+                Global.setClass(labClass, this.match.gradeNo, this.listPlayer[i].classNo);
                 labLikeNum.text = this.listPlayer[i].likeNum.ToString();
 
                 // State 4 means the match is over, and every like button then shows as disabled

@@ -733,9 +733,9 @@ namespace BookGame {
                         if (selStage > 0) {
                             labelTitle.text = MatchData.getStageText(selStage) + "进行中";
                         } else if (selStage == 0 && matchInfo.detailState == 2) {
-                            labelTitle.text = MatchData.getStageText(selStage) + "第" + Global.getNumber((int)matchInfo.detailStage) + "轮进行中";
+                            labelTitle.text = MatchData.getStageText(selStage) + "第" + Global.getNumber(matchInfo.detailStage) + "轮进行中";
                         } else if (selStage == 0 && matchInfo.detailState == 3) {
-                            labelTitle.text = MatchData.getStageText(selStage) + "第" + Global.getNumber((int)matchInfo.detailStage) + "轮已结束";
+                            labelTitle.text = MatchData.getStageText(selStage) + "第" + Global.getNumber(matchInfo.detailStage) + "轮已结束";
                         } else if (selStage == 0 && matchInfo.detailState == 1) {
                             //当轮比赛未开始前，刷新倒计时
                             TimeSpan ts = (DateTime.ParseExact(matchInfo.stageTime, "yyyyMMddHHmmss", CultureInfo.InvariantCulture) - Global.serverTime);
@@ -753,7 +753,7 @@ namespace BookGame {
                         if (selStage > 0) {
                             labelTitle.text = MatchData.getStageText(selStage) + "已结束";
                         } else if (selStage == 0 && matchInfo.detailState == 3) { //当轮比赛已经结束
-                            labelTitle.text = MatchData.getStageText(selStage) + "第" + Global.getNumber((int)matchInfo.detailStage) + "轮已结束";
+                            labelTitle.text = MatchData.getStageText(selStage) + "第" + Global.getNumber(matchInfo.detailStage) + "轮已结束";
                         } 
                     }
                 }
@@ -772,7 +772,7 @@ namespace BookGame {
             if (ts.TotalSeconds > 0) {
                 String curStateStr = MatchData.getStageText(matchInfo.curStage); //取得当前是什么阶段。例如 ：16进8，32进16，选拔赛，半决赛，决赛
                 if (selStage == 0) { //选拔赛轮次在selectionRound协议中查看
-                    curStateStr = curStateStr + "第" + Global.getNumber((int)matchInfo.detailStage) + "轮";
+                    curStateStr = curStateStr + "第" + Global.getNumber(matchInfo.detailStage) + "轮";
                 }
                 // Hours include whole days, so 1 day 2 h 3 min 4 s shows as "26:03:04". [FF0000]
                 // is an NGUI colour tag for the numbers.
@@ -781,7 +781,7 @@ namespace BookGame {
                 if (selStage > 0) {
                     labelTitle.text = MatchData.getStageText(selStage) + "进行中";
                 } else if (selStage == 0 && matchInfo.detailState == 2) {
-                    labelTitle.text = MatchData.getStageText(selStage) + "第" + Global.getNumber((int)matchInfo.detailStage) + "轮进行中";
+                    labelTitle.text = MatchData.getStageText(selStage) + "第" + Global.getNumber(matchInfo.detailStage) + "轮进行中";
                 }
                 // Once the start time is reached, the title switches to "in progress" and the
                 // repeat stops. For selection rounds the text changes only when detailState is
@@ -1514,7 +1514,7 @@ namespace BookGame {
             bool hasSelectionData = false;
             bool isPass = false;
             List<string> selectionSchools = new List<string>();
-            List<string> detalResult = new List<string>();
+            List<string> detailResult = new List<string>();
             // Selection entries (stage 0) are summed. Worked example: games of 10:6, 4:8 and 7:7
             // give a total score of 21 and a net of 4 − 4 + 0 = 0. Any non-1 isWin counts as a
             // loss.
@@ -1551,7 +1551,7 @@ namespace BookGame {
                 }
                 string str1 = "选拔赛中" + wins + "胜" + lose + "负总分" + score + "分，净胜分" + goals + "分，位列第" + msg.selectionRank +
                     "名，" + (isPass ? "晋级" : "未晋级") + "，对手分别为" + schoolStr;
-                detalResult.Add(str1);
+                detailResult.Add(str1);
 
             }
             //2.统计淘汰赛，半决赛
@@ -1562,18 +1562,18 @@ namespace BookGame {
                 if (ach.stage > 0 && ach.stage != 2) {
                     string str1 = MatchData.getStageText(ach.stage) + "中以" + ach.myScore + ":" + ach.competitorScore +
                         (iswin ? "淘汰 " : "不敌 ") + getSchool(ach.competitorSchool).schoolName + "," + (iswin ? "晋级" : "未晋级");
-                    detalResult.Add(str1);
+                    detailResult.Add(str1);
                 } else if (ach.stage == 2) {
                     string str1 = MatchData.getStageText(ach.stage) + "中以" + ach.myScore + ":" + ach.competitorScore +
                         (iswin ? "淘汰 " : "不敌 ") + getSchool(ach.competitorSchool).schoolName + ",获得" + (iswin ? "冠军" : "亚军");
-                    detalResult.Add(str1);
+                    detailResult.Add(str1);
                 }
             }
             labelResultDetail.text = string.Empty;
-            for (int i = 0; i < detalResult.Count; i++) {
+            for (int i = 0; i < detailResult.Count; i++) {
                 // Lines are numbered from 1 in the order they were collected: the selection
                 // summary first, then each later stage in list order.
-                labelResultDetail.text += ((i + 1).ToString() + "、" + detalResult[i] + "\n");
+                labelResultDetail.text += ((i + 1).ToString() + "、" + detailResult[i] + "\n");
             }
         }
         #endregion

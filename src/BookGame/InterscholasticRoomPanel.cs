@@ -318,7 +318,7 @@ public class InterscholasticRoomPanel : MonoBehaviour
         // Swap so the user's own school is displayed on the left. isChangeSchool records the swap
         // so that scores, which arrive in server order, can be mapped back to the display sides
         // later.
-        if (Global.userData.schoolID == (long)roomInfo.school2.schoolId)
+        if (Global.userData.schoolID == roomInfo.school2.schoolId)
         {
             leftSchool = roomInfo.school2;
             rightSchool = roomInfo.school1;
@@ -632,7 +632,7 @@ public class InterscholasticRoomPanel : MonoBehaviour
             labelRound.text = answerInfo.questionIndex + "/" + roomInfo.totalQuestion + "题";
             // After the first question this becomes non-zero, so later answer messages play
             // effects.
-            questionIndex = (int)answerInfo.questionIndex;
+            questionIndex = answerInfo.questionIndex;
             QuestionData qData = getQuestion(answerInfo.nextQuestionID);
             if (qData == null)
             {
@@ -850,7 +850,6 @@ public class InterscholasticRoomPanel : MonoBehaviour
 
     void showAnswerEffect(bool left,bool success)
     {
-        SchoolUI ui = left ? schoolUI[0] : schoolUI[1];
         int index = left ? 0 : 1;
         ChildMgr.AnimationType at = success ? ChildMgr.AnimationType.Right : ChildMgr.AnimationType.Wrong;
         ChildMgr.instance.play(index, at);
