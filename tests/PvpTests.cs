@@ -48,7 +48,8 @@ namespace BookGame.Tests
         {
             using (Game game = RobotRoom())
             {
-                string room = game.Do();
+                // A book not yet on the device fills in its name once downloaded.
+                string room = game.Until("Info/Bookname");
                 Assert.Contains("Member/Slot0/Name: label \"张小明\"", room);
                 Assert.Matches("Info/Bookname: label \"(森林读书会|会说话的风筝)\"", room);
                 Assert.Contains("StartButton: [click]", room);
