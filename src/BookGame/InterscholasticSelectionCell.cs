@@ -55,13 +55,7 @@ namespace BookGame
             }
             goDetail.SetActive (true);
             goSpace.SetActive (false);
-            // Swap so the player's own school is always school1 and shows on the left. This
-            // changes the object passed in, because info and match are the same reference.
-            if (info.school1.schoolId != Global.userData.schoolID) {
-                BookMsg.InterscholasticPKSchoolInfo temp = info.school1;
-                info.school1 = info.school2;
-                info.school2 = temp;
-            }
+            ownSchoolLeft ();
             BookMsg.InterScholasticMatchSchoolInfo left = InterscholasticMatchPanel.instance.getSchool(info.school1.schoolId, true);
             BookMsg.InterScholasticMatchSchoolInfo right = InterscholasticMatchPanel.instance.getSchool(info.school2.schoolId, true);
             if(left != null){
@@ -81,6 +75,18 @@ namespace BookGame
                 spritePass.gameObject.SetActive (false);
             }
             InterscholasticMatchPanel.instance.setWatchOrNewspaper (btnWatch, btnNewspaper, match.state);
+        }
+
+        /// <summary>
+        /// Swaps so the player's own school is always school1 and shows on the left. This changes
+        /// the object the cell was given, as info is that same reference.
+        /// </summary>
+        void ownSchoolLeft(){
+            if (info.school1.schoolId != Global.userData.schoolID) {
+                BookMsg.InterscholasticPKSchoolInfo temp = info.school1;
+                info.school1 = info.school2;
+                info.school2 = temp;
+            }
         }
 
         /// <summary>
@@ -112,11 +118,7 @@ namespace BookGame
                 return;
             }
             info = msg;
-            if (info.school1.schoolId != Global.userData.schoolID) {
-                BookMsg.InterscholasticPKSchoolInfo temp = info.school1;
-                info.school1 = info.school2;
-                info.school2 = temp;
-            }
+            ownSchoolLeft ();
             school [0].labelScore.text = info.school1.score.ToString ();
             school [1].labelScore.text = info.school2.score.ToString ();
         }
